@@ -158,7 +158,7 @@ public class ElfController : MonoBehaviour
                         {
                             sts.SpeedMultipliyer = data.AI.speed;
                         }
-                        sts.type = 2;
+                        sts.type = (Boid.AIType)2;
                         sts.reactionTime = data.AI.reactionTime;
                         sts.availableLanding = false;
                         // The trace always follows the first instance point's waypoints, whatever
