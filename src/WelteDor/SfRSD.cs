@@ -64,6 +64,11 @@ namespace WelteDor
 	public class RDButtonStyle : SfEnumData
 	{
 		public String Script;
+
+		public static RDButtonStyle GetAt(int index)
+		{
+			return SfRsdData<RDButtonStyle>.GetAt(index);
+		}
 		
 		public override bool Valid(ref object value, FieldInfo f)
 		{
@@ -93,6 +98,16 @@ namespace WelteDor
 	{
         public String Script;
 
+        public static RDMsgPopupStyle GetAt(int index)
+        {
+            return SfRsdData<RDMsgPopupStyle>.GetAt(index);
+        }
+
+        public static RDMsgPopupStyle GetAt(MsgPopupStyle style)
+        {
+            return GetAt((int)style);
+        }
+
         public override bool Valid(ref object value, FieldInfo f)
         {
             if (base.Valid(ref value, f))
@@ -117,7 +132,18 @@ namespace WelteDor
     /// This is the only enum table here whose second argument is 0 instead of 1.
     /// </summary>
     [RsdTable(RsdTableFormat.System, 0, 65535, 999), RsdDefault(typeof(MsgPopupButtons))]
-	public class RDMsgPopupButtons : SfEnumData{}
+	public class RDMsgPopupButtons : SfEnumData
+	{
+		public static RDMsgPopupButtons GetAt(int index)
+		{
+			return SfRsdData<RDMsgPopupButtons>.GetAt(index);
+		}
+
+		public static RDMsgPopupButtons GetAt(MsgPopupButtons buttons)
+		{
+			return GetAt((int)buttons);
+		}
+	}
 
 	/// <summary>
 	/// Trace codes use a minimum index of 1001. Their name is kept equal to the enum member name.
@@ -160,6 +186,21 @@ namespace WelteDor
 		public RDFont Font;
 		public String UI;
 		public String IntroScreen;
+
+		public static RDLanguageCode GetAt(int index)
+		{
+			return SfRsdData<RDLanguageCode>.GetAt(index);
+		}
+
+		public static int GetHeadPosition()
+		{
+			return SfRsdData<RDLanguageCode>.GetHeadPosition();
+		}
+
+		public static RDLanguageCode GetNext(ref int pos)
+		{
+			return SfRsdData<RDLanguageCode>.GetNext(ref pos);
+		}
 		
 		
 		/// <summary>

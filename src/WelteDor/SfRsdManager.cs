@@ -19,7 +19,7 @@ namespace WelteDor
     /// <returns>result(true:success)</returns>
     public bool LoadExcel(string filename)
     {
-      // All loading and saving methods here do nothing and always report success.
+      // The Excel and database methods do nothing and always report success.
       return true;
     }
 
@@ -54,8 +54,7 @@ namespace WelteDor
     /// <returns>result(true:success)</returns>
     public bool Load(string filename, string rdname, RsdTableFormat format)
     {
-      // The file is not read; the result is always true.
-      return true;
+      return SfRsdTable.Load(filename, format, rdname);
     }
 
     /// <summary>
@@ -85,8 +84,7 @@ namespace WelteDor
     /// <returns>result(true:success)</returns>
     public bool Save(string filename, RsdTableFormat format)
     {
-      // Nothing is written to a file; the result is always true.
-      return true;
+      return SfRsdTable.Save(filename, format);
     }
   }
 }
