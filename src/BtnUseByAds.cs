@@ -52,8 +52,8 @@ public class BtnUseByAds : BtnButton
 				if (item.Data.Type.Index == 41)
 				{
 					// This item type asks for confirmation before the ad is shown.
-					MsgPopup.Show(RDStringWord.GetAt(80).ToString(),
-								  RDStringWord.GetAt(81).ToString(),
+					MsgPopup.Show(RDStringWord.GetAt(StringWord.ResetSkill).ToString(),
+								  RDStringWord.GetAt(StringWord.MpResetSkill).ToString(),
 								  RDMsgPopupButtons.GetAt(8));
 
 					MsgPopup.onClick += (ok) =>

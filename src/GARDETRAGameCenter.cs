@@ -74,14 +74,15 @@ public class GARDETRAGameCenter : MonoBehaviour
 	private void RemoveAllContents()
 	{
 		var type = GetType();
-		foreach (var item in SfItemFactory.GetEnumerator())
+		for (var items = SfItemFactory.GetEnumerator(); items.MoveNext();)
 		{
-			if (item.Data.Type.Index == WelteDor.FairyType.Achievement)
+			var item = items.Current;
+			if (item.Data.Type.Index == (int)WelteDor.ItemType.Achievement)
 			{
 				item.RemoveEvent("onLvup", type);
 				item.RemoveEvent("onChangedState", type);
 			}
-			else if (item.Data.Type.Index == WelteDor.FairyType.Leaderboard)
+			else if (item.Data.Type.Index == (int)WelteDor.ItemType.Leaderboard)
 			{
 				item.RemoveEvent("onChangedState", type);
 			}
@@ -122,9 +123,10 @@ public class GARDETRAGameCenter : MonoBehaviour
 		if (achievementState == ContentState.None)
 		{
 			IAchievements = new Dictionary<string, UnityEngine.SocialPlatforms.IAchievement>();
-			foreach (var item in SfItemFactory.GetEnumerator())
+			for (var items = SfItemFactory.GetEnumerator(); items.MoveNext();)
 			{
-				if (item.Data.Type.Index == WelteDor.FairyType.Achievement)
+				var item = items.Current;
+				if (item.Data.Type.Index == (int)WelteDor.ItemType.Achievement)
 				{
 					var achi = item as SfQAchievement;
 					achi.onChangedState += OnAchievementChangedState;
@@ -314,9 +316,10 @@ public class GARDETRAGameCenter : MonoBehaviour
 			ILeaderboards = new Dictionary<string, UnityEngine.SocialPlatforms.ILeaderboard>();
 			leaderboardState = ContentState.InLoading;
 			int waitingCount = 0;
-			foreach (var item in SfItemFactory.GetEnumerator())
+			for (var items = SfItemFactory.GetEnumerator(); items.MoveNext();)
 			{
-				if (item.Data.Type.Index == WelteDor.FairyType.Leaderboard)
+				var item = items.Current;
+				if (item.Data.Type.Index == (int)WelteDor.ItemType.Leaderboard)
 				{
 					var leaderboard = UnityEngine.Social.CreateLeaderboard();
 					var lb = item as SfQLeaderboard;
@@ -445,15 +448,15 @@ public class GARDETRAGameCenter : MonoBehaviour
 			sb.Append('\n');
 			sb.Append(lastSaveDate.ToString("MM/dd/yyyy H:mm:ss"));
 			MsgPopup.Show(WelteDor.RDStringWord.GetAt(WelteDor.StringWord.LoadGameData).ToString(),
-				WelteDor.RDMsgPopupStyle.GetAt(WelteDor.MsgPopupStyle.None),
-				WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.Two),
+				WelteDor.RDMsgPopupStyle.GetAt(WelteDor.MsgPopupStyle.LoadAndSaveCloud),
+				WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.OkCancel),
 				WelteDor.RDStringWord.GetAt(WelteDor.StringWord.MpLoadCloudDesc).ToString(),
 				sb.ToString());
 			MsgPopup.onClick += (flag) =>
 			{
 				if (flag)
 				{
-					GameTimer.Initialize();
+					MainApp.Initialize();
 					Vitalitys.Initialize();
 					GameMoney.Initialize();
 					SfItemFactory.Initialize();
@@ -477,8 +480,8 @@ public class GARDETRAGameCenter : MonoBehaviour
 		sb.Append(PlayerPrefs.HasKey("lastSavedDateToCloud")
 			? PlayerPrefs.GetString("lastSavedDateToCloud") : "-");
 		MsgPopup.Show(WelteDor.RDStringWord.GetAt(WelteDor.StringWord.SaveGameData).ToString(),
-			WelteDor.RDMsgPopupStyle.GetAt(WelteDor.MsgPopupStyle.None),
-			WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.Two),
+			WelteDor.RDMsgPopupStyle.GetAt(WelteDor.MsgPopupStyle.LoadAndSaveCloud),
+			WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.OkCancel),
 			WelteDor.RDStringWord.GetAt(WelteDor.StringWord.MpSaveCloudDesc).ToString(), sb.ToString());
 		MsgPopup.onClick += (flag) => { if (flag) InternalSaveToCloud(); };
 	}
@@ -535,10 +538,10 @@ public class GARDETRAGameCenter : MonoBehaviour
 	{
 		Debug.Log("ActionSavedGameSaved : " + status);
 		MsgPopup.Show(WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Notice).ToString(),
-			WelteDor.RDMsgPopupStyle.GetAt(WelteDor.MsgPopupStyle.Warning),
-			WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.One),
+			WelteDor.RDMsgPopupStyle.GetAt(WelteDor.MsgPopupStyle.Normal),
+			WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.Ok),
 			WelteDor.RDStringWord.GetAt(status == GooglePlayGames.BasicApi.SavedGame.SavedGameRequestStatus.Success ?
-				WelteDor.StringWord.MpSaveCloudSuccess : WelteDor.StringWord.MpSaveCloudFail).ToString());
+				WelteDor.StringWord.MpSaveCloudSuccess : WelteDor.StringWord.MpSaveCloudFailure).ToString());
 	}
 
 	enum ContentState

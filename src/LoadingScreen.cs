@@ -26,7 +26,7 @@ public class LoadingScreen : MonoBehaviour
 #if RSD_SFL_SINGLE_THREAD
         GARDETRAApplication.Initialize(true);
 #else
-        GARDETRAApplication.Initialize();
+        GARDETRAApplication.Initialize(false);
 #endif // RSD_SFL_SINGLE_THREAD
 
         if (false == GARDETRAApplication.IsInitialize)

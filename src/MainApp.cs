@@ -5,6 +5,10 @@ using UnityEngine;
 public class MainApp : MonoBehaviour
 {
     public static event Action<float> onTimer;
+    /// <summary>
+    /// One bit per item group (SfItem.itemMask): only the groups whose bit is set run on the timer.
+    /// </summary>
+    public static int timerMask = -1;
 
     /// <summary>
     /// GARDETRAApplication.Initialize runs first because it loads the data table.
@@ -14,7 +18,6 @@ public class MainApp : MonoBehaviour
         GARDETRAApplication.Initialize(false);
         InterAds.Init();
         Initialize();
-        GameTimer.Initialize();
         Vitalitys.Initialize();
         GameMoney.Initialize();
         SfItemFactory.Initialize();
@@ -35,6 +38,14 @@ public class MainApp : MonoBehaviour
 
         if (onTimer != null) foreach (Delegate d in onTimer.GetInvocationList()) onTimer -= d as Action<float>;
 
+    }
+
+    /// <summary>
+    /// The game's tick: each frame's time goes to the timer.
+    /// </summary>
+    void Update()
+    {
+        Run(Time.deltaTime);
     }
 
     public static JSONClass Serialize(JSONClass json)

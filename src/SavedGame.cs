@@ -191,11 +191,11 @@ public class SavedGame : MonoBehaviour {
                 // Measures what the capped time produced, e.g. 2 hours at 5 per second gives
                 // 36000.
                 double prevVitality = Vitalitys.Vitality;
-                GameTimer.Pass(elapsedTime);
+                MainApp.Run(elapsedTime);
                 double bonus = Vitalitys.Vitality - prevVitality;
                 // Time past the cap still advances timers, and vitality it adds is kept at once,
                 // not as bonus.
-                GameTimer.Pass(remain);
+                MainApp.Run(remain);
 
                 if (bonus > 0 && elapsedTime > minRestBonusMinute * 60) {
                     // The bonus is taken back and paid only once the popup is closed, so an ad can
@@ -217,7 +217,7 @@ public class SavedGame : MonoBehaviour {
             MsgPopup.Hide();
         }
 
-        WelteDor.MsgPopupButtons popupButton = (GARDETRAApplication.internetReachability ? WelteDor.MsgPopupButtons.GettingDoubleByAds : WelteDor.MsgPopupButtons.OK);
+        WelteDor.MsgPopupButtons popupButton = (GARDETRAApplication.internetReachability ? WelteDor.MsgPopupButtons.GettingDoubleByAds : WelteDor.MsgPopupButtons.Ok);
 
         MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt(7), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt(50).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)popupButton), false });
         MsgPopup.onClick += delegate (bool ok) {
@@ -230,7 +230,7 @@ public class SavedGame : MonoBehaviour {
                         }
 
                         bonus *= 2;
-                        MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt(7), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt(50).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.OK), true });
+                        MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt(7), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt(50).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.Ok), true });
                         MsgPopup.onClick += delegate (bool ok2) {
                             Vitalitys.Vitality += bonus;
                         };

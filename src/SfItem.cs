@@ -87,7 +87,7 @@ public class SfItem : IDisposable
 
         if (this.State != ItemState.None)
         {
-            GameTimer.onTimer += OnIdle;
+            MainApp.onTimer += OnIdle;
         }
     }
 
@@ -147,7 +147,7 @@ public class SfItem : IDisposable
     {
         if (this.State != ItemState.None)
         {
-            GameTimer.onTimer -= OnIdle;
+            MainApp.onTimer -= OnIdle;
         }
 
         float duration;
@@ -174,7 +174,7 @@ public class SfItem : IDisposable
 
         if (this.State != ItemState.None)
         {
-            GameTimer.onTimer += OnIdle;
+            MainApp.onTimer += OnIdle;
 
             if (State == ItemState.InUse)
             {
@@ -250,7 +250,7 @@ public class SfItem : IDisposable
     }
     public void OnIdle(float deltaTime)
     {
-        if ((GameTimer.timerMask & (1 << itemMask)) != 0)
+        if ((MainApp.timerMask & (1 << itemMask)) != 0)
         {
             if (this.State == ItemState.InUse)
             {
@@ -287,7 +287,7 @@ public class SfItem : IDisposable
 
             if (this.State == ItemState.None)
             {
-                GameTimer.onTimer -= OnIdle;
+                MainApp.onTimer -= OnIdle;
                 elapsedTime = 0f;
                 castingTime = 0f;
             }
@@ -332,7 +332,7 @@ public class SfItem : IDisposable
         {
             if (Data.Duration != 0f)
             {
-                GameTimer.onTimer += OnIdle;
+                MainApp.onTimer += OnIdle;
                 this.State = ItemState.InUse;
                 Duration = Data.Duration;
             }
@@ -345,7 +345,7 @@ public class SfItem : IDisposable
 
                 if (CooldownTime > 0f)
                 {
-                    GameTimer.onTimer += OnIdle;
+                    MainApp.onTimer += OnIdle;
                     this.State = ItemState.InCooldown;
                 }
             }
@@ -403,7 +403,7 @@ public class SfItem : IDisposable
     {
         Finish();
 
-        GameTimer.onTimer -= OnIdle;
+        MainApp.onTimer -= OnIdle;
         this.State = ItemState.None;
         elapsedTime = 0f;
         castingTime = 0f;
@@ -495,7 +495,7 @@ public class SfItem : IDisposable
         if (stateForUse == ItemState.InUse)
         {
             OnFinish();
-            GameTimer.onTimer -= OnIdle;
+            MainApp.onTimer -= OnIdle;
             this.State = ItemState.None;
         }
 
@@ -552,7 +552,7 @@ public class SfItem : IDisposable
         if (stateForUse == ItemState.InUse)
         {
             OnFinish();
-            GameTimer.onTimer -= OnIdle;
+            MainApp.onTimer -= OnIdle;
             this.State = ItemState.None;
         }
 

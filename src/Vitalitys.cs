@@ -144,7 +144,7 @@ public static class Vitalitys {
             }
         }
         // Repeated calls subscribe OnIdle again each time.
-        GameTimer.onTimer += OnIdle;
+        MainApp.onTimer += OnIdle;
         ManualProductivity = 0;
         AutoProductivity = 0;
         // Buffs are set through the fields, so no change events fire for them.
