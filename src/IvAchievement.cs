@@ -92,7 +92,7 @@ public class IvAchievement : MonoBehaviour
 		{
 			float	progress = 0.0f;
 			// Progress is polled every frame rather than pushed by the quest.
-			ProgressText.text = Quest.Mission.GetProgress(out progress);
+			ProgressText.text = Quest.Mission.GetProgress(ref progress);
 			ProgressGage.fillAmount = progress;
 		}
 		else
@@ -180,11 +180,11 @@ public class IvAchievement : MonoBehaviour
 		{
 			// Gold and gem rewards both use the game-money style; anything else uses the skill
 			// style.
-			if(q.Reward.Type.Index == (int)KindType.Gold)
+			if(q.Reward.Type.Index == (int)ItemType.CouponForGold)
 			{
 				buttonStyle = ButtonStyle.RewardByGameMoney;
 			}
-			else if(q.Reward.Type.Index == (int)KindType.GemStone)
+			else if(q.Reward.Type.Index == (int)ItemType.CouponForJewel)
 			{
 				buttonStyle = ButtonStyle.RewardByGameMoney;
 			}
@@ -222,7 +222,7 @@ public class IvAchievement : MonoBehaviour
 			{
 				// Only a successful reward followed by a level-up that does not fail marks the
 				// button completed.
-				if(Quest.Reward() == SfQuest.RewardResult.Succeed && Quest.Lvup() != SfQuest.LvupResult.Fail)
+				if(Quest.Reward() == RetCode.Success && Quest.Lvup() == RetCode.Success)
 				{
 					
 				RewardButton.enabled = false;
@@ -238,7 +238,7 @@ public class IvAchievement : MonoBehaviour
 			}
 			else
 			{
-				if(Quest.Lvup() != SfQuest.LvupResult.Fail)
+				if(Quest.Lvup() == RetCode.Success)
 				{
 					
 				RewardButton.enabled = false;

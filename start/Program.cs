@@ -17,6 +17,7 @@ static class Program
 
         Host.Quiet = true;
         Scenes.Open(folder);
+        Scenes.RunUntilLevel0();
         Host.Run(seconds);
         Console.WriteLine(Host.ScreenText());
         Host.Quit();

@@ -23,6 +23,21 @@ public static partial class Scenes
         SceneManager.LoadScene("boot");
     }
 
+    /// <summary>
+    /// Runs frames until "level0" is the active scene. The boot scene loads the tables on a worker
+    /// thread, which takes real time, so the frames here wait for it as the engine's would.
+    /// </summary>
+    public static bool RunUntilLevel0(int realSeconds = 60)
+    {
+        var watch = System.Diagnostics.Stopwatch.StartNew();
+        while (SceneManager.GetActiveScene().name != "level0" && watch.Elapsed.TotalSeconds < realSeconds)
+        {
+            Host.Frame();
+            System.Threading.Thread.Sleep(1);
+        }
+        return SceneManager.GetActiveScene().name == "level0";
+    }
+
     static TextAsset DataFile()
     {
         return Resources.Load<TextAsset>("Data/data");

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Drives the start program's scenes for the tests: a fresh game in its own folder, frames, clicks,
+/// and the exceptions the engine logged on the way.
+/// </summary>
+static class Play
+{
+    public static readonly List<string> Errors = new List<string>();
+
+    static Play()
+    {
+        Application.logMessageReceived += (text, stack, type) =>
+        {
+            if (type == LogType.Exception || type == LogType.Error) Errors.Add(text + "\n" + stack);
+        };
+    }
+
+    public static string NewFolder()
+    {
+        return System.IO.Directory.CreateTempSubdirectory("idle-game-").FullName;
+    }
+
+    /// <summary>Opens the first scene on the folder and runs until level0 has settled.</summary>
+    public static string Start(string folder = null)
+    {
+        folder = folder ?? NewFolder();
+        Host.Quiet = true;
+        Errors.Clear();
+        Scenes.Open(folder);
+        Scenes.RunUntilLevel0();
+        Host.Run(2);
+        return folder;
+    }
+
+    public static bool RunUntil(System.Func<bool> done, float maxSeconds)
+    {
+        for (float t = 0; t < maxSeconds; t += 1f / 30)
+        {
+            if (done()) return true;
+            Host.Frame();
+        }
+        return done();
+    }
+
+    /// <summary>A click on a button as the engine delivers it, then a frame.</summary>
+    public static void Click(Button button)
+    {
+        button.onClick.Invoke();
+        Host.Frame();
+    }
+
+    public static string Screen()
+    {
+        return Host.ScreenText();
+    }
+}
