@@ -20,7 +20,7 @@ public class BtnBuyByCash : BtnButton
                 GARDETRAInAppPurchaser.BuyProduct(Item.Data.productID, (id, result) => 
                 {
                     Debug.Log("------>result" + result);
-                    if (result == PurchaseResult.Sucsess)
+                    if (result == PurchaseResult.Success)
                     {
                         Item.Buy();
                     }

@@ -133,7 +133,7 @@ public class CheckAttendance : MonoBehaviour
             int rewardCount = rd.Reward.Count;
             if (rewardCount > 0)
             {
-                if (model.Reward() == SystemError.None)
+                if (model.Reward() == RetCode.Success)
                 {
                     int remainder = model.AttendanceCount % rewardCount;
                     // Slot for the day just claimed; remainder 0 means the last slot of the cycle,

@@ -1,7 +1,24 @@
+using System;
+using System.IO;
+using SimpleJSON;
+using UnityEngine;
+using WelteDor;
 using Xunit;
 
 public class StartTests
 {
+    static SfItem Item(int index)
+    {
+        return SfItemFactory.Find(SfRsdData<RDItem>.GetAt(index));
+    }
+
+    /// <summary>Unlocks the auto-productive Grass (1 a second) and the auto tap that pays it.</summary>
+    static void UnlockAutoProduction()
+    {
+        Assert.Equal(RetCode.Success, Item(11001).Unlock());
+        Assert.Equal(RetCode.Success, Item(21002).Unlock());
+    }
+
     [Fact]
     public void J3_start_reaches_level0_and_shows_the_hud()
     {
@@ -9,6 +26,103 @@ public class StartTests
         var screen = Play.Screen();
         Assert.Equal("level0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Contains("Hud/Vitality:", screen);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
+    public void J4_vitality_rises_by_the_auto_productivity_each_second()
+    {
+        Play.Start();
+        UnlockAutoProduction();
+        Assert.Equal(1d, Vitalitys.RealAutoProductivity);
+        double before = Vitalitys.Vitality;
+
+        Host.Run(10);
+
+        Assert.InRange(Vitalitys.Vitality - before, 9, 10.5);
+        Host.Frame();
+        Assert.Contains("Hud/Vitality: " + MyUtils.DoubleToString(Vitalitys.Vitality), Play.Screen());
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
+    public void J5_quit_and_start_again_keeps_money_vitality_and_levels()
+    {
+        string folder = Play.Start();
+        UnlockAutoProduction();
+        Item(11001).Lvup();
+        GameMoney.Gold = 321;
+        GameMoney.Jewel = 12;
+        Vitalitys.Vitality = 5000;
+        Host.Quit();
+
+        Play.Start(folder);
+
+        Assert.Equal(321, GameMoney.Gold);
+        Assert.Equal(12, GameMoney.Jewel);
+        Assert.InRange(Vitalitys.Vitality, 5000, 5100);
+        Assert.Equal(2, Item(11001).Level);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
+    public void J5_a_damaged_save_starts_a_new_game()
+    {
+        string folder = Play.NewFolder();
+        File.WriteAllText(Path.Combine(folder, "savedGames.gd"), "not a saved game");
+
+        Play.Start(folder);
+
+        Assert.Equal(0, GameMoney.Gold);
+        Assert.Equal(-1, Item(11001).Level);
+        Assert.Empty(Play.Errors);
+    }
+
+    /// <summary>Starts a game whose save was left two hours ago with Grass producing.</summary>
+    static void StartTwoHoursLater()
+    {
+        string folder = Play.Start();
+        UnlockAutoProduction();
+        var saved = Host.Find<SavedGame>();
+        var data = JSON.Parse(saved.GetData()) as JSONClass;
+        data["date"] = DateTime.Now.AddHours(-2).Ticks.ToString();
+        saved.Save(data.ToString());
+        Vitalitys.Vitality = 0;
+
+        Play.Start(folder);
+        Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 3));
+    }
+
+    static UIButton PopupButton(int child)
+    {
+        return Host.Find<MsgPopup>().Buttons.GetChild(child).GetComponent<UIButton>();
+    }
+
+    [Fact]
+    public void J6_rest_bonus_pays_the_production_of_the_time_away()
+    {
+        StartTwoHoursLater();
+        Assert.InRange(Vitalitys.Vitality, 0, 100);
+
+        Play.Click(PopupButton(0));
+
+        Assert.InRange(Vitalitys.Vitality, 7190, 7210);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
+    public void J6_double_by_ad_pays_twice_after_the_ad()
+    {
+        int ads = UnityEngine.Advertisements.AdsStandIn.Shows;
+        StartTwoHoursLater();
+
+        Play.Click(PopupButton(1));
+        Host.Frame();
+        Assert.Equal(ads + 1, UnityEngine.Advertisements.AdsStandIn.Shows);
+        Assert.True(MsgPopup.IsShow);
+        Play.Click(PopupButton(1));
+
+        Assert.InRange(Vitalitys.Vitality, 2 * 7190, 2 * 7210);
         Assert.Empty(Play.Errors);
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the Unity Ads service (namespace UnityEngine.Advertisements): a plain ads service
-// whose ad always plays to the end. AdsStandIn.Shows counts the ads shown, for tests.
+// whose ad always plays to the end, a frame after Show. AdsStandIn.Shows counts the ads shown, for tests.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -30,17 +30,31 @@ namespace UnityEngine.Advertisements
             Show(null, showOptions);
         }
 
-        /// <summary>Plays the ad at once; the callback gets Finished, or Failed before Initialize.</summary>
+        /// <summary>
+        /// Plays the ad for a frame, then the callback gets Finished, or Failed before Initialize.
+        /// </summary>
         public static void Show(string placementId = null, ShowOptions showOptions = null)
         {
-            ShowResult result = ShowResult.Failed;
-            if (isInitialized)
+            var player = new GameObject("Advertisement").AddComponent<AdPlayer>();
+            player.options = showOptions;
+        }
+
+        class AdPlayer : MonoBehaviour
+        {
+            public ShowOptions options;
+
+            void Update()
             {
-                AdsStandIn.Shows++;
-                result = ShowResult.Finished;
+                ShowResult result = ShowResult.Failed;
+                if (isInitialized)
+                {
+                    AdsStandIn.Shows++;
+                    result = ShowResult.Finished;
+                }
+                Destroy(gameObject);
+                if (options != null && options.resultCallback != null)
+                    options.resultCallback(result);
             }
-            if (showOptions != null && showOptions.resultCallback != null)
-                showOptions.resultCallback(result);
         }
     }
 
