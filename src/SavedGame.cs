@@ -57,6 +57,7 @@ public class SavedGame : MonoBehaviour {
     }
     
     private void OnEnable() {
+        StartCoroutine(AutoSave());
     }
 
     private void OnDestroy() {

@@ -66,6 +66,18 @@ public class StartTests
     }
 
     [Fact]
+    public void J5_the_game_saves_itself_every_few_seconds_without_a_quit()
+    {
+        string folder = Play.Start();
+        GameMoney.Gold = 77;
+        Host.Run(Host.Find<SavedGame>().autoSaveDistance);
+
+        Play.Start(folder);
+
+        Assert.Equal(77, GameMoney.Gold);
+    }
+
+    [Fact]
     public void J5_a_damaged_save_starts_a_new_game()
     {
         string folder = Play.NewFolder();
