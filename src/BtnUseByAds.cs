@@ -46,7 +46,7 @@ public class BtnUseByAds : BtnButton
 		button.onClick.AddListener(() =>
 		{
 			// 미사용 상태인 경우
-			if (Item.State == SfIItem.EState.UnUse)
+			if (Item.State == SfItem.ItemState.None)
 			{
 				// 변신 스킬인 경우
 				if (item.Data.Type.Index == 41)

@@ -289,7 +289,7 @@ public class ItemView : MonoBehaviour
 	
 	public void RefleshText()
 	{
-		BtnShowInven.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.MoveToInven).ToString();
+		BtnShowInven.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.CreatureManagement).ToString();
 		
 		if(LvupScale.Length > 0)
 		{
@@ -302,7 +302,7 @@ public class ItemView : MonoBehaviour
 			}
 			else
 			{
-				BtnLvupScale.GetComponentInChildren<Text>().text = RDStringWord.GetAt(StringWord.Lvup) + "\n" + SfRsdData<RDStringWord>.GetAt((int)StringWord.Infinitive).ToString();
+				BtnLvupScale.GetComponentInChildren<Text>().text = RDStringWord.GetAt(StringWord.Lvup) + "\n" + SfRsdData<RDStringWord>.GetAt((int)StringWord.Max).ToString();
 			}
 		}
 	}

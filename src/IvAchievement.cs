@@ -45,7 +45,7 @@ public class IvAchievement : MonoBehaviour
 			return;
 		}
 		
-		ProgressText = ProgressGage.GetComponentInChildren<Text>();
+		ProgressText = ProgressGage.GetComponentInChildren<Text>(true);
 		
 		// The first child of CompletedGage is the template mark; its color is taken as the
 		// completed color before it is greyed.

@@ -81,7 +81,7 @@ public class TapBillboard : MonoBehaviour
         if (SfITap.Manual != null)
         {
             // Effect and sound play only when the manual tap is accepted.
-            if (SfITap.Manual.Use() == SfUsableItem.UsableItemResult.OK)
+            if (SfITap.Manual.Use() == WelteDor.RetCode.Success)
             {
                 ShowClickEffect();
                 if (soundEffect != null)

@@ -26,6 +26,7 @@ public class StartTests
         var screen = Play.Screen();
         Assert.Equal("level0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Contains("Hud/Vitality:", screen);
+        Assert.Contains("Hud/GoldBar/Gold: 0\nCanvas/MainFrame/Hud/JewelBar/Jewel: 0", screen);
         Assert.Empty(Play.Errors);
     }
 
