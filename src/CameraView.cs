@@ -72,7 +72,7 @@ public class CameraView : MonoBehaviour
     void RefleshText()
     {
         help.Find("Move").GetComponentInChildren<Text>().text = WelteDor.RDStringWord.GetAt(WelteDor.StringWord.CameraDescription1).ToString();
-        help.Find("Gyro").GetComponentInChildren<Text>().text = WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Camera_Gyro).ToString();
+        help.Find("Gyro").GetComponentInChildren<Text>().text = WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Gyro).ToString();
         help.Find("Zoom").GetComponentInChildren<Text>().text = WelteDor.RDStringWord.GetAt(WelteDor.StringWord.CameraDescription2).ToString();
 
         btnBack.GetComponentInChildren<Text>().text = WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Back).ToString();
@@ -256,7 +256,7 @@ public class CameraView : MonoBehaviour
         File.WriteAllBytes(path, bytes);
 
         // 카메라 사진 저장후 공지 팝업 출력
-        MsgPopup.Show(WelteDor.RDStringWord.GetAt(WelteDor.StringWord.AchievementPopup_CameraPop_Notice).ToString(), WelteDor.RDStringWord.GetAt(WelteDor.StringWord.AchievementPopup_CameraPop_Notice2).ToString(), WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.CloseYes));
+        MsgPopup.Show(WelteDor.RDStringWord.GetAt(WelteDor.StringWord.SaveScreenshot).ToString(), WelteDor.RDStringWord.GetAt(WelteDor.StringWord.AchievementPopup_CameraPop_Notice2).ToString(), WelteDor.RDMsgPopupButtons.GetAt(WelteDor.MsgPopupButtons.OkClose));
         MsgPopup.onClick += (ok) =>
         {
         };

@@ -254,7 +254,7 @@ public class CreatureController : MonoBehaviour
 
         MsgPopup.onClick += (ok) => 
         {
-            if (creationCamera != null && creationCamera.prevMode == CameraController.Mode.TransportSelected)
+            if (creationCamera != null && creationCamera.prevMode == 3)
             {
                 creationCamera.MoveUp();
             }

@@ -248,7 +248,7 @@ public class ElfController : MonoBehaviour
                     // aside until it has had a turn.
                     if (darknessShowForce == 0 && (darkness == null || !darkness.activeSelf))
                     {
-                        if (elfItem.Use() == SfItem.ItemResult.OK)
+                        if (elfItem.Use() == WelteDor.RetCode.Success)
                         {
                             timeout = 0.02f;
                         }
@@ -379,7 +379,7 @@ public class ElfController : MonoBehaviour
                 {
                     if (elfShowForce == 0 && (elf == null || !elf.activeSelf))
                     {
-                        if (darknessItem.Use() == SfItem.ItemResult.OK)
+                        if (darknessItem.Use() == WelteDor.RetCode.Success)
                         {
                             timeout = 0.02f;
                             // -1 never equals a real HP value, so the first in-use pass always

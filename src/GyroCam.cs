@@ -15,7 +15,7 @@ public class GyroCam : MonoBehaviour
 
     void Awake()
     {
-        position  = goalPoint = transform.position;
+        position  = goalPoint = transform.localPosition;
     }
 
     void OnEnable()
@@ -66,17 +66,17 @@ public class GyroCam : MonoBehaviour
 
     IEnumerator Stop()
     {
-        while (Vector3.Distance(transform.position, position) > 0.05f)
+        while (Vector3.Distance(transform.localPosition, position) > 0.05f)
         {
-            transform.position = Vector3.Lerp(transform.position, position, smoothing * Time.deltaTime);
+            transform.localPosition = Vector3.Lerp(transform.localPosition, position, smoothing * Time.deltaTime);
             yield return null;
         }
-        transform.position = position;
+        transform.localPosition = position;
     }
 
 
 	void Update () 
     {
-        transform.position = Vector3.Lerp(transform.position, goalPoint, smoothing * Time.deltaTime);	
+        transform.localPosition = Vector3.Lerp(transform.localPosition, goalPoint, smoothing * Time.deltaTime);	
 	}
 }

@@ -129,10 +129,10 @@ public class InvenView : MonoBehaviour
 			}
 		}
 		
-		TotalActiveText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.PlayCreature).ToString();
-		ActiveBtnText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Play).ToString();
-		StoredBtnText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Refresh).ToString();
-		StoredAllBtnText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.RefreshAll).ToString();
+		TotalActiveText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.InActivity).ToString();
+		ActiveBtnText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Activity).ToString();
+		StoredBtnText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Rest).ToString();
+		StoredAllBtnText.text = SfRsdData<RDStringWord>.GetAt((int)StringWord.AllRest).ToString();
 		
 		// Ignored while no list is current, since OnChangedAmount needs item == curInven.
 		OnChangedAmount(curInven);
@@ -218,7 +218,7 @@ public class InvenView : MonoBehaviour
 		{
 			StringBuilder	sb = new StringBuilder();
 			
-			sb.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Collection));
+			sb.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.SumCollection));
 			sb.Append('(');
 			sb.Append(item.currentCollection);
 			sb.Append('/');
@@ -291,8 +291,8 @@ public class InvenView : MonoBehaviour
 	}
 	public void ShowCreatureHelp()
 	{
-		MsgPopup.Show( WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MP_Inven_CreatureHelp_Title).ToString(),
-						WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MP_Inven_CreatureHelp_Desc).ToString(),
+		MsgPopup.Show( WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.CreatureHelp).ToString(),
+						WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MpCreatureHelp).ToString(),
 						WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.Ok));
 	}
 }

@@ -39,10 +39,10 @@ public class NotifyView : MonoBehaviour
 		if (Instance != null)
 		{
 			Transform tm = Instantiate(Instance.Content).transform;
+			tm.gameObject.SetActive(true);
 			NvGeneral nv = tm.gameObject.AddComponent<NvGeneral>();
 			nv.StartEx(text, timeout);
 			tm.SetParent(Instance.transform);
-			tm.gameObject.SetActive(true);
 			tm.localScale = Vector3.one;
 		}
 	}
@@ -74,10 +74,10 @@ public class NotifyView : MonoBehaviour
 
 
 		Transform tm = Instantiate(Instance.Content).transform;
+		tm.gameObject.SetActive(true);
 		NvItem nv = tm.gameObject.AddComponent(scriptType) as NvItem;
 		nv.StartEx(item.Data.Icon, item.Data.BaseItem.EnchantNotify.ToString(), 5f);
 		tm.SetParent(Instance.transform);
-		tm.gameObject.SetActive(true);
 		tm.localScale = Vector3.one;
 	}
 
@@ -93,10 +93,10 @@ public class NotifyView : MonoBehaviour
 			return;
 
 		Transform tm = Instantiate(Instance.Content).transform;
+		tm.gameObject.SetActive(true);
 		NvItem nv = tm.gameObject.AddComponent(scriptType) as NvItem;
 		nv.StartEx(item);
 		tm.SetParent(Instance.transform);
-		tm.gameObject.SetActive(true);
 		tm.localScale = Vector3.one;
 	}
 }

@@ -17,7 +17,8 @@ public class SfICouponForItem : SfItem {
 	protected override void OnBuy() {
 		WelteDor.RDICouponForItem itemData = Data as WelteDor.RDICouponForItem;
 		if (itemData.Item != null) {
-
+			SfItem item = SfItemFactory.Create(itemData.Item);
+			if (item != null) { item.Unlock(); item.Use(); }
 		}
 		base.OnBuy();
 	}

@@ -47,11 +47,19 @@ public class SfIDarkness : SfItem {
 		base.Deserialize(json);
 		if (json != null) {
 			JSONData jsonData = json["CatchCount"] as JSONData;
-			CatchCount = (jsonData != null) ? jsonData.AsInt : 0;
+			LoadCatchCount((jsonData != null) ? jsonData.AsInt : 0);
 		}
 		else {
-			CatchCount = 0;
+			LoadCatchCount(0);
 		}
+	}
+
+	/// <summary>
+	/// A count read from a save is no catch: it is set without raising onCatch.
+	/// </summary>
+	void LoadCatchCount(int value) {
+		totalCatchCount += value - catchCount;
+		catchCount = value;
 	}
 
 	public event Action<SfIDarkness> onCatch;

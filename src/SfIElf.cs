@@ -46,11 +46,19 @@ public class SfIElf : SfItem {
 		base.Deserialize(json);
 		if (json != null) {
 			JSONData jsonData = json["CatchCount"] as JSONData;
-			CatchCount = (jsonData != null) ? jsonData.AsInt : 0;
+			LoadCatchCount((jsonData != null) ? jsonData.AsInt : 0);
 		}
 		else {
-			CatchCount = 0;
+			LoadCatchCount(0);
 		}
+	}
+
+	/// <summary>
+	/// A count read from a save is no catch: it is set without raising onCatch.
+	/// </summary>
+	void LoadCatchCount(int value) {
+		totalCatchCount += value - catchCount;
+		catchCount = value;
 	}
 
 	public event Action<SfIElf> onCatch;

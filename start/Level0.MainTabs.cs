@@ -30,9 +30,8 @@ public static partial class Scenes
 
         var view = Ui.Add<ItemView>("ItemView", main.transform);
         view.LvupScale = new[] { 1, 10, 100 };
-        // Text buttons: their label is their graphic, on the button itself.
-        view.BtnShowInven = TextButton("BtnShowInven", view.transform).transform;
-        var scale = TextButton("BtnLvupScale", view.transform);
+        view.BtnShowInven = Ui.TextButton("BtnShowInven", view.transform).transform;
+        var scale = Ui.TextButton("BtnLvupScale", view.transform);
         scale.onClick.AddListener(view.OnLvupScale);
         view.BtnLvupScale = scale.transform;
         view.content = Ui.Go("Content", view.transform).transform;
@@ -82,13 +81,6 @@ public static partial class Scenes
         billboard.clickEffect = Ui.Add<ParticleSystem>("ClickEffect", billboard.transform);
         var tapArea = Ui.Add<Button>("TapArea", s.Canvas);
         tapArea.onClick.AddListener(billboard.OnTap);
-    }
-
-    static Button TextButton(string name, Transform parent)
-    {
-        var button = Ui.Add<Button>(name, parent);
-        button.targetGraphic = button.gameObject.AddComponent<Text>();
-        return button;
     }
 
     /// <summary>A UIItemButton with its graphic and the text lines the BtnButton styles add.</summary>

@@ -38,6 +38,14 @@ public static class Ui
         return button;
     }
 
+    /// <summary>A button whose label is its graphic, on the button itself.</summary>
+    public static Button TextButton(string name, Transform parent)
+    {
+        var button = Add<Button>(name, parent);
+        button.targetGraphic = button.gameObject.AddComponent<Text>();
+        return button;
+    }
+
     public static UILabel Label(string name, Transform parent)
     {
         var label = Add<UILabel>(name, parent);

@@ -414,5 +414,8 @@ namespace WelteDor
         MpResetSkill,           // 스킬 등급 상승 재료는 유지하고 벌레 스킬을 초기화하시겠어요?
         CreatureHelp,           // 도움말
         MpCreatureHelp,         // 1. 벌레들을 쓰다듬어 보세요!!\n2. 벌레들이 가진 특성을 살펴보세요!\n3. 보이지 않는 벌레를 찾으면 좋은 일이 생겨요!\n4. 두 손으로 키즈폰을 쓰다듬어 보세요!
+        CameraDescription1,     // One finger moves the camera.
+        CameraDescription2,     // Two fingers zoom.
+        AchievementPopup_CameraPop_Notice2, // The photo was saved.
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for the Play Games plugin (namespaces GooglePlayGames, GooglePlayGames.BasicApi and
 // GooglePlayGames.BasicApi.SavedGame): sign-in goes through the Social stand-in's local user, and
-// the saved-game client keeps each named save as files in persistentDataPath/CloudSaves.
+// the saved-game client keeps each named save as files in persistentDataPath/CloudSaves and, as the
+// service does, answers a frame after the call.
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -119,12 +120,30 @@ namespace GooglePlayGames.BasicApi.SavedGame
             get { return Path.Combine(UnityEngine.Application.persistentDataPath, "CloudSaves"); }
         }
 
+        /// <summary>The callback, delivered on the next frame.</summary>
+        static Action<T1, T2> NextFrame<T1, T2>(Action<T1, T2> callback)
+        {
+            return (a, b) => new UnityEngine.GameObject("SavedGameCallback").AddComponent<Callback>().Run = () => callback(a, b);
+        }
+
+        class Callback : UnityEngine.MonoBehaviour
+        {
+            public Action Run;
+
+            void Update()
+            {
+                Destroy(gameObject);
+                Run();
+            }
+        }
+
         static string DataPath(string filename) { return Path.Combine(Folder, filename); }
         static string MetaPath(string filename) { return DataPath(filename) + ".meta"; }
 
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source,
             ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
+            callback = NextFrame(callback);
             if (!UnityEngine.Social.localUser.authenticated) { callback(SavedGameRequestStatus.AuthenticationError, null); return; }
             if (filename == null || !ValidName.IsMatch(filename)) { callback(SavedGameRequestStatus.BadInputError, null); return; }
             var meta = new SavedGameMetadata { Filename = filename, IsOpen = true };
@@ -147,6 +166,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
+            completedCallback = NextFrame(completedCallback);
             var meta = metadata as SavedGameMetadata;
             if (!UnityEngine.Social.localUser.authenticated) { completedCallback(SavedGameRequestStatus.AuthenticationError, null); return; }
             if (meta == null || !meta.IsOpen) { completedCallback(SavedGameRequestStatus.BadInputError, null); return; }
@@ -166,6 +186,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
         public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
             Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
+            callback = NextFrame(callback);
             var meta = metadata as SavedGameMetadata;
             if (!UnityEngine.Social.localUser.authenticated) { callback(SavedGameRequestStatus.AuthenticationError, null); return; }
             if (meta == null || !meta.IsOpen || updatedBinaryData == null) { callback(SavedGameRequestStatus.BadInputError, null); return; }

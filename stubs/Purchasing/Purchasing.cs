@@ -1,6 +1,7 @@
 // Stands in for Unity IAP (namespace UnityEngine.Purchasing): a billing service that holds the
 // configured products and answers every purchase unpaid (OnPurchaseFailed with PaymentDeclined).
-// Only a test may let one purchase go through, by setting StoreStandIn.PayNextPurchase.
+// Only a test may let one purchase go through, by setting StoreStandIn.PayNextPurchase. Prices come
+// from the store's price list, StoreStandIn.Prices (store-specific id -> price text), empty here.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -82,7 +83,7 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        /// <summary>The stand-in store has no price list, so the price text is empty.</summary>
+        /// <summary>The price text from the store's price list; empty for a product not on it.</summary>
         public string localizedPriceString { get; internal set; } = string.Empty;
     }
 
@@ -146,6 +147,12 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
+            foreach (var product in builder.products)
+            {
+                string price;
+                if (StoreStandIn.Prices.TryGetValue(product.definition.storeSpecificId, out price))
+                    product.metadata.localizedPriceString = price;
+            }
             var store = new StoreStandIn(listener, builder.products);
             listener.OnInitialized(store, store);
         }
@@ -160,6 +167,9 @@ namespace UnityEngine.Purchasing
         internal const string StoreName = GooglePlay.Name;
 
         public static bool PayNextPurchase;
+
+        /// <summary>The store's price list, by store-specific product id (tests fill it).</summary>
+        public static readonly Dictionary<string, string> Prices = new Dictionary<string, string>();
 
         readonly IStoreListener listener;
 

@@ -143,7 +143,12 @@ namespace UnityEngine
                     case ".png": case ".jpg": case ".psd": case ".tga": t = typeof(Sprite); break;
                 }
             if (t == typeof(TextAsset)) return TextAsset.FromFile(file);
-            return Engine.Placeholder(t, n);
+            var made = Engine.Placeholder(t, n);
+            // A prefab file names its root's components, one type a line; an empty file is a bare object.
+            if (made is GameObject g && Path.GetExtension(file).ToLowerInvariant() == ".prefab")
+                foreach (var line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0))
+                    g.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(line)).First(x => x != null));
+            return made;
         }
 
         public static Object Load(string path) => Load(path, typeof(Object));
