@@ -2,11 +2,12 @@ using System;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
-/// The start program: opens the first scene, runs frames for the seconds given, quits the way the
-/// engine does and prints the screen's text.
-/// Usage: Start [seconds] [persistent data folder]
+/// The start program: opens the first scene, runs frames for the seconds given, clicks what the
+/// player names, quits the way the engine does and prints the screen's text.
+/// Usage: Start [seconds] [persistent data folder] [path of a button or toggle to click]...
 /// </summary>
 static class Program
 {
@@ -19,6 +20,18 @@ static class Program
         Scenes.Open(folder);
         Scenes.RunUntilLevel0();
         Host.Run(seconds);
+        // Each further argument is a click of the player's on the object at that path, a second
+        // apart.
+        for (int i = 2; i < args.Length; i++)
+        {
+            var target = GameObject.Find(args[i]);
+            var click = target != null ? target.GetComponent<IPointerClickHandler>() : null;
+            if (click != null)
+                click.OnPointerClick(new PointerEventData());
+            else
+                Console.WriteLine("Nothing to click at " + args[i]);
+            Host.Run(1f);
+        }
         Console.WriteLine(Host.ScreenText());
         Host.Quit();
     }
