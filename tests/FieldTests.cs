@@ -8,19 +8,9 @@ using Xunit;
 
 public class FieldTests
 {
-    static SfItem Item(int index)
-    {
-        return SfItemFactory.Find(SfRsdData<RDItem>.GetAt(index));
-    }
-
     static T Named<T>(string name) where T : Component
     {
         return Host.FindAll<T>().First(c => c.name == name);
-    }
-
-    static UIButton PopupButton(int child)
-    {
-        return Host.Find<MsgPopup>().Buttons.GetChild(child).GetComponent<UIButton>();
     }
 
     static UIButton Button(Component c)
@@ -42,9 +32,9 @@ public class FieldTests
     /// <summary>Two creature slots (Grass and Flower) and two ladybugs made as the creation popup makes them.</summary>
     static SfICreature TwoLadybugs()
     {
-        Item(11001).Unlock();
-        Item(11002).Unlock();
-        var ladybug = (SfICreature)Item(12001);
+        Play.Item(11001).Unlock();
+        Play.Item(11002).Unlock();
+        var ladybug = (SfICreature)Play.Item(12001);
         ladybug.OnCreation();
         ladybug.OnCreation();
         Host.Frame();
@@ -69,15 +59,15 @@ public class FieldTests
     public void J13_a_bought_creature_is_created_and_flies_from_the_instance_point_after_a_restart()
     {
         string folder = Play.Start();
-        Item(11001).Unlock();
+        Play.Item(11001).Unlock();
         Vitalitys.Vitality = 1000;
-        var ladybug = (SfICreature)Item(12001);
+        var ladybug = (SfICreature)Play.Item(12001);
 
         Assert.Equal(RetCode.Success, ladybug.BuyByVitality());
         Assert.True(SfICreature.blockingCreation);
         Assert.True(Play.RunUntil(() => FieldCreatures().Length == 1 && MsgPopup.IsShow, 15));
         Assert.Equal(0, ladybug.Amount);
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
         Assert.Equal(1, ladybug.Amount);
         Assert.Equal(1, ladybug.InActivitys);
         Assert.False(SfICreature.blockingCreation);
@@ -113,7 +103,7 @@ public class FieldTests
 
         Play.Click(Inven("AllRest"));
         Assert.Equal(2, FieldCreatures().Length);
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
         Assert.Empty(FieldCreatures());
         Assert.Contains("TotalActiveValue: (0/2)", Play.Screen());
 
@@ -129,23 +119,23 @@ public class FieldTests
     public void J15_the_elf_and_the_darkness_come_in_turn_and_pay_their_reward_group_when_caught()
     {
         Play.Start();
-        Item(11001).Unlock();
-        Item(26001).Unlock();
-        Item(27001).Unlock();
+        Play.Item(11001).Unlock();
+        Play.Item(26001).Unlock();
+        Play.Item(27001).Unlock();
         var controller = Host.Find<ElfController>();
         int money = GameMoney.Gold + GameMoney.Jewel;
 
         Assert.True(Play.RunUntil(() => controller.elf.activeSelf, 3));
         Assert.False(controller.darkness.activeSelf);
         Play.Click(controller.elf.GetComponent<Button>());
-        Assert.Equal(1, ((SfIElf)Item(26001)).CatchCount);
+        Assert.Equal(1, ((SfIElf)Play.Item(26001)).CatchCount);
         Assert.True(GameMoney.Gold + GameMoney.Jewel > money);
         Assert.Matches("RewardBillboard/Board.*: (Gold|Jewel) Coupon", Play.Screen());
 
         Assert.True(Play.RunUntil(() => controller.darkness.activeSelf, 10));
         Host.Frame();
         Assert.False(controller.elf.activeSelf);
-        var darkness = (SfIDarkness)Item(27001);
+        var darkness = (SfIDarkness)Play.Item(27001);
         Assert.Equal(10, darkness.MaxHP);
         Assert.Contains("DarknessBar/HPText: 10/10", Play.Screen());
         int jewel = GameMoney.Jewel;
@@ -163,7 +153,7 @@ public class FieldTests
     public void J16_a_speech_bubble_shows_on_a_field_object_and_its_click_pays_its_reward_group()
     {
         Play.Start();
-        Item(11001).Unlock();
+        Play.Item(11001).Unlock();
         var icon = Button(Host.Find<GARDETRASpeechBubble>().icon);
 
         Assert.True(Play.RunUntil(() => icon.gameObject.activeInHierarchy, 10));
@@ -182,15 +172,15 @@ public class FieldTests
         var grass1 = Named<Transform>("Grass1").gameObject;
         var grass2 = Named<Transform>("Grass2").gameObject;
         Assert.False(grass1.activeSelf);
-        Item(11001).Unlock();
+        Play.Item(11001).Unlock();
         Assert.True(grass1.activeSelf);
         Assert.False(grass2.activeSelf);
-        Item(11001).Lvup();
-        Item(11001).Lvup();
+        Play.Item(11001).Lvup();
+        Play.Item(11001).Lvup();
         Assert.True(grass2.activeSelf);
 
         var rain = Named<ParticleSystem>("Rain");
-        var skill = Item(22001);
+        var skill = Play.Item(22001);
         skill.Unlock();
         Assert.Equal(RetCode.Success, skill.Use());
         Assert.True(rain.isPlaying);
@@ -260,7 +250,7 @@ public class FieldTests
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png).Take(4));
         Assert.Contains("Caption/Text: Save Screenshot", Play.Screen());
         Assert.Contains("The photo was saved", Play.Screen());
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
 
         Play.Click(Button(view.btnCamera));
         Assert.True(Play.RunUntil(() => Time.timeScale == 0, 3));
@@ -282,19 +272,19 @@ public class FieldTests
     public void Creatures_keep_to_the_free_slots_and_one_creation_runs_at_a_time()
     {
         Play.Start();
-        Item(11001).Unlock();
+        Play.Item(11001).Unlock();
         Vitalitys.Vitality = 10000;
-        var ladybug = (SfICreature)Item(12001);
+        var ladybug = (SfICreature)Play.Item(12001);
 
         Assert.Equal(RetCode.Success, ladybug.BuyByVitality());
         double vitality = Vitalitys.Vitality;
         Assert.Equal(RetCode.NotDefined, ladybug.BuyByVitality());
         Assert.Equal(vitality, Vitalitys.Vitality);
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15));
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
         Assert.Equal(RetCode.Success, ladybug.BuyByVitality());
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15));
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
         Assert.Equal(2, ladybug.Amount);
         Assert.Equal(1, ladybug.InActivitys);
         Assert.Single(FieldCreatures());
@@ -326,10 +316,10 @@ public class FieldTests
     public void The_darkness_escapes_unpaid_when_its_time_runs_out_and_comes_back_stronger()
     {
         Play.Start();
-        Item(11001).Unlock();
-        Item(27001).Unlock();
+        Play.Item(11001).Unlock();
+        Play.Item(27001).Unlock();
         var controller = Host.Find<ElfController>();
-        var darkness = (SfIDarkness)Item(27001);
+        var darkness = (SfIDarkness)Play.Item(27001);
         int jewel = GameMoney.Jewel;
 
         Assert.True(Play.RunUntil(() => controller.darkness.activeSelf, 3));

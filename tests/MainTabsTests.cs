@@ -6,11 +6,6 @@ using Xunit;
 
 public class MainTabsTests
 {
-    static SfItem Item(int index)
-    {
-        return SfItemFactory.Find(SfRsdData<RDItem>.GetAt(index));
-    }
-
     /// <summary>Switches a tab toggle on, as a click on it does, and lets the panel open.</summary>
     static void OpenTab(string tab)
     {
@@ -34,16 +29,11 @@ public class MainTabsTests
         return Host.FindAll<UIItemButton>().First(b => b.name == "Skill" + quickSkill && b.gameObject.activeInHierarchy);
     }
 
-    static UIButton PopupButton(int child)
-    {
-        return Host.Find<MsgPopup>().Buttons.GetChild(child).GetComponent<UIButton>();
-    }
-
     [Fact]
     public void J7_a_tap_on_the_field_adds_the_manual_tap_amount()
     {
         Play.Start();
-        Item(11002).Unlock(); // Flower: 2 a tap
+        Play.Item(11002).Unlock(); // Flower: 2 a tap
         OpenTab("Tab1");
         Play.Click(Unlock(21001)); // the tap itself unlocks for free
         double before = Vitalitys.Vitality;
@@ -65,14 +55,14 @@ public class MainTabsTests
         Host.Frame();
         Assert.False(Enabled(unlock));
         Play.Click(unlock);
-        Assert.True(Item(11002).IsLocked);
+        Assert.True(Play.Item(11002).IsLocked);
 
         Vitalitys.Vitality = 60;
         Host.Frame();
         Assert.True(Enabled(unlock));
         Play.Click(unlock);
 
-        Assert.Equal(1, Item(11002).Level);
+        Assert.Equal(1, Play.Item(11002).Level);
         Assert.Equal(10, Vitalitys.Vitality);
         Assert.False(Row(11002).lockBar.gameObject.activeSelf);
         Assert.Contains("Tab1/Content/Item2/Action/Texts/TextLine(Clone)/Text: +1", Play.Screen());
@@ -88,13 +78,13 @@ public class MainTabsTests
         GameMoney.Jewel = 4;
         Assert.False(Enabled(unlock));
         Play.Click(unlock);
-        Assert.True(Item(22001).IsLocked);
+        Assert.True(Play.Item(22001).IsLocked);
 
         GameMoney.Jewel = 5;
         Assert.True(Enabled(unlock));
         Play.Click(unlock);
 
-        Assert.False(Item(22001).IsLocked);
+        Assert.False(Play.Item(22001).IsLocked);
         Assert.Equal(0, GameMoney.Jewel);
         Assert.True(Action(22001).gameObject.activeInHierarchy);
         Assert.Empty(Play.Errors);
@@ -109,7 +99,7 @@ public class MainTabsTests
 
         Play.Click(Unlock(24001));
 
-        Assert.True(Play.RunUntil(() => !Item(24001).IsLocked, 1));
+        Assert.True(Play.RunUntil(() => !Play.Item(24001).IsLocked, 1));
         Assert.Equal(ads + 1, UnityEngine.Advertisements.AdsStandIn.Shows);
         Assert.Empty(Play.Errors);
     }
@@ -124,15 +114,15 @@ public class MainTabsTests
         Assert.Contains("Item3/LockBar/Unlock/Texts/TextLine(Clone)/Text: Grass Lv 5", Play.Screen());
         Play.Click(unlock);
         Assert.False(Enabled(unlock));
-        Assert.True(Item(11003).IsLocked);
+        Assert.True(Play.Item(11003).IsLocked);
 
-        for (int i = 0; i < 4; i++) Item(11001).Lvup();
+        for (int i = 0; i < 4; i++) Play.Item(11001).Lvup();
         Assert.True(Enabled(unlock));
         Play.Click(unlock);
-        Assert.Equal(1, Item(11003).Level);
+        Assert.Equal(1, Play.Item(11003).Level);
 
         Play.Click(Action(11003));
-        Assert.Equal(2, Item(11003).Level);
+        Assert.Equal(2, Play.Item(11003).Level);
         Assert.Contains("Item3/Title: Level 2 Tree", Play.Screen());
         Assert.Empty(Play.Errors);
     }
@@ -149,8 +139,8 @@ public class MainTabsTests
         Assert.Contains("Tab1/BtnLvupScale: Level Up +10", Play.Screen());
         Play.Click(Action(11001));
 
-        Assert.Equal(11, Item(11001).Level);
-        Assert.Equal(6d, ((SfIEnvironment)Item(11001)).Productivity);
+        Assert.Equal(11, Play.Item(11001).Level);
+        Assert.Equal(6d, ((SfIEnvironment)Play.Item(11001)).Productivity);
         // 10 * 1.1^1 + ... + 10 * 1.1^10
         Assert.Equal(1000 - 10 * (1.1 * (System.Math.Pow(1.1, 10) - 1) / 0.1), Vitalitys.Vitality, 3);
         Assert.Contains("Item1/Title: Level 11 Grass", Play.Screen());
@@ -161,7 +151,7 @@ public class MainTabsTests
     public void J9_J30_a_skill_asks_in_the_level_up_popup_and_shows_MAX_at_the_last_level()
     {
         Play.Start();
-        Item(22001).Unlock();
+        Play.Item(22001).Unlock();
         GameMoney.Jewel = 5;
         OpenTab("Tab3");
 
@@ -170,17 +160,17 @@ public class MainTabsTests
         Assert.Contains("MsgPopup/Caption/Text: Vitality Rain Level Up", screen);
         Assert.Contains("MsgPopup/Buttons/Cancel/Text: Cancel", screen);
         Assert.Contains("MsgPopup/Buttons/Ok/Text: Level Up", screen);
-        Play.Click(PopupButton(0));
+        Play.Click(Play.PopupButton(0));
         Assert.False(MsgPopup.IsShow);
-        Assert.Equal(1, Item(22001).Level);
+        Assert.Equal(1, Play.Item(22001).Level);
         Assert.Equal(5, GameMoney.Jewel);
 
-        Item(22001).Level = 9;
+        Play.Item(22001).Level = 9;
         Play.Click(Action(22001));
-        Assert.True(PopupButton(1).interactable);
-        Play.Click(PopupButton(1));
+        Assert.True(Play.PopupButton(1).interactable);
+        Play.Click(Play.PopupButton(1));
 
-        Assert.Equal(10, Item(22001).Level);
+        Assert.Equal(10, Play.Item(22001).Level);
         Assert.Equal(0, GameMoney.Jewel);
         Assert.False(Enabled(Action(22001)));
         Assert.Contains("Item1/Action/Texts/TextLine(Clone)/Text: Max", Play.Screen());
@@ -191,14 +181,14 @@ public class MainTabsTests
     public void J9_level_up_by_ad_after_the_popup_and_the_ad()
     {
         Play.Start();
-        Item(24001).Unlock();
+        Play.Item(24001).Unlock();
         OpenTab("Tab3");
 
         Play.Click(Action(24001));
-        Assert.True(PopupButton(1).interactable);
-        Play.Click(PopupButton(1));
+        Assert.True(Play.PopupButton(1).interactable);
+        Play.Click(Play.PopupButton(1));
 
-        Assert.True(Play.RunUntil(() => Item(24001).Level == 2, 1));
+        Assert.True(Play.RunUntil(() => Play.Item(24001).Level == 2, 1));
         Assert.Empty(Play.Errors);
     }
 
@@ -253,8 +243,8 @@ public class MainTabsTests
         Assert.Equal(50, Vitalitys.Vitality);
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15)); // the creation sequence
         Assert.Contains("MsgPopup/Caption/Text: Create Creature", Play.Screen());
-        Play.Click(PopupButton(1));
-        Assert.Equal(1, ((SfICreature)Item(12001)).Amount);
+        Play.Click(Play.PopupButton(1));
+        Assert.Equal(1, ((SfICreature)Play.Item(12001)).Amount);
         Assert.Empty(Play.Errors);
     }
 
@@ -262,8 +252,8 @@ public class MainTabsTests
     public void J11_a_quick_skill_raises_productivity_for_its_duration_and_counts_down()
     {
         Play.Start();
-        Item(11001).Unlock(); // Grass: 1 a second
-        Item(23001).Unlock(); // Growth Boost: auto productivity x2.5 for 60 s, then 600 s cooldown
+        Play.Item(11001).Unlock(); // Grass: 1 a second
+        Play.Item(23001).Unlock(); // Growth Boost: auto productivity x2.5 for 60 s, then 600 s cooldown
         OpenTab("Tab1");
 
         Play.Click(Slot(2));
@@ -274,7 +264,7 @@ public class MainTabsTests
         Assert.False(Enabled(Slot(2)));
         Host.Run(62);
         Assert.Equal(1, Vitalitys.RealAutoProductivity);
-        Assert.Equal(SfItem.ItemState.InCooldown, Item(23001).State);
+        Assert.Equal(SfItem.ItemState.InCooldown, Play.Item(23001).State);
         Assert.Contains("SkillView/Skill2/Texts/TextLine(Clone)/Text: 09:5", Play.Screen());
         Assert.Empty(Play.Errors);
     }
@@ -283,23 +273,23 @@ public class MainTabsTests
     public void J11_quick_skills_get_vitality_cut_cooldowns_and_recharge()
     {
         Play.Start();
-        Item(11001).Unlock(); // Grass: 1 a second
-        Item(22001).Unlock(); // Vitality Rain: taps at rate 2 each second for 30 s
-        Item(24001).Unlock(); // Quick Rest: cooldowns 10% shorter
+        Play.Item(11001).Unlock(); // Grass: 1 a second
+        Play.Item(22001).Unlock(); // Vitality Rain: taps at rate 2 each second for 30 s
+        Play.Item(24001).Unlock(); // Quick Rest: cooldowns 10% shorter
         OpenTab("Tab4"); // showing the shop unlocks its items without an unlock button
-        Assert.False(Item(41001).IsLocked);
+        Assert.False(Play.Item(41001).IsLocked);
         OpenTab("Tab1");
 
         Play.Click(Slot(3));
-        Assert.Equal(270, Item(22001).CooldownTime);
+        Assert.Equal(270, Play.Item(22001).CooldownTime);
         double before = Vitalitys.Vitality;
         Play.Click(Slot(1));
         Host.Run(3);
         Assert.InRange(Vitalitys.Vitality - before, 6, 8.5);
-        Assert.Equal(SfItem.ItemState.InUse, Item(22001).State);
+        Assert.Equal(SfItem.ItemState.InUse, Play.Item(22001).State);
 
         Play.Click(Slot(4)); // Skill Recharge
-        Assert.Equal(SfItem.ItemState.None, Item(22001).State);
+        Assert.Equal(SfItem.ItemState.None, Play.Item(22001).State);
         Assert.Empty(Play.Errors);
     }
 
@@ -316,10 +306,10 @@ public class MainTabsTests
         Assert.Contains("MsgPopup/Contents/Content0/Text: The server does not answer. Reconnect?", screen);
         Assert.Contains("MsgPopup/Buttons/Ok/Text: OK", screen);
         Assert.DoesNotContain("MsgPopup/Buttons/Cancel", screen);
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
 
         Assert.False(MsgPopup.IsShow);
-        Assert.True(Item(24001).IsLocked);
+        Assert.True(Play.Item(24001).IsLocked);
         Assert.Empty(Play.Errors);
     }
 }

@@ -53,6 +53,18 @@ static class Play
         Host.Frame();
     }
 
+    /// <summary>The game's item made from the row with that index.</summary>
+    public static SfItem Item(int index)
+    {
+        return SfItemFactory.Find(WelteDor.SfRsdData<WelteDor.RDItem>.GetAt(index));
+    }
+
+    /// <summary>The message popup's button: 0 is Cancel, 1 is Ok.</summary>
+    public static UIButton PopupButton(int child)
+    {
+        return Host.Find<MsgPopup>().Buttons.GetChild(child).GetComponent<UIButton>();
+    }
+
     public static string Screen()
     {
         return Host.ScreenText();

@@ -10,11 +10,6 @@ using Xunit;
 
 public class ProgressTests
 {
-    static SfItem Item(int index)
-    {
-        return SfItemFactory.Find(SfRsdData<RDItem>.GetAt(index));
-    }
-
     static Button Named(string name)
     {
         return Host.FindAll<Button>().First(b => b.name == name && b.gameObject.activeInHierarchy);
@@ -28,7 +23,7 @@ public class ProgressTests
 
     static void LevelGrassTo(int level)
     {
-        var grass = Item(11001);
+        var grass = Play.Item(11001);
         grass.Unlock();
         while (grass.Level < level) Assert.Equal(RetCode.Success, grass.Lvup());
     }
@@ -52,32 +47,32 @@ public class ProgressTests
             { 53001, typeof(SfMLvupOfEnvironment) }, { 53002, typeof(SfMCatchElf) },
         };
         foreach (var m in missions)
-            Assert.IsType(m.Value, ((SfQuest)Item(m.Key)).Mission);
+            Assert.IsType(m.Value, ((SfQuest)Play.Item(m.Key)).Mission);
 
         LevelGrassTo(5);
-        var rain = Item(22001);
+        var rain = Play.Item(22001);
         rain.Unlock();
         rain.Use();
         Vitalitys.Vitality = 1000;
-        Item(12001).Buy();
-        var elf = (SfIElf)Item(26001);
+        Play.Item(12001).Buy();
+        var elf = (SfIElf)Play.Item(26001);
         elf.Unlock();
         elf.Use();
         elf.Hit();
-        var darkness = (SfIDarkness)Item(27001);
+        var darkness = (SfIDarkness)Play.Item(27001);
         darkness.Unlock();
         darkness.Use();
         while (darkness.CurHP > 0) darkness.Hit();
-        ((SfITakingPhoto)Item(25001)).ShareCount++;
+        ((SfITakingPhoto)Play.Item(25001)).ShareCount++;
         Assert.Equal(RetCode.Success, SfICheckAttendance.Instance.Reward());
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15)); // the creature's entrance
         Play.Click(Host.Find<MsgPopup>().Buttons.GetChild(1).GetComponent<Button>());
 
         foreach (var index in new[] { 51001, 52001, 52004, 52006, 52007, 52008, 52009, 52010, 53001 })
-            Assert.True(((SfQuest)Item(index)).Mission.IsCompleted(), index.ToString());
-        Assert.Equal(1, ((SfQuest)Item(52005)).Mission.GetProgress());
-        Assert.Equal(1, ((SfQLeaderboard)Item(53002)).GetProgress());
-        Assert.False(((SfQuest)Item(53002)).IsCompleted);
+            Assert.True(((SfQuest)Play.Item(index)).Mission.IsCompleted(), index.ToString());
+        Assert.Equal(1, ((SfQuest)Play.Item(52005)).Mission.GetProgress());
+        Assert.Equal(1, ((SfQLeaderboard)Play.Item(53002)).GetProgress());
+        Assert.False(((SfQuest)Play.Item(53002)).IsCompleted);
         Assert.Empty(Play.Errors);
     }
 
@@ -102,7 +97,7 @@ public class ProgressTests
         Play.Click(row.RewardButton);
 
         Assert.Equal(jewel + 10, GameMoney.Jewel);
-        Assert.Equal(2, Item(52001).Level);
+        Assert.Equal(2, Play.Item(52001).Level);
         Assert.Contains("Tab5/Content/Item1/Title: Green Thumb II\n", Play.Screen());
         Assert.Contains("Tab5/Content/Item1/Progress/Text: 5/10\n", Play.Screen());
         Assert.False(row.RewardButton.enabled);
@@ -117,14 +112,14 @@ public class ProgressTests
         GameServiceStandIn.Scores.Clear();
         var logs = Logs();
         LevelGrassTo(2);
-        ((SfIElf)Item(26001)).CatchCount = 4;
+        ((SfIElf)Play.Item(26001)).CatchCount = 4;
 
         Play.Click(Named("Leaderboard"));
         Assert.True(Play.RunUntil(() => logs.Contains("Social.ShowLeaderboardUI"), 5));
         Assert.Equal(2, GameServiceStandIn.Scores["lb_garden"]);
         Assert.Equal(4, GameServiceStandIn.Scores["lb_elf"]);
 
-        Item(11001).Lvup();
+        Play.Item(11001).Lvup();
         Assert.Equal(3, GameServiceStandIn.Scores["lb_garden"]);
         Assert.Empty(Play.Errors);
     }
@@ -152,14 +147,14 @@ public class ProgressTests
         Assert.Contains("Tutorial(Clone)/Caption/Context/Text1: Raise your garden to level 2\n", Play.Screen());
         Assert.Contains("Tutorial(Clone)/Caption/Context/Text2: 0/2\n", Play.Screen());
 
-        Assert.True(Item(28001).IsLocked);
+        Assert.True(Play.Item(28001).IsLocked);
         LevelGrassTo(2);
         Host.Run(0.2f);
 
         Assert.Null(Tutorial());
         Assert.Null(GameObject.Find("TutorialIntro"));
-        Assert.False(Item(28001).IsLocked); // the reward: daily attendance
-        Assert.True(((SfQuest)Item(51001)).IsCompleted);
+        Assert.False(Play.Item(28001).IsLocked); // the reward: daily attendance
+        Assert.True(((SfQuest)Play.Item(51001)).IsCompleted);
         Assert.Empty(Play.Errors);
     }
 
@@ -168,7 +163,7 @@ public class ProgressTests
     {
         Play.Start();
         var attendance = Host.Find<CheckAttendance>();
-        Item(28001).Unlock();
+        Play.Item(28001).Unlock();
         Assert.False(attendance.notifyButton.activeSelf);
         Host.Run(2, 1);
         Assert.False(attendance.notifyButton.activeSelf);
@@ -207,7 +202,7 @@ public class ProgressTests
     public void J25_random_box_and_coupons_pay_their_rewards()
     {
         Play.Start();
-        var box = Item(30001);
+        var box = Play.Item(30001);
         box.Unlock();
         GameMoney.Jewel = 1000;
         int gold = GameMoney.Gold;
@@ -218,15 +213,15 @@ public class ProgressTests
         Assert.InRange(golds, 50, 90);     // weights 70:30
 
         gold = GameMoney.Gold;
-        Item(31002).Buy();
+        Play.Item(31002).Buy();
         Assert.Equal(gold + 100, GameMoney.Gold);
         int jewel = GameMoney.Jewel;
-        Item(31001).Buy();
+        Play.Item(31001).Buy();
         Assert.Equal(jewel + 10, GameMoney.Jewel);
 
-        var rain = Item(22001);
+        var rain = Play.Item(22001);
         Assert.True(rain.IsLocked);
-        Assert.Equal(RetCode.Success, Item(33001).BuyByGameMoney());
+        Assert.Equal(RetCode.Success, Play.Item(33001).BuyByGameMoney());
         Assert.False(rain.IsLocked);
         Assert.Equal(SfItem.ItemState.InUse, rain.State);
         Assert.Empty(Play.Errors);
@@ -236,7 +231,7 @@ public class ProgressTests
     public void J12_an_item_with_a_notify_flag_shows_its_toast_and_an_enchant_its_notice()
     {
         Play.Start();
-        var rain = Item(22001);
+        var rain = Play.Item(22001);
         rain.Unlock();
         rain.Use();
         Host.Run(1.1f);
@@ -245,7 +240,7 @@ public class ProgressTests
         Host.Run(30, 1);
         Assert.DoesNotContain("Vitality Rain is falling!", Play.Screen());
 
-        var flower = Item(11002);
+        var flower = Play.Item(11002);
         flower.Unlock();
         flower.Lvup();
         Assert.Equal(RetCode.Success, flower.Enchant());
@@ -271,7 +266,7 @@ public class ProgressTests
         Play.Click(Named("Exit"));
         Host.Frame();
         Assert.Null(Tutorial());
-        Assert.True(Item(28001).IsLocked);
+        Assert.True(Play.Item(28001).IsLocked);
         Assert.Empty(Play.Errors);
     }
 
@@ -280,7 +275,7 @@ public class ProgressTests
     {
         string folder = Play.Start();
         Assert.NotNull(GameObject.Find("TutorialIntro"));
-        ((SfQTutorial)Item(51001)).Finish();
+        ((SfQTutorial)Play.Item(51001)).Finish();
         LevelGrassTo(2);
         Host.Quit();
 
@@ -298,7 +293,7 @@ public class ProgressTests
         var model = SfICheckAttendance.Instance;
         Host.Reachability = NetworkReachability.NotReachable;
         Host.Run(2, 1);
-        Item(28001).Unlock();
+        Play.Item(28001).Unlock();
         Host.Run(3, 1);
         Assert.Equal(0, model.lastAttandanceTicks); // no check-in window is opened offline
         Assert.False(attendance.notifyButton.activeSelf);
@@ -319,8 +314,8 @@ public class ProgressTests
     public void Rewards_are_paid_once_and_a_box_without_its_price_draws_nothing()
     {
         Play.Start();
-        var quest = (SfQuest)Item(52004);
-        var rain = Item(22001);
+        var quest = (SfQuest)Play.Item(52004);
+        var rain = Play.Item(22001);
         rain.Unlock();
         rain.Use();
         int gold = GameMoney.Gold;
@@ -328,7 +323,7 @@ public class ProgressTests
         Assert.Equal(RetCode.RewardAlready, quest.Reward());
         Assert.Equal(gold + 100, GameMoney.Gold);
 
-        var box = Item(30001);
+        var box = Play.Item(30001);
         box.Unlock();
         GameMoney.Jewel = 5;
         gold = GameMoney.Gold;

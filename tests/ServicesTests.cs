@@ -11,17 +11,7 @@ using Xunit;
 /// <summary>Ads, in-app purchase, cloud save and options (J26-J29), as the player meets them.</summary>
 public class ServicesTests
 {
-    static SfItem Item(int index)
-    {
-        return SfItemFactory.Find(SfRsdData<RDItem>.GetAt(index));
-    }
-
-    static Button PopupButton(int child)
-    {
-        return Host.Find<MsgPopup>().Buttons.GetChild(child).GetComponent<UIButton>();
-    }
-
-    static Button Ok { get { return PopupButton(1); } }
+    static Button Ok { get { return Play.PopupButton(1); } }
 
     /// <summary>Opens the option panel with its button.</summary>
     static OptionView OpenOptions()
@@ -128,8 +118,8 @@ public class ServicesTests
     public void J28_save_to_cloud_sign_out_then_restore_brings_the_saved_game_back_through_loading()
     {
         string folder = Play.Start();
-        Item(22001).Unlock();
-        Item(22001).Lvup();
+        Play.Item(22001).Unlock();
+        Play.Item(22001).Lvup();
         GameMoney.Gold = 500;
         var option = OpenOptions();
 
@@ -143,7 +133,7 @@ public class ServicesTests
         Assert.False(Social.localUser.authenticated);
 
         GameMoney.Gold = 7;
-        Item(22001).Lvup(2);
+        Play.Item(22001).Lvup(2);
         Play.Click(OptionButton(option.RestoreCloud));
         Assert.True(Play.RunUntil(() => Play.Screen().Contains("Caption/Text: Load Game"), 1));
         Play.Click(Ok);
@@ -152,7 +142,7 @@ public class ServicesTests
         Host.Run(1);
 
         Assert.Equal(500, GameMoney.Gold);
-        Assert.Equal(2, Item(22001).Level);
+        Assert.Equal(2, Play.Item(22001).Level);
         Assert.Contains("Hud/GoldBar/Gold: 500", Play.Screen());
         Assert.Empty(Play.Errors);
     }

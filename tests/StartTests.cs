@@ -7,16 +7,11 @@ using Xunit;
 
 public class StartTests
 {
-    static SfItem Item(int index)
-    {
-        return SfItemFactory.Find(SfRsdData<RDItem>.GetAt(index));
-    }
-
     /// <summary>Unlocks the auto-productive Grass (1 a second) and the auto tap that pays it.</summary>
     static void UnlockAutoProduction()
     {
-        Assert.Equal(RetCode.Success, Item(11001).Unlock());
-        Assert.Equal(RetCode.Success, Item(21002).Unlock());
+        Assert.Equal(RetCode.Success, Play.Item(11001).Unlock());
+        Assert.Equal(RetCode.Success, Play.Item(21002).Unlock());
     }
 
     [Fact]
@@ -51,7 +46,7 @@ public class StartTests
     {
         string folder = Play.Start();
         UnlockAutoProduction();
-        Item(11001).Lvup();
+        Play.Item(11001).Lvup();
         GameMoney.Gold = 321;
         GameMoney.Jewel = 12;
         Vitalitys.Vitality = 5000;
@@ -62,7 +57,7 @@ public class StartTests
         Assert.Equal(321, GameMoney.Gold);
         Assert.Equal(12, GameMoney.Jewel);
         Assert.InRange(Vitalitys.Vitality, 5000, 5100);
-        Assert.Equal(2, Item(11001).Level);
+        Assert.Equal(2, Play.Item(11001).Level);
         Assert.Empty(Play.Errors);
     }
 
@@ -87,7 +82,7 @@ public class StartTests
         Play.Start(folder);
 
         Assert.Equal(0, GameMoney.Gold);
-        Assert.Equal(-1, Item(11001).Level);
+        Assert.Equal(-1, Play.Item(11001).Level);
         Assert.Empty(Play.Errors);
     }
 
@@ -106,18 +101,13 @@ public class StartTests
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 3));
     }
 
-    static UIButton PopupButton(int child)
-    {
-        return Host.Find<MsgPopup>().Buttons.GetChild(child).GetComponent<UIButton>();
-    }
-
     [Fact]
     public void J6_rest_bonus_pays_the_production_of_the_time_away()
     {
         StartTwoHoursLater();
         Assert.InRange(Vitalitys.Vitality, 0, 100);
 
-        Play.Click(PopupButton(0));
+        Play.Click(Play.PopupButton(0));
 
         Assert.InRange(Vitalitys.Vitality, 7190, 7210);
         Assert.Empty(Play.Errors);
@@ -129,11 +119,11 @@ public class StartTests
         int ads = UnityEngine.Advertisements.AdsStandIn.Shows;
         StartTwoHoursLater();
 
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
         Host.Frame();
         Assert.Equal(ads + 1, UnityEngine.Advertisements.AdsStandIn.Shows);
         Assert.True(MsgPopup.IsShow);
-        Play.Click(PopupButton(1));
+        Play.Click(Play.PopupButton(1));
 
         Assert.InRange(Vitalitys.Vitality, 2 * 7190, 2 * 7210);
         Assert.Empty(Play.Errors);
