@@ -55,7 +55,7 @@ public class SfIDarkness : SfItem {
 	}
 
 	/// <summary>
-	/// A count read from a save is no catch: it is set without raising onCatch.
+	/// Sets the count without raising onCatch, as a count read from a save is no catch.
 	/// </summary>
 	void LoadCatchCount(int value) {
 		totalCatchCount += value - catchCount;
@@ -70,8 +70,7 @@ public class SfIDarkness : SfItem {
 		}
 
 		set {
-			totalCatchCount += value - catchCount;
-			catchCount = value;
+			LoadCatchCount(value);
 			OnCatch();
 		}
 	}

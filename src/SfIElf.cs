@@ -54,7 +54,7 @@ public class SfIElf : SfItem {
 	}
 
 	/// <summary>
-	/// A count read from a save is no catch: it is set without raising onCatch.
+	/// Sets the count without raising onCatch, as a count read from a save is no catch.
 	/// </summary>
 	void LoadCatchCount(int value) {
 		totalCatchCount += value - catchCount;
@@ -69,8 +69,7 @@ public class SfIElf : SfItem {
 		}
 
 		set {
-			totalCatchCount += value - catchCount;
-			catchCount = value;
+			LoadCatchCount(value);
 			OnCatch();
 		}
 	}
