@@ -127,11 +127,11 @@ public static partial class Scenes
         inven.SumCollectionGage = Ui.Image("SumCollectionGage", inven.transform);
         inven.TotalActiveText = Ui.Text("TotalActive", inven.transform);
         inven.TotalActiveValue = Ui.Text("TotalActiveValue", inven.transform);
-        inven.ActiveBtnText = FieldButton("Activity", inven.transform, inven.OnActivity).text;
-        inven.StoredBtnText = FieldButton("Rest", inven.transform, inven.OnRest).text;
-        inven.StoredAllBtnText = FieldButton("AllRest", inven.transform, inven.OnAllRest).text;
-        FieldButton("Help", inven.transform, inven.ShowCreatureHelp).text.text = "?";
-        FieldButton("Close", inven.transform, () => inven.gameObject.SetActive(false)).text.text = "X";
+        inven.ActiveBtnText = Ui.Button("Activity", inven.transform, inven.OnActivity).text;
+        inven.StoredBtnText = Ui.Button("Rest", inven.transform, inven.OnRest).text;
+        inven.StoredAllBtnText = Ui.Button("AllRest", inven.transform, inven.OnAllRest).text;
+        Ui.Button("Help", inven.transform, inven.ShowCreatureHelp).text.text = "?";
+        Ui.Button("Close", inven.transform, () => inven.gameObject.SetActive(false)).text.text = "X";
 
         // Item views' "creature management" button opens it (built by the main tabs before).
         foreach (var button in s.MainFrame.GetComponentsInChildren<Button>(true))
@@ -151,15 +151,15 @@ public static partial class Scenes
         view.copyRight = Ui.Text("CopyRight", view.transform).transform;
         view.focus = Ui.Go("Focus", view.transform).transform;
         view.focus.gameObject.AddComponent<Animator>();
-        view.btnCamera = FieldButton("Shutter", view.transform, null).transform;
-        view.btnSave = FieldButton("Save", view.transform, null).transform;
-        view.btnShare = FieldButton("Share", view.transform, null).transform;
+        view.btnCamera = Ui.Button("Shutter", view.transform, null).transform;
+        view.btnSave = Ui.Button("Save", view.transform, null).transform;
+        view.btnShare = Ui.Button("Share", view.transform, null).transform;
         view.btnBack = Ui.TextButton("Back", view.transform).transform;
-        view.btnClose = FieldButton("Close", view.transform, () => view.gameObject.SetActive(false)).transform;
+        view.btnClose = Ui.Button("Close", view.transform, () => view.gameObject.SetActive(false)).transform;
         view.onEnable.AddListener(() => cameraController.EnableCamera(true));
         view.onDisable.AddListener(() => cameraController.EnableCamera(false));
 
-        FieldButton("CameraButton", s.Hud, () => view.gameObject.SetActive(true)).text.text = "Camera";
+        Ui.Button("CameraButton", s.Hud, () => view.gameObject.SetActive(true)).text.text = "Camera";
     }
 
     static Transform FieldPoint(string name, Vector3 position)
@@ -195,13 +195,6 @@ public static partial class Scenes
         target.AddComponent<Animator>();
         target.AddComponent<Button>().onClick.AddListener(hit);
         return target;
-    }
-
-    static UIButton FieldButton(string name, Transform parent, UnityEngine.Events.UnityAction click)
-    {
-        var button = Ui.Button(name, parent);
-        if (click != null) button.onClick.AddListener(click);
-        return button;
     }
 
     /// <summary>Sets a [SerializeField] private field, as the inspector does.</summary>

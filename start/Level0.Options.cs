@@ -19,14 +19,10 @@ public static partial class Scenes
         option.SoundEffect = ToggleRow("SoundEffect", panel);
         option.Notice = ToggleRow("Notice", panel);
         option.Gyro = ToggleRow("Gyro", panel);
-        option.SaveCloud = Ui.Button("SaveCloud", panel).transform;
-        option.SaveCloud.GetComponent<Button>().onClick.AddListener(gameCenter.SaveToCloud);
-        option.RestoreCloud = Ui.Button("RestoreCloud", panel).transform;
-        option.RestoreCloud.GetComponent<Button>().onClick.AddListener(gameCenter.LoadFromCloud);
-        option.Logout = Ui.Button("Logout", panel).transform;
-        option.Logout.GetComponent<Button>().onClick.AddListener(gameCenter.SignOut);
-        option.Review = Ui.Button("Review", panel).transform;
-        option.Review.GetComponent<Button>().onClick.AddListener(option.OnReview);
+        option.SaveCloud = Ui.Button("SaveCloud", panel, gameCenter.SaveToCloud).transform;
+        option.RestoreCloud = Ui.Button("RestoreCloud", panel, gameCenter.LoadFromCloud).transform;
+        option.Logout = Ui.Button("Logout", panel, gameCenter.SignOut).transform;
+        option.Review = Ui.Button("Review", panel, option.OnReview).transform;
 
         // One toggle per language row with a UI name (data.json, RDLanguageCode).
         option.Language = Ui.Go("Language", panel).transform;
@@ -35,15 +31,12 @@ public static partial class Scenes
 
         option.Caption = Ui.Text("Caption", panel);
         option.Version = Ui.Text("Version", panel);
-        var close = Ui.Button("Close", panel);
-        option.Close = close.text;
-        close.onClick.AddListener(() => option.gameObject.SetActive(false));
+        option.Close = Ui.Button("Close", panel, () => option.gameObject.SetActive(false)).text;
         var tutorial = s.Canvas.GetComponentInChildren<TutorialView>(true);
         if (tutorial != null) option.tutorialView = tutorial.gameObject;
 
-        var open = Ui.Button("OptionButton", s.MainFrame);
-        open.SetText(() => WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Option));
-        open.onClick.AddListener(() => option.gameObject.SetActive(true));
+        Ui.Button("OptionButton", s.MainFrame, () => option.gameObject.SetActive(true))
+            .SetText(() => WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Option));
 
         Ui.Go("InAppPurchaser").AddComponent<GARDETRAInAppPurchaser>();
     }

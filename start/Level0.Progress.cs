@@ -32,7 +32,7 @@ public static partial class Scenes
         tu.gameObject.AddComponent<Image>();
         view.tutorialPrefab = tu.gameObject;
         tu.MainFrame = s.MainFrame.gameObject;
-        Ui.Button("Exit", tu.transform).onClick.AddListener(tu.OnExit);
+        Ui.Button("Exit", tu.transform, tu.OnExit);
         tu.IntroPopup = TutorialPopup<TuIntroPopup>("IntroPopup", tu.transform, line);
         tu.IntroPopup.AddComponent<CanvasGroup>();
         tu.MsgPopup = TutorialPopup<TuMsgPopup>("MsgPopup", tu.transform, line);
@@ -56,12 +56,10 @@ public static partial class Scenes
         Ui.Image("Image", slot);
         Ui.Text("Text", slot);
         Ui.Image("Completed", slot).gameObject.AddComponent<Animator>().enabled = false;
-        attendance.btnOk = Ui.Button("Ok", panel);
-        attendance.btnOk.onClick.AddListener(attendance.OnClickReward);
-        var notify = Ui.Button("Attendance", s.MainFrame);
+        attendance.btnOk = Ui.Button("Ok", panel, attendance.OnClickReward);
+        var notify = Ui.Button("Attendance", s.MainFrame, () => attendance.gameObject.SetActive(true));
         notify.text.text = "Attendance";
         notify.gameObject.AddComponent<Animator>();
-        notify.onClick.AddListener(() => attendance.gameObject.SetActive(true));
         attendance.notifyButton = notify.gameObject;
 
         // Toasts: each is a copy of the inactive Content template (icon, text, remaining time).
@@ -72,12 +70,8 @@ public static partial class Scenes
         Ui.Text("Time", toasts.Content);
 
         var gameCenter = Host.Find<GARDETRAGameCenter>();
-        var achievements = Ui.Button("Achievements", s.MainFrame);
-        achievements.text.text = "Achievements";
-        achievements.onClick.AddListener(gameCenter.ShowAchievementUI);
-        var leaderboard = Ui.Button("Leaderboard", s.MainFrame);
-        leaderboard.text.text = "Leaderboard";
-        leaderboard.onClick.AddListener(gameCenter.ShowLeaderboardUI);
+        Ui.Button("Achievements", s.MainFrame, gameCenter.ShowAchievementUI).text.text = "Achievements";
+        Ui.Button("Leaderboard", s.MainFrame, gameCenter.ShowLeaderboardUI).text.text = "Leaderboard";
     }
 
     /// <summary>A tutorial popup: its action, the text rows it writes, and Ok, which goes on.</summary>
@@ -88,7 +82,7 @@ public static partial class Scenes
         var contents = Ui.Add<UIMultiText>("Contents", action.transform);
         contents.ElementPrefab = line;
         typeof(T).GetField("contents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(action, contents);
-        Ui.Button("Ok", action.transform).onClick.AddListener(action.Finish);
+        Ui.Button("Ok", action.transform, action.Finish);
         return action.gameObject;
     }
 }

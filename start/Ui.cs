@@ -30,11 +30,12 @@ public static class Ui
         return Add<Image>(name, parent);
     }
 
-    public static UIButton Button(string name, Transform parent)
+    public static UIButton Button(string name, Transform parent, UnityEngine.Events.UnityAction click = null)
     {
         var button = Add<UIButton>(name, parent);
         button.text = Text("Text", button.transform);
         button.targetGraphic = button.gameObject.AddComponent<Image>();
+        if (click != null) button.onClick.AddListener(click);
         return button;
     }
 
