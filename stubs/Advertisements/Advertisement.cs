@@ -35,15 +35,7 @@ namespace UnityEngine.Advertisements
         /// </summary>
         public static void Show(string placementId = null, ShowOptions showOptions = null)
         {
-            var player = new GameObject("Advertisement").AddComponent<AdPlayer>();
-            player.options = showOptions;
-        }
-
-        class AdPlayer : MonoBehaviour
-        {
-            public ShowOptions options;
-
-            void Update()
+            Engine.NextFrame(() =>
             {
                 ShowResult result = ShowResult.Failed;
                 if (isInitialized)
@@ -51,10 +43,9 @@ namespace UnityEngine.Advertisements
                     AdsStandIn.Shows++;
                     result = ShowResult.Finished;
                 }
-                Destroy(gameObject);
-                if (options != null && options.resultCallback != null)
-                    options.resultCallback(result);
-            }
+                if (showOptions != null && showOptions.resultCallback != null)
+                    showOptions.resultCallback(result);
+            });
         }
     }
 

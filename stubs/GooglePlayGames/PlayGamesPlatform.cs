@@ -123,18 +123,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
         /// <summary>The callback, delivered on the next frame.</summary>
         static Action<T1, T2> NextFrame<T1, T2>(Action<T1, T2> callback)
         {
-            return (a, b) => new UnityEngine.GameObject("SavedGameCallback").AddComponent<Callback>().Run = () => callback(a, b);
-        }
-
-        class Callback : UnityEngine.MonoBehaviour
-        {
-            public Action Run;
-
-            void Update()
-            {
-                Destroy(gameObject);
-                Run();
-            }
+            return (a, b) => UnityEngine.Engine.NextFrame(() => callback(a, b));
         }
 
         static string DataPath(string filename) { return Path.Combine(Folder, filename); }

@@ -395,9 +395,18 @@ namespace UnityEngine
         }
 
         // ---- the frame loop ----
+        static List<Action> nextFrame = new List<Action>();
+
+        /// <summary>
+        /// Runs the action in the next frame, beside the Updates: how a service stand-in answers a
+        /// frame after it was asked, as the real services answer later.
+        /// </summary>
+        internal static void NextFrame(Action action) => nextFrame.Add(action);
+
         internal static void Frame(float dt)
         {
             inFrame = true; endPhase = false;
+            var due = nextFrame; nextFrame = new List<Action>();
             try
             {
                 Time.frameCount++;
@@ -414,6 +423,8 @@ namespace UnityEngine
                     if (Send(c, "Start") is IEnumerator e) StartCoroutine((MonoBehaviour)c, e, null);
                 }
                 foreach (var c in components.ToArray()) if (c.started && c.enabledLive && !c.destroyed) Send(c, "Update");
+                foreach (var action in due)
+                    try { action(); } catch (Exception e) { LogException(e); }
                 RunCoroutines(false);
                 foreach (var c in components.ToArray()) if (c.started && c.enabledLive && !c.destroyed) Send(c, "LateUpdate");
                 endPhase = true;
@@ -440,7 +451,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             foreach (var g in objects.Where(x => x.transform.parentField == null).ToArray()) DestroyNow(g);
-            objects.Clear(); components.Clear(); startQueue.Clear(); coroutines.Clear(); destroys.Clear();
+            objects.Clear(); components.Clear(); startQueue.Clear(); coroutines.Clear(); destroys.Clear(); nextFrame.Clear();
             pendingScene = null; pendingAsync = null; activeScene = "";
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0; Time.frameCount = 0; Time.timeScale = 1;
         }
