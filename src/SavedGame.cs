@@ -98,7 +98,7 @@ public class SavedGame : MonoBehaviour {
             if (File.Exists(path)) {
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new StringOnlyBinder();
-                FileStream file = File.Open(path, FileMode.Open);
+                using FileStream file = File.Open(path, FileMode.Open);
 
                 json = (string)formatter.Deserialize(file);
                 if (json == null) {

@@ -47,6 +47,7 @@ public static partial class Scenes
     {
         var starter = Ui.Go("ApplicationStarter").AddComponent<GARDETRAApplicationStarter>();
         starter.rsdData = DataFile();
+        starter.targetScene = "loading";
     }
 
     static void Loading()

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using WelteDor;
 using Xunit;
 
@@ -15,11 +16,20 @@ public class StartTests
     }
 
     [Fact]
-    public void J3_start_reaches_level0_and_shows_the_hud()
+    public void J3_start_passes_the_loading_screen_and_reaches_level0_with_the_hud()
     {
-        Play.Start();
+        Play.Errors.Clear();
+        Scenes.Open(Play.NewFolder());
+        // The boot scene parses the tables on a worker thread, in real time.
+        for (int i = 0; i < 6000 && SceneManager.GetActiveScene().name == "boot"; i++) { Host.Frame(); System.Threading.Thread.Sleep(1); }
+        Assert.Equal("loading", SceneManager.GetActiveScene().name);
+        Host.Frame();
+        Assert.Contains("Canvas/IntroText: v" + Application.version, Play.Screen());
+        Assert.True(Play.RunUntil(() => Play.Screen().Contains("Canvas/IntroText: " + SfRsdData<RDIntroduction>.GetAt(1).Desc), 2));
+        Assert.True(Scenes.RunUntilLevel0());
+        Host.Run(2);
         var screen = Play.Screen();
-        Assert.Equal("level0", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("level0", SceneManager.GetActiveScene().name);
         Assert.Contains("Hud/Vitality:", screen);
         Assert.Contains("Hud/GoldBar/Gold: 0\nCanvas/MainFrame/Hud/JewelBar/Jewel: 0", screen);
         Assert.Empty(Play.Errors);
@@ -74,7 +84,7 @@ public class StartTests
     }
 
     [Fact]
-    public void J5_a_damaged_save_starts_a_new_game()
+    public void J5_a_damaged_save_starts_a_new_game_that_is_saved()
     {
         string folder = Play.NewFolder();
         File.WriteAllText(Path.Combine(folder, "savedGames.gd"), "not a saved game");
@@ -83,6 +93,15 @@ public class StartTests
 
         Assert.Equal(0, GameMoney.Gold);
         Assert.Equal(-1, Play.Item(11001).Level);
+        Assert.Empty(Play.Errors);
+        UnlockAutoProduction();
+        GameMoney.Gold = 55;
+        Host.Quit();
+
+        Play.Start(folder);
+
+        Assert.Equal(55, GameMoney.Gold);
+        Assert.Equal(1, Play.Item(11001).Level);
         Assert.Empty(Play.Errors);
     }
 
