@@ -69,9 +69,11 @@ public class DataTests : IDisposable
     }
 
     [Fact]
-    public void J2_SavedTablesLoadToTheSameRows()
+    public void J2_SavedTablesLoadToTheSameRowsUnderAMixedCasePath()
     {
-        string file = Path.Combine(Path.GetTempPath(), "rsd-" + Guid.NewGuid().ToString("N") + ".json");
+        // The loader's address parser lower-cases the path; the folder and file are found as named.
+        string folder = Directory.CreateTempSubdirectory("Rsd-").FullName;
+        string file = Path.Combine(folder, "Tables.json");
         try
         {
             Assert.True(SfRsdTable.Load("Data/data", RsdTableFormat.Client));
@@ -81,8 +83,9 @@ public class DataTests : IDisposable
             Assert.True(new SfRsdManager().Load(file, "SfRsdData", RsdTableFormat.Client));
 
             Assert.Equal(loaded, Snapshot());
+            Assert.False(SfRsdTable.Load(Path.Combine(folder, "Missing.json"), RsdTableFormat.Client));
         }
-        finally { File.Delete(file); }
+        finally { Directory.Delete(folder, true); }
     }
 
     [Fact]

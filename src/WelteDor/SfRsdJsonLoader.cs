@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using SimpleJSON;
 using UnityEngine;
 
@@ -18,6 +19,10 @@ namespace WelteDor
     string filename;
     JSONClass root;
     bool dirty;
+    /// <summary>
+    /// read-only file found neither on disk nor in Resources: reading a table from it throws
+    /// </summary>
+    string missing;
 
     /// <summary>
     /// Collection Method
@@ -28,10 +33,10 @@ namespace WelteDor
     {
       string text = fileOrText.TrimStart('\uFEFF').Trim();
       if(!text.StartsWith("{")) {
-	filename = fileOrText;
+	filename = OnDisk(fileOrText);
 	text = ReadFile(fileOrText);
 	if(text == null && readOnly) {
-	  Console.Write("WARNING: data file '{0}' not found\n", fileOrText);
+	  missing = fileOrText;
 	}
       }
       root = (String.IsNullOrEmpty(text) ? null : JSON.Parse(text) as JSONClass) ?? new JSONClass();
@@ -43,13 +48,31 @@ namespace WelteDor
     static string ReadFile(string name)
     {
       foreach(string file in new string[] { name, name + ".json", name + ".txt" }) {
-	if(File.Exists(file)) {
-	  return File.ReadAllText(file);
+	if(File.Exists(OnDisk(file))) {
+	  return File.ReadAllText(OnDisk(file));
 	}
       }
       string ext = Path.GetExtension(name);
       TextAsset asset = Resources.Load<TextAsset>(ext.Length > 0 ? name.Substring(0, name.Length - ext.Length) : name);
       return (asset != null) ? asset.text : null;
+    }
+
+    /// <summary>
+    /// The path as it stands on disk, each folder and the file found without regard to case, as
+    /// UrlParser lower-cases the whole address and Resources are found; a part not found stays as named.
+    /// </summary>
+    static string OnDisk(string path)
+    {
+      string full = Path.GetFullPath(path);
+      string found = Path.GetPathRoot(full);
+      foreach(string part in full.Substring(found.Length).Split(Path.DirectorySeparatorChar, StringSplitOptions.RemoveEmptyEntries)) {
+	string next = Path.Combine(found, part);
+	if(!File.Exists(next) && !Directory.Exists(next) && Directory.Exists(found)) {
+	  next = Directory.EnumerateFileSystemEntries(found).FirstOrDefault(e => String.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) ?? next;
+	}
+	found = next;
+      }
+      return found;
     }
 
     public override bool IsExist(string tablename)
@@ -59,6 +82,9 @@ namespace WelteDor
 
     public override bool Load(SfRsdTable table)
     {
+      if(missing != null) {
+	throw new FileNotFoundException("data file not found", missing);
+      }
       JSONNode node = root[table.Name];
       if(node is JSONArray) {
 	SetData(table, null, node as JSONArray);
