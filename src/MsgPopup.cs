@@ -218,14 +218,15 @@ public class MsgPopup : MonoBehaviour
     /// </summary>
     public void OnOk()
     {
-        if (_onClick != null)
-        {
-            // Listeners run before Close clears them, so a listener that shows a new popup has its
-            // own subscriptions cleared too.
-            _onClick(true);
-        }
-
+        // The listeners are taken before Close clears them and run after it, so a listener that
+        // shows a new popup keeps that popup and its subscriptions.
+        Action<bool> listeners = _onClick;
         Close(false);
+
+        if (listeners != null)
+        {
+            listeners(true);
+        }
     }
 
     /// <summary>
@@ -233,12 +234,13 @@ public class MsgPopup : MonoBehaviour
     /// </summary>
     public void OnCancel()
     {
-        if (_onClick != null)
-        {
-            _onClick(false);
-        }
-
+        Action<bool> listeners = _onClick;
         Close(false);
+
+        if (listeners != null)
+        {
+            listeners(false);
+        }
     }
 
     #endregion

@@ -193,6 +193,35 @@ public class MainTabsTests
     }
 
     [Fact]
+    public void J9_J30_offline_the_ad_level_up_popup_opens_the_retry_popup_and_a_creature_is_still_counted()
+    {
+        Play.Start();
+        Play.Item(24001).Unlock(); // Quick Rest: level up by ad
+        Host.Reachability = NetworkReachability.NotReachable;
+        Assert.True(Play.RunUntil(() => !GARDETRAApplication.internetReachability, 10));
+        OpenTab("Tab3");
+
+        Play.Click(Action(24001));
+        Play.Click(Play.PopupButton(1));
+        Host.Run(1);
+
+        Assert.True(MsgPopup.IsShow);
+        Assert.Contains("MsgPopup/Contents/Content0/Text: The server does not answer. Reconnect?", Play.Screen());
+        Assert.Single(Host.FindAll<MsgPopup.Handler>());
+        Play.Click(Play.PopupButton(1));
+        Assert.False(MsgPopup.IsShow);
+        Assert.Equal(1, Play.Item(24001).Level);
+
+        OpenTab("Tab2");
+        Vitalitys.Vitality = 150;
+        Play.Click(Action(12001)); // Ladybug: 100 vitality
+        Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15));
+        Play.Click(Play.PopupButton(1));
+        Assert.Equal(1, ((SfICreature)Play.Item(12001)).Amount);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
     public void J10_buy_by_jewel_credits_the_gold_coupon_and_is_disabled_while_short()
     {
         Play.Start();
