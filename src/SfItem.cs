@@ -522,6 +522,11 @@ public class SfItem : IDisposable
 
         OnLvup();
 
+        if (IsableEnchant() == RetCode.Success)
+        {
+            Enchant();
+        }
+
         if (stateForUse == ItemState.InUse)
         {
             Use();
@@ -578,6 +583,11 @@ public class SfItem : IDisposable
         }
 
         OnLvup();
+
+        if (IsableEnchant() == RetCode.Success)
+        {
+            Enchant();
+        }
 
         if (stateForUse == ItemState.InUse)
         {

@@ -241,11 +241,12 @@ public class ProgressTests
         Assert.DoesNotContain("Vitality Rain is falling!", Play.Screen());
 
         var flower = Play.Item(11002);
-        flower.Unlock();
-        flower.Lvup();
-        Assert.Equal(RetCode.Success, flower.Enchant());
+        flower.Unlock(); // step 1 of its cycle of 2, productivity 2
+        Assert.Equal(RetCode.Success, flower.Lvup());
         Host.Frame();
         Assert.Contains("NotifyView/Content(Clone)/Text: The Flower is in full bloom!\n", Play.Screen());
+        Assert.Equal(0, flower.EnchantStep);
+        Assert.Equal(3 * 1.5, ((SfIEnvironment)flower).Productivity);
         Assert.Empty(Play.Errors);
     }
 
