@@ -222,7 +222,7 @@ public class IvAchievement : MonoBehaviour
 			{
 				// Only a successful reward followed by a level-up that does not fail marks the
 				// button completed.
-				if(Quest.Reward() == RetCode.Success && Quest.Lvup() == RetCode.Success)
+				if(Quest.Reward() == RetCode.Success && Quest.Lvup() != RetCode.Failure)
 				{
 					
 				RewardButton.enabled = false;
@@ -238,7 +238,7 @@ public class IvAchievement : MonoBehaviour
 			}
 			else
 			{
-				if(Quest.Lvup() == RetCode.Success)
+				if(Quest.Lvup() != RetCode.Failure)
 				{
 					
 				RewardButton.enabled = false;

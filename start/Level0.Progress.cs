@@ -1,5 +1,6 @@
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 /// <summary>
@@ -69,6 +70,9 @@ public static partial class Scenes
         Ui.Text("Text", toasts.Content);
         Ui.Text("Time", toasts.Content);
 
+        // The game service knows the game's achievements, by the ids of the rows' GPGSID.
+        for (int pos = WelteDor.SfRsdData<WelteDor.RDQAchievement>.GetHeadPosition(); pos > 0;)
+            GameServiceStandIn.Achievements.Add(WelteDor.SfRsdData<WelteDor.RDQAchievement>.GetNext(ref pos).GPGSID);
         var gameCenter = Host.Find<GARDETRAGameCenter>();
         Ui.Button("Achievements", s.MainFrame, gameCenter.ShowAchievementUI).text.text = "Achievements";
         Ui.Button("Leaderboard", s.MainFrame, gameCenter.ShowLeaderboardUI).text.text = "Leaderboard";

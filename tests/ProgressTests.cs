@@ -102,6 +102,20 @@ public class ProgressTests
         Assert.Contains("Tab5/Content/Item1/Progress/Text: 5/10\n", Play.Screen());
         Assert.False(row.RewardButton.enabled);
         Assert.Equal(50d, GameServiceStandIn.Progress["ach_green_2"]);
+        LevelGrassTo(10);
+        Assert.Equal(100d, GameServiceStandIn.Progress["ach_green_2"]);
+
+        // Rain Maker has one level: its claim leaves the button Completed.
+        var rain = Play.Item(22001);
+        rain.Unlock();
+        rain.Use();
+        Assert.Equal(100d, GameServiceStandIn.Progress["ach_rain"]);
+        Host.Frame();
+        var oneLevel = Host.FindAll<IvAchievement>().First(r => r.name == "Item2");
+        Play.Click(oneLevel.RewardButton);
+        Host.Frame();
+        Assert.False(oneLevel.RewardButton.enabled);
+        Assert.Contains("Tab5/Content/Item2/Reward/Texts/TextLine(Clone)/Text: Completed", Play.Screen());
         Assert.Empty(Play.Errors);
     }
 

@@ -38,11 +38,14 @@ namespace UnityEngine.SocialPlatforms
     }
 
     /// <summary>
-    /// The service's memory, which tests may read: Progress maps achievement id to the last reported
-    /// percentage, Scores maps leaderboard id to the local user's best score.
+    /// The service's memory, which tests may read: Achievements holds the ids of the game's
+    /// achievements, set up on the service as in its console (the start program hands them on),
+    /// Progress maps achievement id to the last reported percentage, Scores maps leaderboard id to
+    /// the local user's best score.
     /// </summary>
     public static class GameServiceStandIn
     {
+        public static readonly HashSet<string> Achievements = new HashSet<string>();
         public static readonly Dictionary<string, double> Progress = new Dictionary<string, double>();
         public static readonly Dictionary<string, DateTime> ReportedAt = new Dictionary<string, DateTime>();
         public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
@@ -144,17 +147,22 @@ namespace UnityEngine
             if (callback != null) callback(ok);
         }
 
-        /// <summary>Gives back the achievements reported so far (none while signed out).</summary>
+        /// <summary>
+        /// Gives back every achievement the game has, with its progress, 0 until reported (none
+        /// while signed out).
+        /// </summary>
         public static void LoadAchievements(Action<IAchievement[]> callback)
         {
             var list = new List<IAchievement>();
             if (user.authenticated)
             {
-                foreach (var p in GameServiceStandIn.Progress)
+                foreach (var id in GameServiceStandIn.Achievements)
                 {
+                    double progress;
                     DateTime at;
-                    GameServiceStandIn.ReportedAt.TryGetValue(p.Key, out at);
-                    list.Add(new Achievement { id = p.Key, percentCompleted = p.Value, lastReportedDate = at });
+                    GameServiceStandIn.Progress.TryGetValue(id, out progress);
+                    GameServiceStandIn.ReportedAt.TryGetValue(id, out at);
+                    list.Add(new Achievement { id = id, percentCompleted = progress, lastReportedDate = at });
                 }
             }
             if (callback != null) callback(list.ToArray());
