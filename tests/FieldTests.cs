@@ -119,9 +119,11 @@ public class FieldTests
     public void J15_the_elf_and_the_darkness_come_in_turn_and_pay_their_reward_group_when_caught()
     {
         Play.Start();
-        Play.Item(11001).Unlock();
-        Play.Item(26001).Unlock();
-        Play.Item(27001).Unlock();
+        Play.OpenTab("Tab1");
+        Play.Click(Play.Unlock(11001));
+        Play.OpenTab("Tab2");
+        Play.Click(Play.Unlock(26001));
+        Play.Click(Play.Unlock(27001));
         var controller = Host.Find<ElfController>();
         int money = GameMoney.Gold + GameMoney.Jewel;
 
@@ -150,18 +152,28 @@ public class FieldTests
     }
 
     [Fact]
-    public void J16_a_speech_bubble_shows_on_a_field_object_and_its_click_pays_its_reward_group()
+    public void J16_speech_bubbles_show_on_the_field_objects_and_each_click_pays_its_reward_group()
     {
         Play.Start();
-        Play.Item(11001).Unlock();
+        Play.OpenTab("Tab1");
+        Play.Click(Play.Unlock(11001)); // Grass: 1 a second
+        Play.Click(Play.Unlock(21002)); // the auto tap that pays it
+        Assert.True(Play.RunUntil(() => Vitalitys.Vitality >= 50, 60));
+        Play.Click(Play.Unlock(11002)); // Flower: 50 vitality
+        Assert.True(Named<Transform>("Flower1").gameObject.activeSelf);
         var icon = Button(Host.Find<GARDETRASpeechBubble>().icon);
 
-        Assert.True(Play.RunUntil(() => icon.gameObject.activeInHierarchy, 10));
-        Assert.True(Named<Transform>("Grass1").Find("SpeechBubble").gameObject.activeSelf);
-        int money = GameMoney.Gold + GameMoney.Jewel;
-        Play.Click(icon);
-        Assert.True(GameMoney.Gold + GameMoney.Jewel > money);
-        Assert.Contains("SpeechBubble/Text: Thank you for the sunshine!", Play.Screen());
+        var paid = new System.Collections.Generic.HashSet<string>();
+        float start = Time.time;
+        while (paid.Count < 2 && Time.time - start < 120)
+        {
+            Assert.True(Play.RunUntil(() => icon.gameObject.activeInHierarchy, 30));
+            int money = GameMoney.Gold + GameMoney.Jewel;
+            Play.Click(icon);
+            Assert.True(GameMoney.Gold + GameMoney.Jewel > money);
+            paid.Add(Play.Screen().Split('\n').Single(l => l.Contains("SpeechBubble/Text: ")));
+        }
+        Assert.Equal(2, paid.Count);
         Assert.Empty(Play.Errors);
     }
 
@@ -237,7 +249,8 @@ public class FieldTests
     {
         string folder = Play.Start();
         var photo = SfITakingPhoto.Instance;
-        photo.Unlock();
+        Play.OpenTab("Tab2");
+        Play.Click(Play.Unlock(25001));
         var view = OpenCameraView();
 
         Play.Click(Button(view.btnCamera));

@@ -6,21 +6,6 @@ using Xunit;
 
 public class MainTabsTests
 {
-    /// <summary>Switches a tab toggle on, as a click on it does, and lets the panel open.</summary>
-    static void OpenTab(string tab)
-    {
-        Host.FindAll<UIToggle>().First(t => t.name == tab).isOn = true;
-        Host.Run(0.5f);
-    }
-
-    /// <summary>The row of an item on the open tab.</summary>
-    static IvItem Row(int item)
-    {
-        return Host.FindAll<IvItem>().First(r => r.gameObject.activeInHierarchy && r.Item.Data.BaseItem.Index == item);
-    }
-
-    static Button Unlock(int item) { return Row(item).lockBar.UnlockButton; }
-    static Button Action(int item) { return Row(item).ActionButton; }
     static bool Enabled(Button button) { return button.GetComponent<BtnButton>().Enabled; }
 
     /// <summary>A slot of the quick skill bar on the open tab.</summary>
@@ -34,8 +19,8 @@ public class MainTabsTests
     {
         Play.Start();
         Play.Item(11002).Unlock(); // Flower: 2 a tap
-        OpenTab("Tab1");
-        Play.Click(Unlock(21001)); // the tap itself unlocks for free
+        Play.OpenTab("Tab1");
+        Play.Click(Play.Unlock(21001)); // the tap itself unlocks for free
         double before = Vitalitys.Vitality;
 
         Play.Click(Host.FindAll<Button>().First(b => b.name == "TapArea"));
@@ -49,8 +34,8 @@ public class MainTabsTests
     public void J8_unlock_by_vitality_takes_the_price_once_and_shows_the_level_up_button()
     {
         Play.Start();
-        OpenTab("Tab1");
-        var unlock = Unlock(11002); // Flower: 50 vitality
+        Play.OpenTab("Tab1");
+        var unlock = Play.Unlock(11002); // Flower: 50 vitality
         Vitalitys.Vitality = 49;
         Host.Frame();
         Assert.False(Enabled(unlock));
@@ -64,7 +49,7 @@ public class MainTabsTests
 
         Assert.Equal(1, Play.Item(11002).Level);
         Assert.Equal(10, Vitalitys.Vitality);
-        Assert.False(Row(11002).lockBar.gameObject.activeSelf);
+        Assert.False(Play.Row(11002).lockBar.gameObject.activeSelf);
         Assert.Contains("Tab1/Content/Item2/Action/Texts/TextLine(Clone)/Text: +1", Play.Screen());
         Assert.Empty(Play.Errors);
     }
@@ -73,8 +58,8 @@ public class MainTabsTests
     public void J8_unlock_by_jewel_is_disabled_while_short()
     {
         Play.Start();
-        OpenTab("Tab3");
-        var unlock = Unlock(22001); // 5 jewels
+        Play.OpenTab("Tab3");
+        var unlock = Play.Unlock(22001); // 5 jewels
         GameMoney.Jewel = 4;
         Assert.False(Enabled(unlock));
         Play.Click(unlock);
@@ -86,7 +71,7 @@ public class MainTabsTests
 
         Assert.False(Play.Item(22001).IsLocked);
         Assert.Equal(0, GameMoney.Jewel);
-        Assert.True(Action(22001).gameObject.activeInHierarchy);
+        Assert.True(Play.Action(22001).gameObject.activeInHierarchy);
         Assert.Empty(Play.Errors);
     }
 
@@ -95,9 +80,9 @@ public class MainTabsTests
     {
         int ads = UnityEngine.Advertisements.AdsStandIn.Shows;
         Play.Start();
-        OpenTab("Tab3");
+        Play.OpenTab("Tab3");
 
-        Play.Click(Unlock(24001));
+        Play.Click(Play.Unlock(24001));
 
         Assert.True(Play.RunUntil(() => !Play.Item(24001).IsLocked, 1));
         Assert.Equal(ads + 1, UnityEngine.Advertisements.AdsStandIn.Shows);
@@ -108,9 +93,9 @@ public class MainTabsTests
     public void J8_J9_unlock_by_missions_when_done_then_level_up_for_free()
     {
         Play.Start();
-        OpenTab("Tab1");
-        Play.Click(Unlock(11001)); // Grass, free
-        var unlock = Unlock(11003); // Tree: Grass at level 5
+        Play.OpenTab("Tab1");
+        Play.Click(Play.Unlock(11001)); // Grass, free
+        var unlock = Play.Unlock(11003); // Tree: Grass at level 5
         Assert.Contains("Item3/LockBar/Unlock/Texts/TextLine(Clone)/Text: Grass Lv 5", Play.Screen());
         Play.Click(unlock);
         Assert.False(Enabled(unlock));
@@ -121,7 +106,7 @@ public class MainTabsTests
         Play.Click(unlock);
         Assert.Equal(1, Play.Item(11003).Level);
 
-        Play.Click(Action(11003));
+        Play.Click(Play.Action(11003));
         Assert.Equal(2, Play.Item(11003).Level);
         Assert.Contains("Item3/Title: Level 2 Tree", Play.Screen());
         Assert.Empty(Play.Errors);
@@ -131,13 +116,13 @@ public class MainTabsTests
     public void J9_level_up_by_vitality_with_the_x10_step()
     {
         Play.Start();
-        OpenTab("Tab1");
-        Play.Click(Unlock(11001)); // Grass, free: 1 a second, +0.5 a level
+        Play.OpenTab("Tab1");
+        Play.Click(Play.Unlock(11001)); // Grass, free: 1 a second, +0.5 a level
         Vitalitys.Vitality = 1000;
 
         Play.Click(Host.FindAll<Button>().First(b => b.name == "BtnLvupScale" && b.gameObject.activeInHierarchy));
         Assert.Contains("Tab1/BtnLvupScale: Level Up +10", Play.Screen());
-        Play.Click(Action(11001));
+        Play.Click(Play.Action(11001));
 
         Assert.Equal(11, Play.Item(11001).Level);
         Assert.Equal(6d, ((SfIEnvironment)Play.Item(11001)).Productivity);
@@ -153,9 +138,9 @@ public class MainTabsTests
         Play.Start();
         Play.Item(22001).Unlock();
         GameMoney.Jewel = 5;
-        OpenTab("Tab3");
+        Play.OpenTab("Tab3");
 
-        Play.Click(Action(22001)); // by jewel, 5
+        Play.Click(Play.Action(22001)); // by jewel, 5
         var screen = Play.Screen();
         Assert.Contains("MsgPopup/Caption/Text: Vitality Rain Level Up", screen);
         Assert.Contains("MsgPopup/Buttons/Cancel/Text: Cancel", screen);
@@ -166,13 +151,13 @@ public class MainTabsTests
         Assert.Equal(5, GameMoney.Jewel);
 
         Play.Item(22001).Level = 9;
-        Play.Click(Action(22001));
+        Play.Click(Play.Action(22001));
         Assert.True(Play.PopupButton(1).interactable);
         Play.Click(Play.PopupButton(1));
 
         Assert.Equal(10, Play.Item(22001).Level);
         Assert.Equal(0, GameMoney.Jewel);
-        Assert.False(Enabled(Action(22001)));
+        Assert.False(Enabled(Play.Action(22001)));
         Assert.Contains("Item1/Action/Texts/TextLine(Clone)/Text: Max", Play.Screen());
         Assert.Empty(Play.Errors);
     }
@@ -182,9 +167,9 @@ public class MainTabsTests
     {
         Play.Start();
         Play.Item(24001).Unlock();
-        OpenTab("Tab3");
+        Play.OpenTab("Tab3");
 
-        Play.Click(Action(24001));
+        Play.Click(Play.Action(24001));
         Assert.True(Play.PopupButton(1).interactable);
         Play.Click(Play.PopupButton(1));
 
@@ -199,9 +184,9 @@ public class MainTabsTests
         Play.Item(24001).Unlock(); // Quick Rest: level up by ad
         Host.Reachability = NetworkReachability.NotReachable;
         Assert.True(Play.RunUntil(() => !GARDETRAApplication.internetReachability, 10));
-        OpenTab("Tab3");
+        Play.OpenTab("Tab3");
 
-        Play.Click(Action(24001));
+        Play.Click(Play.Action(24001));
         Play.Click(Play.PopupButton(1));
         Host.Run(1);
 
@@ -212,9 +197,9 @@ public class MainTabsTests
         Assert.False(MsgPopup.IsShow);
         Assert.Equal(1, Play.Item(24001).Level);
 
-        OpenTab("Tab2");
+        Play.OpenTab("Tab2");
         Vitalitys.Vitality = 150;
-        Play.Click(Action(12001)); // Ladybug: 100 vitality
+        Play.Click(Play.Action(12001)); // Ladybug: 100 vitality
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15));
         Play.Click(Play.PopupButton(1));
         Assert.Equal(1, ((SfICreature)Play.Item(12001)).Amount);
@@ -225,8 +210,8 @@ public class MainTabsTests
     public void J10_buy_by_jewel_credits_the_gold_coupon_and_is_disabled_while_short()
     {
         Play.Start();
-        OpenTab("Tab4");
-        var buy = Action(31004); // Gold Pack: 500 gold for 5 jewels
+        Play.OpenTab("Tab4");
+        var buy = Play.Action(31004); // Gold Pack: 500 gold for 5 jewels
         GameMoney.Jewel = 4;
         Assert.False(Enabled(buy));
         Play.Click(buy);
@@ -246,11 +231,11 @@ public class MainTabsTests
     public void J10_buy_by_ad_and_for_free_credit_the_coupons()
     {
         Play.Start();
-        OpenTab("Tab4");
+        Play.OpenTab("Tab4");
 
-        Play.Click(Action(31002)); // Gold Coupon by ad: 100 gold
+        Play.Click(Play.Action(31002)); // Gold Coupon by ad: 100 gold
         Assert.True(Play.RunUntil(() => GameMoney.Gold == 100, 1));
-        Play.Click(Action(31001)); // Jewel Coupon, free: 10 jewels
+        Play.Click(Play.Action(31001)); // Jewel Coupon, free: 10 jewels
 
         Assert.Equal(10, GameMoney.Jewel);
         Assert.Equal(100, GameMoney.Gold);
@@ -261,8 +246,8 @@ public class MainTabsTests
     public void J10_buy_a_creature_by_vitality_and_see_it_in_the_popup()
     {
         Play.Start();
-        OpenTab("Tab2");
-        var buy = Action(12001); // Ladybug: 100 vitality
+        Play.OpenTab("Tab2");
+        var buy = Play.Action(12001); // Ladybug: 100 vitality
         Vitalitys.Vitality = 150;
         Host.Frame();
         Assert.True(Enabled(buy));
@@ -283,13 +268,14 @@ public class MainTabsTests
         Play.Start();
         Play.Item(11001).Unlock(); // Grass: 1 a second
         Play.Item(23001).Unlock(); // Growth Boost: auto productivity x2.5 for 60 s, then 600 s cooldown
-        OpenTab("Tab1");
+        Play.OpenTab("Tab1");
 
         Play.Click(Slot(2));
         Host.Frame();
 
         Assert.Equal(2.5, Vitalitys.RealAutoProductivity);
         Assert.Contains("SkillView/Skill2/Texts/TextLine(Clone)/Text: 01:00", Play.Screen());
+        Assert.Contains("NotifyView/Content(Clone)/Text: Growth Boost is on!\n", Play.Screen());
         Assert.False(Enabled(Slot(2)));
         Host.Run(62);
         Assert.Equal(1, Vitalitys.RealAutoProductivity);
@@ -305,9 +291,10 @@ public class MainTabsTests
         Play.Item(11001).Unlock(); // Grass: 1 a second
         Play.Item(22001).Unlock(); // Vitality Rain: taps at rate 2 each second for 30 s
         Play.Item(24001).Unlock(); // Quick Rest: cooldowns 10% shorter
-        OpenTab("Tab4"); // showing the shop unlocks its items without an unlock button
+        Play.OpenTab("Tab4"); // showing the shop unlocks its items without an unlock button
         Assert.False(Play.Item(41001).IsLocked);
-        OpenTab("Tab1");
+        Assert.Contains("Tab4/Content/Item3/Action/Texts/TextLine(Clone)/Text: Use\n", Play.Screen());
+        Play.OpenTab("Tab1");
 
         Play.Click(Slot(3));
         Assert.Equal(270, Play.Item(22001).CooldownTime);
@@ -328,9 +315,9 @@ public class MainTabsTests
         Play.Start();
         Host.Reachability = NetworkReachability.NotReachable;
         Assert.True(Play.RunUntil(() => !GARDETRAApplication.internetReachability, 10));
-        OpenTab("Tab3");
+        Play.OpenTab("Tab3");
 
-        Play.Click(Unlock(24001));
+        Play.Click(Play.Unlock(24001));
         var screen = Play.Screen();
         Assert.Contains("MsgPopup/Contents/Content0/Text: The server does not answer. Reconnect?", screen);
         Assert.Contains("MsgPopup/Buttons/Ok/Text: OK", screen);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -58,6 +59,22 @@ static class Play
     {
         return SfItemFactory.Find(WelteDor.SfRsdData<WelteDor.RDItem>.GetAt(index));
     }
+
+    /// <summary>Switches a tab toggle on, as a click on it does, and lets the panel open.</summary>
+    public static void OpenTab(string tab)
+    {
+        Host.FindAll<UIToggle>().First(t => t.name == tab).isOn = true;
+        Host.Run(0.5f);
+    }
+
+    /// <summary>The row of an item on the open tab.</summary>
+    public static IvItem Row(int item)
+    {
+        return Host.FindAll<IvItem>().First(r => r.gameObject.activeInHierarchy && r.Item.Data.BaseItem.Index == item);
+    }
+
+    public static Button Unlock(int item) { return Row(item).lockBar.UnlockButton; }
+    public static Button Action(int item) { return Row(item).ActionButton; }
 
     /// <summary>The message popup's button: 0 is Cancel, 1 is Ok.</summary>
     public static UIButton PopupButton(int child)

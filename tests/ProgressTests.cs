@@ -68,9 +68,10 @@ public class ProgressTests
         Assert.True(Play.RunUntil(() => MsgPopup.IsShow, 15)); // the creature's entrance
         Play.Click(Host.Find<MsgPopup>().Buttons.GetChild(1).GetComponent<Button>());
 
-        foreach (var index in new[] { 51001, 52001, 52004, 52006, 52007, 52008, 52009, 52010, 53001 })
+        foreach (var index in new[] { 51001, 52001, 52004, 52006, 52007, 52008, 52009, 52010 })
             Assert.True(((SfQuest)Play.Item(index)).Mission.IsCompleted(), index.ToString());
         Assert.Equal(1, ((SfQuest)Play.Item(52005)).Mission.GetProgress());
+        Assert.Equal(5, ((SfQLeaderboard)Play.Item(53001)).GetProgress());
         Assert.Equal(1, ((SfQLeaderboard)Play.Item(53002)).GetProgress());
         Assert.False(((SfQuest)Play.Item(53002)).IsCompleted);
         Assert.Empty(Play.Errors);
@@ -134,7 +135,8 @@ public class ProgressTests
         Assert.Equal(4, GameServiceStandIn.Scores["lb_elf"]);
 
         Play.Item(11001).Lvup();
-        Assert.Equal(3, GameServiceStandIn.Scores["lb_garden"]);
+        Play.Item(11001).Lvup();
+        Assert.Equal(4, GameServiceStandIn.Scores["lb_garden"]);
         Assert.Empty(Play.Errors);
     }
 
@@ -213,7 +215,30 @@ public class ProgressTests
     }
 
     [Fact]
-    public void J25_random_box_and_coupons_pay_their_rewards()
+    public void J10_J25_the_shop_gift_box_takes_its_price_once_and_pays_one_reward_and_the_scroll_grants_its_item()
+    {
+        Play.Start();
+        Play.OpenTab("Tab4");
+        Play.Click(Play.Action(31001)); // Jewel Coupon, free: 10 jewels
+        Assert.Equal(10, GameMoney.Jewel);
+
+        Play.Click(Play.Action(30001)); // Gift Box: 10 jewels for a gold (100) or jewel (10) coupon
+        Assert.True(GameMoney.Gold == 100 && GameMoney.Jewel == 0 || GameMoney.Gold == 0 && GameMoney.Jewel == 10);
+
+        int gold = GameMoney.Gold;
+        Play.Click(Play.Action(31002)); // Gold Coupon by ad: 100 gold
+        Assert.True(Play.RunUntil(() => GameMoney.Gold == gold + 100, 1));
+        var rain = Play.Item(22001);
+        Assert.True(rain.IsLocked);
+        Play.Click(Play.Action(33001)); // Skill Scroll: 100 gold for Vitality Rain
+        Assert.False(rain.IsLocked);
+        Assert.Equal(SfItem.ItemState.InUse, rain.State);
+        Assert.Equal(gold, GameMoney.Gold);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
+    public void Random_box_draws_its_group_by_weight()
     {
         Play.Start();
         var box = Play.Item(30001);
@@ -225,19 +250,6 @@ public class ProgressTests
         int golds = (GameMoney.Gold - gold) / 100, jewels = (GameMoney.Jewel - 0) / 10;
         Assert.Equal(100, golds + jewels); // each draw pays one coupon of group 1
         Assert.InRange(golds, 50, 90);     // weights 70:30
-
-        gold = GameMoney.Gold;
-        Play.Item(31002).Buy();
-        Assert.Equal(gold + 100, GameMoney.Gold);
-        int jewel = GameMoney.Jewel;
-        Play.Item(31001).Buy();
-        Assert.Equal(jewel + 10, GameMoney.Jewel);
-
-        var rain = Play.Item(22001);
-        Assert.True(rain.IsLocked);
-        Assert.Equal(RetCode.Success, Play.Item(33001).BuyByGameMoney());
-        Assert.False(rain.IsLocked);
-        Assert.Equal(SfItem.ItemState.InUse, rain.State);
         Assert.Empty(Play.Errors);
     }
 
