@@ -111,9 +111,11 @@ public static partial class Scenes
         Ui.Button("Item", list.content).gameObject.SetActive(false);
 
         var tabs = Ui.Go("Menu", inven.transform).transform;
+        var group = tabs.gameObject.AddComponent<ToggleGroup>();
         foreach (var name in new[] { "Normal", "Special" })
         {
             var tab = Ui.Add<UIToggle>(name, tabs);
+            tab.group = group;
             tab.text = Ui.Text("Text", tab.transform);
             tab.isOn = name == "Normal";
             tab.onValueChanged.AddListener(on => inven.OnTab(tab));

@@ -62,10 +62,14 @@ public static partial class Scenes
         achievement.MaxCompletedCount = 3;
         achievement.RewardButton = ItemButton("Reward", achievement.transform, line);
 
+        // One tab open at a time; the open tab's click closes the menu (MainView.OnTab).
         var tabs = Ui.Go("Tabs", s.MainFrame);
+        var group = tabs.AddComponent<ToggleGroup>();
+        group.allowSwitchOff = true;
         for (int i = 0; i < TabLabels.GetLength(0); i++)
         {
             var tab = Ui.Add<UIToggle>(TabLabels[i, 0], tabs.transform);
+            tab.group = group;
             tab.targetGraphic = tab.gameObject.AddComponent<Image>();
             tab.text = Ui.Text("Label", tab.transform);
             tab.text.text = TabLabels[i, 1];

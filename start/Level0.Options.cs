@@ -26,8 +26,9 @@ public static partial class Scenes
 
         // One toggle per language row with a UI name (data.json, RDLanguageCode).
         option.Language = Ui.Go("Language", panel).transform;
+        var languages = option.Language.gameObject.AddComponent<ToggleGroup>();
         foreach (var ui in new[] { "Korean", "English" })
-            ToggleRow(ui, option.Language);
+            ToggleRow(ui, option.Language).GetComponentInChildren<Toggle>().group = languages;
 
         option.Caption = Ui.Text("Caption", panel);
         option.Version = Ui.Text("Version", panel);

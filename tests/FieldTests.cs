@@ -107,11 +107,14 @@ public class FieldTests
         Assert.Empty(FieldCreatures());
         Assert.Contains("TotalActiveValue: (0/2)", Play.Screen());
 
-        Named<UIToggle>("Special").isOn = true;
+        Named<UIToggle>("Special").OnPointerClick(null);
         Host.Frame();
         Assert.Contains("Inven/Special/Content/Item1/Text: Firefly (0/0)", Play.Screen());
         Assert.Contains("SumCollectionValue: Collect All(0/1)", Play.Screen());
         Assert.DoesNotContain("Ladybug (", Play.Screen());
+        Named<UIToggle>("Normal").OnPointerClick(null);
+        Host.Frame();
+        Assert.Contains("Inven/Normal/Content/Item1/Text: Ladybug (0/2)", Play.Screen());
         Assert.Empty(Play.Errors);
     }
 

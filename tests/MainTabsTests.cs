@@ -15,6 +15,20 @@ public class MainTabsTests
     }
 
     [Fact]
+    public void J7_J14_a_click_on_a_tab_opens_its_rows_in_place_of_the_open_tab()
+    {
+        Play.Start();
+        foreach (var tab in new[] { "Tab1", "Tab2", "Tab1" })
+        {
+            Host.FindAll<UIToggle>().First(t => t.name == tab).OnPointerClick(null);
+            Host.Run(0.5f);
+            Assert.Contains("MainView/" + tab + "/Content/Item1/Title", Play.Screen());
+        }
+        Assert.DoesNotContain("MainView/Tab2/Content", Play.Screen());
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
     public void J7_a_tap_on_the_field_adds_the_manual_tap_amount()
     {
         Play.Start();

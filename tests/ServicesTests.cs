@@ -175,6 +175,7 @@ public class ServicesTests
         Assert.Contains("Option/Caption: Options", Play.Screen());
 
         Tap(option.Language.Find("Korean"));
+        Assert.False(option.Language.Find("English").GetComponentInChildren<Toggle>().isOn);
         Assert.Contains("Restart the game to change the language.", Play.Screen());
         Play.Click(Ok);
 

@@ -93,16 +93,44 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
+        ToggleGroup m_Group;
+
+        /// <summary>
+        /// Turning a toggle of a group on turns the group's others off first. Without
+        /// allowSwitchOff, the group's last toggle that is on stays on.
+        /// </summary>
         public bool isOn
         {
             get => m_IsOn;
-            set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
+            set
+            {
+                if (m_IsOn == value) return;
+                if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.toggles.Any(t => t != this && t.m_IsOn)) return;
+                m_IsOn = value;
+                if (value && m_Group != null)
+                    foreach (var other in m_Group.toggles.ToArray())
+                        if (other != this) other.isOn = false;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public ToggleGroup group
+        {
+            get => m_Group;
+            set { m_Group?.toggles.Remove(this); m_Group = value; m_Group?.toggles.Add(this); }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable()) isOn = !isOn;
         }
+    }
+
+    /// <summary>The toggles that one of them at a time is on in (Toggle.group).</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff { get; set; }
+        internal readonly System.Collections.Generic.List<Toggle> toggles = new System.Collections.Generic.List<Toggle>();
     }
 
     public abstract class LayoutGroup : UIBehaviour
