@@ -16,17 +16,19 @@ public static partial class Scenes
         var freeLook = rig.AddComponent<FreeLookCam>();
         freeLook.enabled = false;
         var camera = Ui.Add<Camera>("Camera", rig.transform);
-        rig.transform.position = new Vector3(0, 0, -8);
+        // The views stand about 30 units before the field plane z = 0, as CreatureController's call
+        // point (10 units before the plane) takes them.
+        rig.transform.position = new Vector3(0, 0, -28);
         camera.gameObject.tag = "MainCamera";
         var gyro = camera.gameObject.AddComponent<GyroCam>();
         var cameraController = rig.AddComponent<CameraController>();
         cameraController.cam = camera;
         FieldSet(cameraController, "freeLookCam", freeLook);
-        FieldSet(cameraController, "lookMenuDown", FieldPoint("LookMenuDown", new Vector3(0, 0, -10)));
-        FieldSet(cameraController, "lookMenuUp", FieldPoint("LookMenuUp", new Vector3(0, -3, -10)));
-        FieldSet(cameraController, "lookCamera", FieldPoint("LookCamera", new Vector3(0, 0, -8)));
-        FieldSet(cameraController, "lookCreateCreature", FieldPoint("LookCreateCreature", new Vector3(0, 1, -6)));
-        FieldSet(cameraController, "lookEnvLevelup", FieldPoint("LookEnvLevelup", new Vector3(0, 0, -9)));
+        FieldSet(cameraController, "lookMenuDown", FieldPoint("LookMenuDown", new Vector3(0, 0, -30)));
+        FieldSet(cameraController, "lookMenuUp", FieldPoint("LookMenuUp", new Vector3(0, -3, -30)));
+        FieldSet(cameraController, "lookCamera", FieldPoint("LookCamera", new Vector3(0, 0, -28)));
+        FieldSet(cameraController, "lookCreateCreature", FieldPoint("LookCreateCreature", new Vector3(0, 1, -26)));
+        FieldSet(cameraController, "lookEnvLevelup", FieldPoint("LookEnvLevelup", new Vector3(0, 0, -29)));
 
         // Field objects: one per environment Model, its children named as RDLvupFieldObj.Obj, each
         // with the anchor a speech bubble points at.

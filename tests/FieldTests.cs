@@ -79,6 +79,14 @@ public class FieldTests
         Vector3 before = creature.transform.position;
         Host.Run(1);
         Assert.NotEqual(before, creature.transform.position);
+
+        // A 5 s press on the field calls it to a point between the camera and the field.
+        Host.MousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        Host.MouseButton = true;
+        Host.Run(5.1f);
+        var call = Named<WayPoint>("Call");
+        Assert.Same(call, creature.GetComponent<Boid>().curWayPoint);
+        Assert.InRange(call.transform.position.z, Camera.main.transform.position.z + 1, -1);
         Assert.Empty(Play.Errors);
     }
 
@@ -214,15 +222,15 @@ public class FieldTests
         var camera = rig.GetComponentInChildren<Camera>();
         var freeLook = rig.GetComponent<FreeLookCam>();
         Assert.True(Play.RunUntil(() => !freeLook.enabled, 10));
-        Assert.Equal(new Vector3(0, 0, -10), rig.position);
+        Assert.Equal(new Vector3(0, 0, -30), rig.position);
         Named<UIToggle>("Tab1").isOn = true;
         Assert.True(Play.RunUntil(() => !freeLook.enabled, 10));
-        Assert.Equal(new Vector3(0, -3, -10), rig.position);
+        Assert.Equal(new Vector3(0, -3, -30), rig.position);
 
         PlayerPrefs.SetInt("Gyro", 1);
         var view = OpenCameraView();
         Assert.True(Play.RunUntil(() => !freeLook.enabled, 10));
-        Assert.Equal(new Vector3(0, 0, -8), rig.position);
+        Assert.Equal(new Vector3(0, 0, -28), rig.position);
         Host.Touches = new[]
         {
             new Touch { fingerId = 0, position = new Vector2(300, 600), deltaPosition = new Vector2(-40, 0), phase = TouchPhase.Moved },
@@ -242,7 +250,7 @@ public class FieldTests
         Play.Click(view.btnClose.GetComponent<UIButton>());
         Assert.Equal(60, camera.fieldOfView);
         Assert.True(Play.RunUntil(() => !freeLook.enabled, 10));
-        Assert.Equal(new Vector3(0, -3, -10), rig.position);
+        Assert.Equal(new Vector3(0, -3, -30), rig.position);
         Assert.Equal(Vector3.zero, camera.transform.localPosition);
         Assert.Empty(Play.Errors);
     }
