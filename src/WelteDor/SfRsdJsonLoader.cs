@@ -48,8 +48,9 @@ namespace WelteDor
     static string ReadFile(string name)
     {
       foreach(string file in new string[] { name, name + ".json", name + ".txt" }) {
-	if(File.Exists(OnDisk(file))) {
-	  return File.ReadAllText(OnDisk(file));
+	string found = OnDisk(file);
+	if(File.Exists(found)) {
+	  return File.ReadAllText(found);
 	}
       }
       string ext = Path.GetExtension(name);
@@ -58,8 +59,9 @@ namespace WelteDor
     }
 
     /// <summary>
-    /// The path as it stands on disk, each folder and the file found without regard to case, as
-    /// UrlParser lower-cases the whole address and Resources are found; a part not found stays as named.
+    /// The path as it stands on disk. UrlParser lower-cases the whole address, so each folder and
+    /// the file are found without regard to case, as Resources are; a part not found (a file still
+    /// to be written) stays as named.
     /// </summary>
     static string OnDisk(string path)
     {
