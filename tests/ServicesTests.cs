@@ -34,9 +34,8 @@ public class ServicesTests
     /// <summary>The action button of an item's row on the shop tab, opened as a click on its tab does.</summary>
     static Button ShopButton(int item)
     {
-        Host.FindAll<UIToggle>().First(t => t.name == "Tab4").isOn = true;
-        Host.Run(0.5f);
-        return Host.FindAll<IvItem>().First(r => r.gameObject.activeInHierarchy && r.Item.Data.BaseItem.Index == item).ActionButton;
+        Play.OpenTab("Tab4");
+        return Play.Action(item);
     }
 
     [Fact]
