@@ -196,8 +196,7 @@ public class MainTabsTests
     {
         Play.Start();
         Play.Item(24001).Unlock(); // Quick Rest: level up by ad
-        Host.Reachability = NetworkReachability.NotReachable;
-        Assert.True(Play.RunUntil(() => !GARDETRAApplication.internetReachability, 10));
+        Play.GoOffline();
         Play.OpenTab("Tab3");
 
         Play.Click(Play.Action(24001));
@@ -327,8 +326,7 @@ public class MainTabsTests
     public void J30_an_ad_button_offline_shows_the_retry_popup_and_Ok_closes_it()
     {
         Play.Start();
-        Host.Reachability = NetworkReachability.NotReachable;
-        Assert.True(Play.RunUntil(() => !GARDETRAApplication.internetReachability, 10));
+        Play.GoOffline();
         Play.OpenTab("Tab3");
 
         Play.Click(Play.Unlock(24001));

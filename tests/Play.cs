@@ -47,6 +47,13 @@ static class Play
         return done();
     }
 
+    /// <summary>Takes the device offline and runs until the game has noticed.</summary>
+    public static void GoOffline()
+    {
+        Host.Reachability = NetworkReachability.NotReachable;
+        Xunit.Assert.True(RunUntil(() => !GARDETRAApplication.internetReachability, 10));
+    }
+
     /// <summary>A click on a button as the engine delivers it, then a frame.</summary>
     public static void Click(Button button)
     {

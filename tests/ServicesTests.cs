@@ -60,8 +60,7 @@ public class ServicesTests
     public void J26_offline_an_ad_button_asks_to_reconnect_and_plays_no_ad()
     {
         Play.Start();
-        Host.Reachability = NetworkReachability.NotReachable;
-        Assert.True(Play.RunUntil(() => !GARDETRAApplication.internetReachability, 10));
+        Play.GoOffline();
         int ads = AdsStandIn.Shows;
 
         Play.Click(ShopButton(31002));
