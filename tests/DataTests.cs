@@ -71,7 +71,7 @@ public class DataTests : IDisposable
     [Fact]
     public void J2_SavedTablesLoadToTheSameRowsUnderAMixedCasePath()
     {
-        // The loader's address parser lower-cases the path; the folder and file are found as named.
+        // The file is written and found under the mixed-case name it is given.
         string folder = Directory.CreateTempSubdirectory("Rsd-").FullName;
         string file = Path.Combine(folder, "Tables.json");
         try
@@ -80,6 +80,7 @@ public class DataTests : IDisposable
             string loaded = Snapshot();
 
             Assert.True(SfRsdTable.Save(file, RsdTableFormat.Client));
+            Assert.Equal("Tables.json", Path.GetFileName(Directory.GetFiles(folder).Single()));
             Assert.True(new SfRsdManager().Load(file, "SfRsdData", RsdTableFormat.Client));
 
             Assert.Equal(loaded, Snapshot());

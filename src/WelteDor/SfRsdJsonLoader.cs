@@ -59,9 +59,8 @@ namespace WelteDor
     }
 
     /// <summary>
-    /// The path as it stands on disk. UrlParser lower-cases the whole address, so each folder and
-    /// the file are found without regard to case, as Resources are; a part not found (a file still
-    /// to be written) stays as named.
+    /// The path as it stands on disk: each folder and the file are found without regard to case,
+    /// as Resources are; a part not found (a file still to be written) stays as named.
     /// </summary>
     static string OnDisk(string path)
     {

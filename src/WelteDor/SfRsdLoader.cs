@@ -38,9 +38,8 @@ namespace WelteDor
     /// </return>
     public static JSONClass UrlParser(string url)
     {
-      // The whole address is lower-cased first, so user name, password, host, database and file
-      // names all come back in lower case.
-      url = url.ToLower();
+      // Only the device is lower-cased; user name, password, host, database and file names come
+      // back as written.
       JSONClass j = new JSONClass();
       // Without "://" the address is a bare file path; for example "data/items.json" gives device
       // "file", filename "data/items.json" and ext "json".
@@ -48,7 +47,7 @@ namespace WelteDor
       int pos1 = 0;
       int pos2 = 0;
       if(pos != -1) {
-	j.Add("device", url.Substring(0, pos));
+	j.Add("device", url.Substring(0, pos).ToLower());
 	pos1 = pos + 3;
       }else{
 	j.Add("device", "file");
