@@ -93,7 +93,8 @@ public class DataTests : IDisposable
     public void EmptyCellsGiveEmptyValuesAndDefaults()
     {
         LoadText(@"{ ""RDIDarkness"": [ { ""Index"": 27001, ""PriceType"": ""#2"", ""Icon"": """" } ],
-                     ""RDICheckAttendance"": [ { ""Index"": 28001, ""PriceType"": ""#2"" } ] }");
+                     ""RDICheckAttendance"": [ { ""Index"": 28001, ""PriceType"": ""#2"" } ],
+                     ""RDButtonStyle"": [ { ""Index"": 9, ""Script"": ""BtnUse"" } ] }");
 
         var darkness = SfRsdData<RDIDarkness>.GetAt(27001);
         Assert.Equal("", darkness.Icon);
@@ -107,6 +108,8 @@ public class DataTests : IDisposable
         Assert.Equal(27, darkness.Type.Index);
         Assert.Same(darkness, darkness.BaseItem);
         Assert.Empty(SfRsdData<RDICheckAttendance>.GetAt(28001).Reward);
+        // An enum row's empty name is its enum member's.
+        Assert.Equal("Use", SfRsdData<RDButtonStyle>.GetAt(9).Name);
     }
 
     [Fact]

@@ -133,15 +133,18 @@ namespace WelteDor
 	{
 		public override bool Valid(ref object value, System.Reflection.FieldInfo f)
 		{
-			if (base.Valid(ref value, f))
+			// The base accepts any name as it is, so an empty name is seen to here first.
+			if (f.Name != "name" && base.Valid(ref value, f))
 			{
 				return true;
 			}
 			else if (f.Name == "name")
 			{
-				if (string.IsNullOrEmpty(value as string))
+				// An empty name is the enum member's ("ButtonStyle.Use" gives "Use"), as on a
+				// default row.
+				if (string.IsNullOrEmpty(value as string) && this.Enum != null)
 				{
-					value = this.Enum;
+					value = this.Enum.Substring(this.Enum.IndexOf('.') + 1);
 				}
 				return true;
 			}
