@@ -139,6 +139,12 @@ public class SfRsdTable
 				}
 
 				baseType = baseType.BaseType;
+
+				// A type under a base with no active table has no parent table to join, so it is
+				// left out.
+				RsdTableAttribute baseAttribute = (baseType != null) ? baseType.GetCustomAttribute<RsdTableAttribute>(false) : null;
+				if(baseAttribute == null || baseAttribute.HasFormat(RsdTableFormat.Inactivate))
+					break;
 			}
 		}
 
@@ -147,7 +153,7 @@ public class SfRsdTable
 		int na = 0;
 		// Child types are built only after their direct base type's table exists. Types are
 		// rotated through until each one finds its parent, so the order they come back from
-		// reflection does not matter. If a base type has no table, this loop never ends.
+		// reflection does not matter. Every base type here has an active table (see above).
 		while (undefTables.Count > 0)
 		{
 			if(na >= undefTables.Count) na = 0;
@@ -168,6 +174,10 @@ public class SfRsdTable
 			else
 				na++;
 		}
+
+		// No active type of that name: no tables.
+		if(rootTable == null)
+			return null;
 
 		// Sorting has to come before MakeCategory and before loading, because both walk
 		// _ChildTables in order.
