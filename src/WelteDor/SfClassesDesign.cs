@@ -75,7 +75,8 @@ namespace WelteDor
                     }
                     else
                     {
-                        if (outLevel.CumulativeEXP >= exp)
+                        // With no lower level found yet, the search goes on below.
+                        if (outLevel != null && outLevel.CumulativeEXP >= exp)
                             break;
 
                         // Narrows the search from below and remembers the next row as the
@@ -430,6 +431,8 @@ namespace WelteDor
 
         public override void Init()
         {
+            base.Init();
+
             if (rewards == null)
             {
                 rewards = new List<RDRandomBoxItem>();
@@ -504,6 +507,8 @@ namespace WelteDor
 
         public override void Init()
         {
+            base.Init();
+
             if (rewards == null)
             {
                 rewards = new List<RDRandomBoxItem>();
@@ -574,6 +579,8 @@ namespace WelteDor
 
         public override void Init()
         {
+            base.Init();
+
             if (items == null)
             {
                 items = new List<RDRandomBoxItem>();
