@@ -89,10 +89,9 @@ namespace WelteDor
 	}
       }else{
 	j.Add("filename", url.Substring(pos1));
-	// The last '.' anywhere in the address is used, so a dot in a folder name with no extension on
-	// the file still produces an ext.
+	// The last '.' after the last folder separator; a file with no extension has no ext.
 	pos = url.LastIndexOf('.');
-	if(pos != -1) {
+	if(pos != -1 && pos > url.LastIndexOfAny(new char[] { '/', '\\' })) {
 	  j.Add("ext", url.Substring(pos+1));
 	}
       }
@@ -192,9 +191,8 @@ namespace WelteDor
 	  table.Add(data);
 	}
       }else{
-	// Without a schema, each row must be a JSON object keyed by field name; arrayExtend is not
-	// passed on here, so it is always false on this path.
-	SetData(table, jdatas, false);
+	// Without a schema, each row must be a JSON object keyed by field name.
+	SetData(table, jdatas, arrayExtend);
       }
     }
     /// <summary>
