@@ -486,7 +486,9 @@ public class ElfController : MonoBehaviour
         Animator animator = darkness.GetComponent<Animator>();
         // Remaining HP means it escaped; zero HP plays the death animation.
         animator.SetTrigger(darknessItem.CurHP > 0 ? "FlyAway" : "Die");
+        // Deactivated after the same three seconds as the elf, so the elf loop sees it gone.
         yield return new WaitForSeconds(3);
+        darkness.SetActive(false);
     }
 
     public void OnCatchDarkness(SfItem item)

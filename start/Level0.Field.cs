@@ -65,7 +65,6 @@ public static partial class Scenes
         elfController.cameraController = cameraController;
         elfController.elf = FieldHitTarget("Elf", elfController.OnHitElf);
         elfController.darkness = FieldHitTarget("Darkness", elfController.OnHitDarkness);
-        FieldClipEnd.Add(elfController.darkness, "FlyAway", "Die");
         elfController.darknessBG = Ui.Go("DarknessBG", s.Canvas);
         elfController.clickDarknessEffect = Ui.Add<ParticleSystem>("ClickDarknessEffect", elfController.transform);
         var bar = Ui.Add<UIDoubleProgressBar>("DarknessBar", s.Hud);
