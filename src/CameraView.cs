@@ -188,6 +188,7 @@ public class CameraView : MonoBehaviour
         OnBack();
 
         byte[] imageBytes = texture.EncodeToPNG();
+        Destroy(texture);
         // A fixed name, so each share overwrites the previous file.
         string imagePath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
         Debug.Log(imagePath);
@@ -246,6 +247,7 @@ public class CameraView : MonoBehaviour
 
         byte[] bytes = texture.EncodeToPNG();
         string file = fileName(System.Convert.ToInt32(texture.width), System.Convert.ToInt32(texture.height));
+        Destroy(texture);
         // Saves go to a Snapshots folder under persistent data, which is created the first time.
         string path = Application.persistentDataPath + "/Snapshots/";
         if (!Directory.Exists(path))
@@ -289,10 +291,12 @@ public class CameraView : MonoBehaviour
 
         RenderTexture saveActive = RenderTexture.active;
         RenderTexture rt = cam.targetTexture;
+        RenderTexture made = null;
         if (rt == null)
         {
-            // A new screen-sized texture is made when the camera has no target.
-            rt = new RenderTexture(Screen.width, Screen.height, 24);
+            // A new screen-sized texture is made when the camera has no target; it is destroyed
+            // below, once read.
+            rt = made = new RenderTexture(Screen.width, Screen.height, 24);
         }
         RenderTexture.active = rt;
         cam.targetTexture = rt;
@@ -308,6 +312,8 @@ public class CameraView : MonoBehaviour
         // Sets the target to null instead of restoring the earlier one, so the camera draws to the
         // screen again.
         cam.targetTexture = null;
+        if (made != null)
+            Destroy(made);
 
         if (copyRight != null)
             copyRight.gameObject.SetActive(false);

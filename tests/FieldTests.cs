@@ -263,6 +263,7 @@ public class FieldTests
         Play.OpenTab("Tab2");
         Play.Click(Play.Unlock(25001));
         var view = OpenCameraView();
+        int textures = Resources.FindObjectsOfTypeAll<Texture>().Length;
 
         Play.Click(Button(view.btnCamera));
         Assert.True(Play.RunUntil(() => Time.timeScale == 0, 3));
@@ -282,6 +283,8 @@ public class FieldTests
         Play.Click(Button(view.btnShare));
         Assert.Equal(shares + 1, SfITakingPhoto.totalShareCount);
         Assert.True(File.Exists(Path.Combine(folder, "screenshot.png")));
+        // Each capture's textures are let go once its file is written.
+        Assert.Equal(textures, Resources.FindObjectsOfTypeAll<Texture>().Length);
 
         Play.Click(Button(view.btnCamera));
         Assert.True(Play.RunUntil(() => Time.timeScale == 0, 3));

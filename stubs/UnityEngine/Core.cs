@@ -165,5 +165,11 @@ namespace UnityEngine
             return Files(dir).OrderBy(f => f, StringComparer.Ordinal).Select(f => Make(f, typeof(T)) as T).Where(o => o != null).ToArray();
         }
         public static void UnloadAsset(Object assetToUnload) { }
+        // The loaded objects of the type: here the textures not destroyed, the only objects listed.
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            Texture.loaded.RemoveAll(t => t.destroyed);
+            return Texture.loaded.OfType<T>().ToArray();
+        }
     }
 }

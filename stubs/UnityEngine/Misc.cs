@@ -110,6 +110,9 @@ namespace UnityEngine
 
     public class Texture : Object
     {
+        // A texture stays loaded until it is destroyed, as in the engine; Resources.FindObjectsOfTypeAll lists it.
+        internal static readonly List<Texture> loaded = new List<Texture>();
+        protected Texture() { loaded.Add(this); }
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
     }
