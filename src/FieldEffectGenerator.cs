@@ -26,6 +26,12 @@ public class FieldEffectGenerator : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        // The factory's event is static and outlives this object, so its handler is taken off.
+        SfItemFactory.onCreate -= OnCreateItem;
+    }
+
     /// <summary>
     /// Rerunning Start adds the handlers again, so items seen before get a second set.
     /// </summary>
