@@ -37,6 +37,22 @@ public class TapBillboard : MonoBehaviour
         SfItemFactory.onCreate += OnCreate;
     }
 
+    void OnDestroy()
+    {
+        // The factory's event is static and the tap items outlive this object, so the handlers
+        // Start and OnCreate added are taken off.
+        SfItemFactory.onCreate -= OnCreate;
+        for (var items = SfItemFactory.GetEnumerator(); items.MoveNext();)
+        {
+            SfITap tap = items.Current as SfITap;
+            if (tap != null)
+            {
+                tap.onTap -= OnManualTap;
+                tap.onTap -= OnAutoTap;
+            }
+        }
+    }
+
     void OnCreate(SfItem item)
     {
         // Type 21 marks tap items; method index 1 is manual tapping, anything else counts as
