@@ -26,7 +26,7 @@ public class GARDETRAGameCenter : MonoBehaviour
 		GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder builder
 			= new GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder();
 		GooglePlayGames.PlayGamesPlatform.InitializeInstance(builder.Build());
-		GooglePlayGames.PlayGamesPlatform.DebugLogEnabled = true;
+		GooglePlayGames.PlayGamesPlatform.DebugLogEnabled = debugLogEnabled;
 		GooglePlayGames.PlayGamesPlatform.Activate();
 		if (Debug.isDebugBuild) signInOnAwake = false;
 		if (signInOnAwake) StartCoroutine(SignIn());
