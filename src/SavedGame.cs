@@ -201,7 +201,7 @@ public class SavedGame : MonoBehaviour {
                 if (bonus > 0 && elapsedTime > minRestBonusMinute * 60) {
                     // The bonus is taken back and paid only once the popup is closed, so an ad can
                     // double it first.
-                    Vitalitys.Vitality = prevVitality;
+                    Vitalitys.Vitality -= bonus;
                     StartCoroutine(PayRestBonus(bonus));
                 }
             }

@@ -105,14 +105,14 @@ public class StartTests
         Assert.Empty(Play.Errors);
     }
 
-    /// <summary>Starts a game whose save was left two hours ago with Grass producing.</summary>
-    static void StartTwoHoursLater()
+    /// <summary>Starts a game whose save was left some hours ago with Grass producing.</summary>
+    static void StartHoursLater(int hours)
     {
         string folder = Play.Start();
         UnlockAutoProduction();
         var saved = Host.Find<SavedGame>();
         var data = JSON.Parse(saved.GetData()) as JSONClass;
-        data["date"] = DateTime.Now.AddHours(-2).Ticks.ToString();
+        data["date"] = DateTime.Now.AddHours(-hours).Ticks.ToString();
         saved.Save(data.ToString());
         Vitalitys.Vitality = 0;
 
@@ -123,7 +123,7 @@ public class StartTests
     [Fact]
     public void J6_rest_bonus_pays_the_production_of_the_time_away()
     {
-        StartTwoHoursLater();
+        StartHoursLater(2);
         Assert.InRange(Vitalitys.Vitality, 0, 100);
 
         Play.Click(Play.PopupButton(0));
@@ -133,10 +133,22 @@ public class StartTests
     }
 
     [Fact]
+    public void J6_the_time_past_the_cap_keeps_its_production_beside_the_capped_bonus()
+    {
+        StartHoursLater(4);
+        Assert.InRange(Vitalitys.Vitality, 3590, 3700);
+
+        Play.Click(Play.PopupButton(0));
+
+        Assert.InRange(Vitalitys.Vitality, 3590 + 10800, 3700 + 10800);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
     public void J6_double_by_ad_pays_twice_after_the_ad()
     {
         int ads = UnityEngine.Advertisements.AdsStandIn.Shows;
-        StartTwoHoursLater();
+        StartHoursLater(2);
 
         Play.Click(Play.PopupButton(1));
         Host.Frame();
