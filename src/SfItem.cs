@@ -529,7 +529,9 @@ public class SfItem : IDisposable
 
         if (stateForUse == ItemState.InUse)
         {
-            Use();
+            // The item is used again at its new level, without the level-up that follows a use.
+            isUseOverlap = false;
+            OnUse();
         }
 
         return RetCode.Success;
@@ -591,7 +593,9 @@ public class SfItem : IDisposable
 
         if (stateForUse == ItemState.InUse)
         {
-            Use();
+            // The item is used again at its new level, without the level-up that follows a use.
+            isUseOverlap = false;
+            OnUse();
         }
 
         return RetCode.Success;

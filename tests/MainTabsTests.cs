@@ -298,6 +298,23 @@ public class MainTabsTests
     }
 
     [Fact]
+    public void J11_an_item_that_levels_up_after_use_gains_one_level_a_use()
+    {
+        Play.Start();
+        var boost = Play.Item(23001); // Growth Boost, in use for 60 s
+        boost.Data.LvupAfterUse = true;
+        boost.Data.InUseLvup = true;
+        boost.Unlock();
+        Play.OpenTab("Tab1");
+
+        Play.Click(Slot(2));
+
+        Assert.Equal(2, boost.Level);
+        Assert.Equal(SfItem.ItemState.InUse, boost.State);
+        Assert.Empty(Play.Errors);
+    }
+
+    [Fact]
     public void J11_quick_skills_get_vitality_cut_cooldowns_and_recharge()
     {
         Play.Start();
