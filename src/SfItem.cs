@@ -563,32 +563,36 @@ public class SfItem : IDisposable
             this.State = ItemState.None;
         }
 
-        if (Level >= Data.MaxLevel)
+        // Each level is gained as Lvup gains one; the loop stops at the last level.
+        for (int i = 0; i < lvup; ++i)
         {
-            if (Data.NextItem == null)
+            if (Level >= Data.MaxLevel)
             {
-                return RetCode.CannotLvupMaxLevel;
+                if (Data.NextItem == null)
+                {
+                    break;
+                }
+
+                Data = Data.NextItem;
+                Level = Data.InitLevel;
+                EnchantStep = 1;
+            }
+            else
+            {
+                ++Level;
             }
 
-            Data = Data.NextItem;
-            Level = Data.InitLevel;
-            EnchantStep = 1;
-        }
-        else
-        {
-            ++Level;
-        }
+            if (Data.EnchantCycle > 0)
+            {
+                ++EnchantStep;
+            }
 
-        if (Data.EnchantCycle > 0)
-        {
-            ++EnchantStep;
-        }
+            OnLvup();
 
-        OnLvup();
-
-        if (IsableEnchant() == RetCode.Success)
-        {
-            Enchant();
+            if (IsableEnchant() == RetCode.Success)
+            {
+                Enchant();
+            }
         }
 
         if (stateForUse == ItemState.InUse)

@@ -143,6 +143,9 @@ public class MainTabsTests
         // 10 * 1.1^1 + ... + 10 * 1.1^10
         Assert.Equal(1000 - 10 * (1.1 * (System.Math.Pow(1.1, 10) - 1) / 0.1), Vitalitys.Vitality, 3);
         Assert.Contains("Item1/Title: Level 11 Grass", Play.Screen());
+        Assert.Equal(RetCode.Success, Play.Item(11001).Lvup(3));
+        Assert.Equal(14, Play.Item(11001).Level);
+        Assert.Equal(7.5d, ((SfIEnvironment)Play.Item(11001)).Productivity);
         Assert.Empty(Play.Errors);
     }
 
