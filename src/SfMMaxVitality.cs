@@ -26,10 +26,11 @@ internal class SfMMaxVitality : SfMission {
 		RDMMaxVitality param = Data as RDMMaxVitality;
 		double likeability = MyUtils.StringToDouble( param.Value );
 		
-		// Never unsubscribes on completion, so onCompleted fires on every change while vitality
-		// stays at or above goal.
-		if( Vitalitys.Vitality >= likeability )
+		// Raises onCompleted, then detaches so later changes report nothing.
+		if( Vitalitys.Vitality >= likeability ) {
 			if( onCompleted!=null ) onCompleted(this);
+			Vitalitys.onChangedVitality -= OnChangeVitality;
+		}
 	}
 	
 	public override int GetProgress() {

@@ -53,6 +53,8 @@ public class ProgressTests
         var rain = Play.Item(22001);
         rain.Unlock();
         rain.Use();
+        int completions = 0;
+        ((SfQuest)Play.Item(52006)).Mission.onCompleted += m => completions++;
         Vitalitys.Vitality = 1000;
         Play.Item(12001).Buy();
         var elf = (SfIElf)Play.Item(26001);
@@ -74,6 +76,7 @@ public class ProgressTests
         Assert.Equal(5, ((SfQLeaderboard)Play.Item(53001)).GetProgress());
         Assert.Equal(1, ((SfQLeaderboard)Play.Item(53002)).GetProgress());
         Assert.False(((SfQuest)Play.Item(53002)).IsCompleted);
+        Assert.Equal(1, completions);
         Assert.Empty(Play.Errors);
     }
 
