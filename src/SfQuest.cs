@@ -48,6 +48,7 @@ public class SfQuest : SfItem
 		{
 			Mission.onCompleted -= new Action<SfMission>(OnMissionCompleted);
 			Mission.onChangedState -= OnMissionChangedState;
+			Mission.Dispose();
 			Mission = null;
 		}
 	}
@@ -59,6 +60,7 @@ public class SfQuest : SfItem
 		{
 			Mission.onCompleted -= new Action<SfMission>(OnMissionCompleted);
 			Mission.onChangedState -= OnMissionChangedState;
+			Mission.Dispose();
 		}
  
 		RDQuest Data = this.Data as RDQuest;
@@ -140,6 +142,7 @@ public class SfQuest : SfItem
 		{
 			Mission.onCompleted -= new Action<SfMission>(OnMissionCompleted);
 			Mission.onChangedState -= OnMissionChangedState;
+			Mission.Dispose();
 		}
 
 		RDQuest Data = this.Data as RDQuest;
