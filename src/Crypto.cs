@@ -162,7 +162,19 @@ class Crypto
 
         // 값
         string encryptedValue = getValue;
-        string decryptedValue = Decrypt(encryptedValue);
+        string decryptedValue;
+        try
+        {
+            decryptedValue = Decrypt(encryptedValue);
+        }
+        catch (FormatException)
+        {
+            return string.Empty;
+        }
+        catch (CryptographicException)
+        {
+            return string.Empty;
+        }
 
         // 잘못된 데이터
         if (mHashLen > decryptedValue.Length)
