@@ -107,8 +107,9 @@ internal static class SfItemFactory
                         origin.Data = data;
                         origin.Deserialize(item);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Debug.Log(ex.ToString());
                     }
                 }
             }
