@@ -254,8 +254,8 @@ public class ItemView : MonoBehaviour
 			
 			if(LvupScale.Length > 0)
 			{
-				// The saved index is not range-checked, so it must be below LvupScale.Length.
-				curLvupScale = PlayerPrefs.GetInt("curLvupScale");
+				// The saved index is shared by all tabs, so it is kept within this tab's steps.
+				curLvupScale = PlayerPrefs.GetInt("curLvupScale") % LvupScale.Length;
 				BtnLvupScale.GetComponentInChildren<Text>().text = RDStringWord.GetAt(StringWord.Lvup) + "\n+" + LvupScale[curLvupScale];
 			}
 			
@@ -312,7 +312,7 @@ public class ItemView : MonoBehaviour
 	{
 		this.transform.gameObject.SetActive(true);
 		
-		curLvupScale = PlayerPrefs.GetInt("curLvupScale");
+		curLvupScale = PlayerPrefs.GetInt("curLvupScale") % LvupScale.Length;
 		
 		if(onChangeLvupScale != null) onChangeLvupScale.Invoke();
 		
