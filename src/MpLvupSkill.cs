@@ -21,9 +21,9 @@ class MpLvupSkill : MsgPopup.Handler
 		SfItem item = null;
 		for (int i = 0; i < args.Length; i++)
 		{
-			item = args[i] as SfItem;
-			if (item != null)
+			if (args[i] is SfItem)
 			{
+				item = (SfItem)args[i];
                 string name = item.Data.Name + " " + SfRsdData<RDStringWord>.GetAt(4).ToString();
 				mpopup.Caption.gameObject.SetActive(true);
 				mpopup.Caption.GetComponent<UILabel>().text.text = name;
