@@ -148,7 +148,11 @@ public class MsgPopup : MonoBehaviour
                 type = Type.GetType("MpNormal");
 
             // 팝업창을 초기화한다
-            Handler handler = Instance.gameObject.AddComponent(type) as Handler;
+            // A popup still open gives up its handler, so only the new one is left for Close.
+            Handler handler = Instance.GetComponent<Handler>();
+            if (handler != null)
+                DestroyImmediate(handler);
+            handler = Instance.gameObject.AddComponent(type) as Handler;
             if (handler != null)
             {
                 handler.Show(args);
@@ -264,10 +268,12 @@ public class MsgPopup : MonoBehaviour
             {
                 object arg = args[i];
 
-                // A null still takes a slot; a null first in args takes slot 0 and means no
-                // caption.
+                // A null still takes a slot and leaves it empty; a null first in args takes slot 0
+                // and means no caption.
                 if (arg == null)
                 {
+                    if (ci >= 0)
+                        msgPopup.Contents.GetChild(ci).gameObject.SetActive(false);
                     ci++;
                     continue;
                 }
