@@ -28,7 +28,11 @@ public class TuTutorialAction : MonoBehaviour
 
     protected void WriteTo(UIMultiText contents, string jsonText)
     {
+        // The popups never call StartEx, so the first step written keeps the popup's own background.
+        if(Contents == null && transform.GetComponent<Image>() != null)
+            orignalbg = transform.GetComponent<Image>().sprite;
         Contents = contents;
+        contentTexts = null;
         var t = JSON.Parse(jsonText);
         var json = t as JSONClass;
         if(json != null)

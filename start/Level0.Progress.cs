@@ -78,11 +78,11 @@ public static partial class Scenes
         Ui.Button("Leaderboard", s.MainFrame, gameCenter.ShowLeaderboardUI).text.text = "Leaderboard";
     }
 
-    /// <summary>A tutorial popup: its action, the text rows it writes, and Ok, which goes on.</summary>
+    /// <summary>A tutorial popup: its action and background, the text rows it writes, and Ok, which goes on.</summary>
     static GameObject TutorialPopup<T>(string name, Transform parent, GameObject line) where T : TuTutorialAction
     {
         var action = Ui.Add<T>(name, parent);
-        action.gameObject.AddComponent<Image>();
+        action.gameObject.AddComponent<Image>().sprite = Sprite(name);
         var contents = Ui.Add<UIMultiText>("Contents", action.transform);
         contents.ElementPrefab = line;
         typeof(T).GetField("contents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(action, contents);

@@ -149,6 +149,7 @@ public class ProgressTests
         Play.Start();
         var tu = Tutorial();
         Assert.Contains("Tutorial(Clone)/IntroPopup/Contents/TextLine(Clone)/Text: Welcome! Tap the field to make vitality.\n", Play.Screen());
+        Assert.Equal("IntroPopup", tu.IntroPopup.GetComponent<Image>().sprite?.name); // a step without "bg" keeps the popup's own
 
         Play.Click(tu.IntroPopup.transform.Find("Ok").GetComponent<Button>());
         Host.Frame();
