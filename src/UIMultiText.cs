@@ -147,6 +147,7 @@ public class UIMultiText : VerticalLayoutGroup
         Image image = itemLine.GetComponentInChildren<Image>(true);
         if (icon != null) {
             image.sprite = icon;
+            image.gameObject.SetActive(true);
         }
         else {
             image.gameObject.SetActive(false);
