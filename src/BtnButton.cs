@@ -114,7 +114,7 @@ public class BtnButton : MonoBehaviour
     }
     
     
-    private void OnDestroy() {
+    protected virtual void OnDestroy() {
         if (button != null) {
             button.targetGraphic.color = btnColor;
         }

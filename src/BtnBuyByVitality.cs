@@ -41,6 +41,23 @@ public class BtnBuyByVitality : BtnButton
 
     private void OnDestroy() {
         Vitalitys.onChangedVitality -= new System.Action<double>(OnChangedVitality);
+
+        // Leaves the onBuy events subscribed in StartEx.
+        if (Item == null) {
+            return;
+        }
+        if (Item.Data is WelteDor.RDICreature) {
+            var pos = WelteDor.SfRsdData<WelteDor.RDICreature>.GetHeadPosition();
+            while (pos > 0) {
+                var item2 = SfItemFactory.Find(WelteDor.SfRsdData<WelteDor.RDICreature>.GetNext(ref pos));
+                if (item2 != null) {
+                    item2.onBuy -= OnBuyItem;
+                }
+            }
+        }
+        else {
+            Item.onBuy -= OnBuyItem;
+        }
     }
     
     private void OnChangedVitality(double value) {

@@ -98,5 +98,17 @@ public class BtnLvupByGameMoney : BtnButton
 			button.multiText[1].RefleshText();
 		}
 	}
+
+	/// <summary>
+	/// Detaches from the item's level-up event as well as from the wallet.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		// 레벨 업 이벤트 제거
+		if (Item != null)
+			Item.onLvup -= OnLvup;
+	}
 	#endregion		
 }

@@ -116,6 +116,13 @@ public class BtnLvupByVitality : BtnButton
 	{
 		// 제한 활력 갱신 이벤트
 		Vitalitys.onChangedVitality -= OnChangedVitality;
+
+		// 레벨 업, 강화 이벤트 제거
+		if (Item != null)
+		{
+			Item.onLvup -= OnLvupItem;
+			Item.onEnchant -= OnLvupItem;
+		}
 	}
 
 	/// <summary>

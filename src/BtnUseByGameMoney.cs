@@ -44,5 +44,17 @@ public class BtnUseByGameMoney : BtnButton
 		// 차감 비용 텍스트 갱신합니다.
 		button.multiText[1].RefleshText();
 	}
+
+	/// <summary>
+	/// Detaches from the item's level-up event as well as from the wallet.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		// 레벨 업 이벤트 제거
+		if (Item != null)
+			Item.onLvup -= OnLvup;
+	}
 	#endregion		
 }

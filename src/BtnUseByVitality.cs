@@ -55,12 +55,16 @@ public class BtnUseByVitality : BtnButton
 	}
 
 	/// <summary>
-	/// Detaches from the global vitality event.
+	/// Detaches from the global vitality event and the item's level-up event.
 	/// </summary>
 	void OnDestroy()
 	{
 		// 제한 활력 갱신 이벤트
 		Vitalitys.onChangedVitality -= OnChangedVitality;
+
+		// 레벨 업 이벤트 제거
+		if (Item != null)
+			Item.onLvup -= OnLvupItem;
 	}
 	#endregion
 
