@@ -68,7 +68,8 @@ public class BtnBuyByVitality : BtnButton
     private double needVitality;
 
     private void OnBuyItem(SfItem item) {
-        needVitality = item.GetVitalityForBuy();
+        // Whichever item was bought, the cost is this button's own item's.
+        needVitality = Item.GetVitalityForBuy();
         needVitalityText.text = MyUtils.DoubleToString(needVitality);
         OnChangedVitality(Vitalitys.Vitality);
     }
