@@ -25,6 +25,12 @@ public class LtGeneral : LtText
         text.gameObject.SetActive(true);
     }
 
+    void OnDestroy()
+    {
+        if (Item != null)
+            Item.onLvup -= OnChangeText;
+    }
+
     public void RefleshText()
     {
         OnChangeText(Item);

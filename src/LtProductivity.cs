@@ -31,6 +31,16 @@ public class LtProductivity : LtText
         RefleshText();
     }
 
+    void OnDestroy()
+    {
+        if ( Item != null )
+        {
+            Item.onLvup -= OnItemUnlock;
+            Item.onEnchant -= OnItemUnlock;
+            ( Item as SfIEnvironment ).onChangeProductivity -= OnChangeProductivity;
+        }
+    }
+
     public void RefleshText()
     {
         OnItemUnlock(Item);

@@ -29,6 +29,11 @@ public class NotifyView : MonoBehaviour
         SfItemFactory.onCreate += OnCreate;
 	}
 
+	void OnDestroy()
+	{
+		SfItemFactory.onCreate -= OnCreate;
+	}
+
 	void Reflesh()
 	{
 		Start();
