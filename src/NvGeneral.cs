@@ -33,10 +33,11 @@ public class NvGeneral : NvItem
 		transform.GetComponentInChildren<Image>().sprite = GARDETRAResources.GetSprite(item.Data.Icon);
 		transform.GetComponentInChildren<Text>().text = item.GetText3();
 
-		item.onFinish += OnFinishItem;
 		if (item.Duration > 0f)
 		{
-			// timer enable
+			// timer enable; only a toast with a timer waits for the item to finish, and OnDestroy
+			// leaves the event through Item.
+			item.onFinish += OnFinishItem;
 			Item = item;
 			timeProgress = transform.Find("Time").GetComponent<Text>();
 		}
