@@ -158,9 +158,8 @@ public class OptionView : MonoBehaviour
 		RDLanguageCode lcode = RDLanguageCode.GetAt(code);
 		if (lcode != null)
 		{
-			// Without a stored key, GetInt returns 0, so choosing index 0 the first time writes
-			// nothing.
-			if (PlayerPrefs.GetInt("Language") != code)
+			// GetInt gives 0 for a missing key, so a missing key counts as a change as well.
+			if (!PlayerPrefs.HasKey("Language") || PlayerPrefs.GetInt("Language") != code)
 			{
 				PlayerPrefs.SetInt("Language", code);
 				RDStrings.Code = code;
