@@ -77,11 +77,12 @@ public class UIToggle : Toggle
     /// </summary>
     /// <param name="eventData">イベントデータ</param>
     public override void OnPointerClick(PointerEventData eventData) {
-        // The base handles the toggle first. onClick is then raised on every click, whether or not
-        // isOn changed.
+        // The base handles the toggle first. onClick is then raised on every click the base takes,
+        // whether or not isOn changed.
+        bool taken = IsActive() && IsInteractable();
         base.OnPointerClick(eventData);
 
-        if (onClick != null){
+        if (onClick != null && taken){
             onClick.Invoke();
         }
 
