@@ -10,7 +10,7 @@ public class BtnBuyByCash : BtnButton
         AddText(() => WelteDor.RDStringWord.GetAt(WelteDor.StringWord.Buy).ToString());
         // The label shows the store's localised price for productID.
         AddText(() => GARDETRAInAppPurchaser.GeLocalPrice(Item.Data.productID));
-        Debug.Log("---------> id length" + Item.Data.productID.Length);
+        Debug.Log("---------> id length" + (Item.Data.productID != null ? Item.Data.productID.Length : 0));
 
         button.onClick.AddListener(() => {
             // An empty product ID makes the click do nothing. Item.Buy runs only in the success
