@@ -38,6 +38,11 @@ public class CheckAttendance : MonoBehaviour
             SfICheckAttendance.Instance.rewardDistance = rewardDistance * System.TimeSpan.TicksPerSecond;
         }
     }
+    void OnDestroy()
+    {
+        if (SfICheckAttendance.Instance != null)
+            SfICheckAttendance.Instance.onNotifyRewarded -= OnNotifyRewarded;
+    }
     void OnEnable()
     {
         if (notifyButton != null)
