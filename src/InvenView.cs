@@ -277,7 +277,7 @@ public class InvenView : MonoBehaviour
 				inst.name = "Creature";
 				inst.transform.SetParent(preview);
 				inst.transform.localPosition = new Vector3(0, 0, 0);
-				inst.transform.localRotation = new Quaternion(0, 0, 0, 0);
+				inst.transform.localRotation = Quaternion.identity;
 				inst.transform.localScale = Vector3.one;
 				
 				Animator a = inst.GetComponentInChildren<Animator>();
