@@ -97,7 +97,8 @@ public class IvAchievement : MonoBehaviour
 		}
 		else
 		{
-			ProgressText.text = string.Empty;
+			// A row set up without a quest has no progress text.
+			if(ProgressText != null) ProgressText.text = string.Empty;
 			ProgressGage.fillAmount = 0.0f;
 		}
 	}
