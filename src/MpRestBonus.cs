@@ -11,7 +11,7 @@ class MpRestBonus : MsgPopup.Handler
 {
     /// <summary>
     /// The count-up adds one fiftieth of the bonus each frame, so it takes about 50 frames
-    /// regardless of bonus size.
+    /// regardless of bonus size (25 for the doubled bonus, which starts at half).
     /// </summary>
     const float rollingFrames = 50.0f;
     const float rollingTime = 1.0f;
@@ -56,14 +56,14 @@ class MpRestBonus : MsgPopup.Handler
         if (add < 1.0)
             add = bonus;
 
-        // With the doubled bonus the display starts at half a step instead of zero before the
-        // pause.
-        text.text = isDoubleBonus ? MyUtils.DoubleToString(add * 0.5) : "0";
+        // With the doubled bonus the display starts at half the bonus instead of zero before the
+        // pause, and counts up from there.
+        text.text = isDoubleBonus ? MyUtils.DoubleToString(bonus * 0.5) : "0";
 
         if (isDoubleBonus)
             yield return new WaitForSeconds(0.5f);
 
-        Double value = 0;
+        Double value = isDoubleBonus ? bonus * 0.5 : 0;
 
         // The loop can overshoot bonus on its last step, which is why the exact value is written
         // after it.
