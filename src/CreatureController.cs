@@ -250,7 +250,7 @@ public class CreatureController : MonoBehaviour
         // sequence does not count it yet.
         creatures.Add(obj.transform); 
 
-        MsgPopup.Show(WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt(5), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt(1), item);
+        MsgPopup.Show(WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt((int)WelteDor.MsgPopupStyle.BuyingCreature), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.Ok), item);
 
         MsgPopup.onClick += (ok) => 
         {
