@@ -57,12 +57,12 @@ public class TapBillboard : MonoBehaviour
     {
         // Type 21 marks tap items; method index 1 is manual tapping, anything else counts as
         // automatic.
-        if (item.Data.Type.Index == 21)
+        if (item.Data.Type.Index == (int)WelteDor.ItemType.Tap)
         {
             WelteDor.RDITap data = item.Data as WelteDor.RDITap;
             if (data.ShowProduction)
             {
-                if (data.Method.Index == 1)
+                if (data.Method.Index == (int)WelteDor.ProductivityMethod.Manual)
                 {
                     (item as SfITap).onTap += OnManualTap;
                 }
