@@ -263,7 +263,7 @@ public class GARDETRAGameCenter : MonoBehaviour
 
 			UnityEngine.Social.ReportProgress(data.GPGSID, 0.0d, result =>
 			{
-				UnityEngine.Social.ReportProgress(data.GPGSID, (double)achi.GetPercentages(), null);
+				UnityEngine.Social.ReportProgress(data.GPGSID, achi.GetPercentages(), null);
 			});
 		}
 	}
@@ -336,7 +336,7 @@ public class GARDETRAGameCenter : MonoBehaviour
 							var score = leaderboard.localUserScore;
 							if (score.value != lb.GetProgress())
 							{
-								score.value = (long)lb.GetProgress();
+								score.value = lb.GetProgress();
 								++waitingCount;
 								score.ReportScore((result2) =>
 								{
@@ -374,7 +374,7 @@ public class GARDETRAGameCenter : MonoBehaviour
 		{
 			var lb = item as SfQLeaderboard;
 			var data = lb.Data as WelteDor.RDQLeaderboard;
-			UnityEngine.Social.ReportScore((long)lb.GetProgress(), data.GPGSID, null);
+			UnityEngine.Social.ReportScore(lb.GetProgress(), data.GPGSID, null);
 		}
 	}
 
@@ -383,7 +383,7 @@ public class GARDETRAGameCenter : MonoBehaviour
 		string achievementId = "YOUR_ACHIEVEMENT_ID";
 		int percentComplete = 0;
 		if (achievementState == ContentState.InLoaded)
-			UnityEngine.Social.ReportProgress(achievementId, (double)percentComplete,
+			UnityEngine.Social.ReportProgress(achievementId, percentComplete,
 				(bool success) => { Debug.Log(achievementId + " " + success); });
 	}
 
