@@ -517,8 +517,7 @@ public class ElfController : MonoBehaviour
                     Touch touch = Input.GetTouch(i);
                     if (touch.phase == TouchPhase.Ended)
                     {
-                        Vector2 _touchPosition = touch.position;
-                        position = _touchPosition;
+                        position = touch.position;
                     }
                 }
                 // The z value puts the effect at the effect's own depth in front of the camera.

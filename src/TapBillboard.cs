@@ -116,8 +116,7 @@ public class TapBillboard : MonoBehaviour
             Touch touch = Input.GetTouch(i);
             if (touch.phase == TouchPhase.Ended)
             {
-                Vector2 _touchPosition = touch.position;
-                position = _touchPosition;
+                position = touch.position;
             }
         }
         Vector3 clickPosition = new Vector3(position.x, position.y, -Camera.main.transform.position.z + clickEffect.transform.position.z);
