@@ -20,7 +20,6 @@ public class GARDETRAApplicationStarter : MonoBehaviour
         if (!IsStarted && rsdData != null)
         {
             IsStarted = true;
-            Scene oldscene = SceneManager.GetActiveScene();
 
             if (!string.IsNullOrEmpty(targetScene) && targetScene.CompareTo(SceneManager.GetActiveScene().name) != 0)
             {

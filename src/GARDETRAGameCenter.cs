@@ -465,7 +465,6 @@ public class GARDETRAGameCenter : MonoBehaviour
 					var savedGame = transform.GetComponent<SavedGame>();
 					savedGame.SetData(saveText);
 					savedGame.Save(saveText);
-					var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 					UnityEngine.SceneManagement.SceneManager.LoadScene("loading");
 				}
 			};
