@@ -11,7 +11,7 @@ public class GyroCam : MonoBehaviour
     /// A generation counter: each increment ends any Run loop that was started under an older
     /// value.
     /// </summary>
-    int isRun = 0;
+    int runGeneration = 0;
 
     void Awake()
     {
@@ -20,13 +20,13 @@ public class GyroCam : MonoBehaviour
 
     void OnEnable()
     {
-        isRun++;
+        runGeneration++;
         StartCoroutine(Run());
     }
 
     void OnDisable()
     {
-        isRun++;
+        runGeneration++;
     }
 
     public bool Enabled
@@ -40,7 +40,7 @@ public class GyroCam : MonoBehaviour
                 enabled = value;
             else
             {
-                isRun++;
+                runGeneration++;
                 StartCoroutine(Stop());
                 enabled = false;
             }
@@ -49,8 +49,8 @@ public class GyroCam : MonoBehaviour
 
     IEnumerator Run()
     {
-        int run = isRun;
-        while (run == isRun)
+        int run = runGeneration;
+        while (run == runGeneration)
         {
             Vector3 dir = Vector3.zero;
             // Tilt is clamped to ±0.3 and then scaled, so the goal stays within ±0.6 in y and ±1.5
