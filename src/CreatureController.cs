@@ -404,7 +404,7 @@ public class CreatureController : MonoBehaviour
                     if (boid.SettingsRef.availableLanding)
                     {                        
                         float minDistSqr = float.MaxValue;
-                        Transform minDist = null;
+                        Transform nearestPoint = null;
 
                         for (int i = 1; i < availableLandingPoints.Length; i++)                    
                         {
@@ -416,15 +416,15 @@ public class CreatureController : MonoBehaviour
                                 // landing point.
                                 if (currentDist < minDistSqr && !ReferenceEquals(boid.curWayPoint,defaultLandingPoint))
                                 {
-                                    minDist = availableLandingPoints[i];
+                                    nearestPoint = availableLandingPoints[i];
                                     minDistSqr = currentDist;
                                 }
                             }
                         }
 
-                        if (minDist != null)
+                        if (nearestPoint != null)
                         {
-                            boid.curWayPoint = minDist.GetComponent<WayPoint>();
+                            boid.curWayPoint = nearestPoint.GetComponent<WayPoint>();
                             // Sleep mode starts as soon as any boid is given a landing point. A
                             // tap brings landed boids back to their traces.
                             sleepMode = true;
