@@ -74,10 +74,10 @@ public class FieldObjGenerator : MonoBehaviour
             int pos = WelteDor.SfRsdData<WelteDor.RDLvupFieldObj>.GetHeadPosition();
             while (pos > 0)
             {
-                WelteDor.RDLvupFieldObj data2 = WelteDor.SfRsdData<WelteDor.RDLvupFieldObj>.GetNext(ref pos);
-                if (data2.Target.BaseItem.Index == data.BaseItem.Index)
+                WelteDor.RDLvupFieldObj lvupFieldObj = WelteDor.SfRsdData<WelteDor.RDLvupFieldObj>.GetNext(ref pos);
+                if (lvupFieldObj.Target.BaseItem.Index == data.BaseItem.Index)
                 {
-                    fieldObjs.Add(data2);
+                    fieldObjs.Add(lvupFieldObj);
                 }
             }
             // Ascending level order lets the loops stop at the first entry above the item level.
