@@ -21,71 +21,71 @@ namespace WelteDor
 		/// </summary>
 		public static string Parser(string value)
 		{
-			bool flag = false;
+			bool hasHash = false;
 			int length = value.Length;
 			for (int i = 0; i < length; i++)
 			{
 				char c = value[i];
 				if (c == '#')
 				{
-					flag = true;
+					hasHash = true;
 					break;
 				}
 			}
 			// With no '#', the input is returned as is and no builder is allocated.
-			if (!flag)
+			if (!hasHash)
 			{
 				return value;
 			}
 			StringBuilder stringBuilder = new StringBuilder();
 			for (int j = 0; j < length; j++)
 			{
-				char c2 = value[j];
-				if (c2 == '#')
+				char c = value[j];
+				if (c == '#')
 				{
-					int num = j + 1;
-					if (num < length && value[num] == '#')
+					int open = j + 1;
+					if (open < length && value[open] == '#')
 					{
-						stringBuilder.Append(c2);
-						j = num;
+						stringBuilder.Append(c);
+						j = open;
 					}
 					else
 					{
-						while (num < length && value[num] != '(')
+						while (open < length && value[open] != '(')
 						{
-							num++;
+							open++;
 						}
-						int num2 = num + 1;
-						while (num2 < length && value[num2] != ')')
+						int close = open + 1;
+						while (close < length && value[close] != ')')
 						{
-							num2++;
+							close++;
 						}
-						bool flag2 = false;
-						if (num2 < length)
+						bool resolved = false;
+						if (close < length)
 						{
 							int nCode;
-							if (int.TryParse(value.Substring(num + 1, num2 - num - 1), out nCode))
+							if (int.TryParse(value.Substring(open + 1, close - open - 1), out nCode))
 							{
-								SfRsdData sfRsdData = (SfRsdData)SfRsdData<T>.GetAt(nCode);
-								if (sfRsdData != null)
+								SfRsdData row = (SfRsdData)SfRsdData<T>.GetAt(nCode);
+								if (row != null)
 								{
-									stringBuilder.Append(sfRsdData.ToString());
-									flag2 = true;
+									stringBuilder.Append(row.ToString());
+									resolved = true;
 								}
 							}
 						}
-						if (!flag2)
+						if (!resolved)
 						{
 							// An unresolved reference is copied verbatim through its ')' or to the
 							// end of the string.
-							stringBuilder.Append(value.Substring(j, Math.Min(num2, length - 1) - j + 1));
+							stringBuilder.Append(value.Substring(j, Math.Min(close, length - 1) - j + 1));
 						}
-						j = num2;
+						j = close;
 					}
 				}
 				else
 				{
-					stringBuilder.Append(c2);
+					stringBuilder.Append(c);
 				}
 			}
 			return stringBuilder.ToString();
