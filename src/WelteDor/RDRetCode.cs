@@ -29,7 +29,7 @@ namespace WelteDor
 				{
 					';'
 				});
-				string text = string.Format(at.Desc, (object[])array);
+				string text = string.Format(at.Desc, array);
 				if (text.IndexOf('&') != -1)
 				{
 					text = text.Replace("&#59", ";");

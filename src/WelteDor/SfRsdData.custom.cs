@@ -66,7 +66,7 @@ namespace WelteDor
 							int nCode;
 							if (int.TryParse(value.Substring(open + 1, close - open - 1), out nCode))
 							{
-								SfRsdData row = (SfRsdData)SfRsdData<T>.GetAt(nCode);
+								SfRsdData row = SfRsdData<T>.GetAt(nCode);
 								if (row != null)
 								{
 									stringBuilder.Append(row.ToString());

@@ -1098,7 +1098,7 @@ public class SfRsdTable
 	{
 		SfRsdData data = GetAt(name);
 		if(data != null)
-			Del((int)data.Index);
+			Del(data.Index);
 	}
 	
 	//-----------------------------------------------------
@@ -1313,7 +1313,7 @@ public class SfRsdTable
 			{
 				// pos is 1-based over this table's own rows; pos 0 or less means the cursor has
 				// moved on to a child table's enumerator, so Current comes from childPos.
-				return (pos > 0) ? (table._RsdDatas[pos - 1] as object) : (childPos.Current as object);
+				return (pos > 0) ? table._RsdDatas[pos - 1] : childPos.Current;
 			}
 		}
 
