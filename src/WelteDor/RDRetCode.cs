@@ -18,18 +18,18 @@ namespace WelteDor
 		/// </summary>
 		public static string FormatMessage(int nFormat, string args)
 		{
-			RDRetCode at = SfRsdData<RDRetCode>.GetAt(nFormat);
-			if (at != null)
+			RDRetCode retCode = SfRsdData<RDRetCode>.GetAt(nFormat);
+			if (retCode != null)
 			{
 				if (string.IsNullOrEmpty(args))
 				{
-					return at.Desc;
+					return retCode.Desc;
 				}
-				string[] array = args.Split(new char[]
+				string[] values = args.Split(new char[]
 				{
 					';'
 				});
-				string text = string.Format(at.Desc, array);
+				string text = string.Format(retCode.Desc, values);
 				if (text.IndexOf('&') != -1)
 				{
 					text = text.Replace("&#59", ";");

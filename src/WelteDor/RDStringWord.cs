@@ -13,8 +13,8 @@ namespace WelteDor
 		/// </summary>
 		public static string FormatMessage(StringWord format, params object[] args)
 		{
-			RDStringWord at = SfRsdData<RDStringWord>.GetAt((int)format);
-			return string.Format(at.Desc, args);
+			RDStringWord word = SfRsdData<RDStringWord>.GetAt((int)format);
+			return string.Format(word.Desc, args);
 		}
 	}
 }

@@ -31,16 +31,16 @@ namespace WelteDor
 		/// </summary>
 		public static string ToString(string alias)
 		{
-			int num = alias.IndexOf('#');
-			if (num != -1)
+			int sep = alias.IndexOf('#');
+			if (sep != -1)
 			{
-				SfRsdTable table = SfRsdTable.GetTable(alias.Substring(0, num));
+				SfRsdTable table = SfRsdTable.GetTable(alias.Substring(0, sep));
 				if (table != null)
 				{
-					SfRsdData at = table.GetAt(alias.Substring(num + 1));
-					if (at != null)
+					SfRsdData row = table.GetAt(alias.Substring(sep + 1));
+					if (row != null)
 					{
-						return at.ToString();
+						return row.ToString();
 					}
 				}
 			}

@@ -213,13 +213,13 @@ namespace WelteDor
 			// GetNext advances index, and the walk ends once it is no longer positive.
 			while (index > 0)
 			{
-				RDLanguageCode code1 = SfRsdData<RDLanguageCode>.GetNext(ref index);
-				String[]	code2 = code1.Code.Split(new char[] { ';'});
+				RDLanguageCode language = SfRsdData<RDLanguageCode>.GetNext(ref index);
+				String[]	codes = language.Code.Split(new char[] { ';'});
 				
-				for (int i = 0; i < code2.Length; i++)
+				for (int i = 0; i < codes.Length; i++)
 				{
-					if (String.Compare(code2[i], code) == 0)
-						return code1;
+					if (String.Compare(codes[i], code) == 0)
+						return language;
 				}
 			}
 
