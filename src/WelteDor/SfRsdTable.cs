@@ -150,15 +150,15 @@ public class SfRsdTable
 
 
 		//하위테이블의 Parent 설정
-		int na = 0;
+		int index = 0;
 		// Child types are built only after their direct base type's table exists. Types are
 		// rotated through until each one finds its parent, so the order they come back from
 		// reflection does not matter. Every base type here has an active table (see above).
 		while (undefTables.Count > 0)
 		{
-			if(na >= undefTables.Count) na = 0;
+			if(index >= undefTables.Count) index = 0;
 
-			System.Type t              = undefTables[na];
+			System.Type t              = undefTables[index];
 			SfRsdTable  definedTable = GetTable(t.BaseType.Name);
 
 			if(definedTable != null)
@@ -169,10 +169,10 @@ public class SfRsdTable
 				tobj.SetDefaultData();
 
 				///////////////////////////////////////////////////////
-				undefTables.RemoveAt(na);
+				undefTables.RemoveAt(index);
 			}
 			else
-				na++;
+				index++;
 		}
 
 		// No active type of that name: no tables.
@@ -264,11 +264,11 @@ public class SfRsdTable
 			int pos1 = systemTable.GetHeadPosition();
 			while (pos1 > 0)
 			{
-				RDTables si  = systemTable.GetNext(ref pos1) as RDTables;
-				RDTables ssi = idxTable.GetAt(si.Name) as RDTables;
-				if (ssi != null)
+				RDTables systemRow = systemTable.GetNext(ref pos1) as RDTables;
+				RDTables indexRow  = idxTable.GetAt(systemRow.Name) as RDTables;
+				if (indexRow != null)
 				{
-					ssi.TargetFile = si.TargetFile;
+					indexRow.TargetFile = systemRow.TargetFile;
 				}
 			}
 
@@ -329,11 +329,11 @@ public class SfRsdTable
 			int pos1 = systemTable.GetHeadPosition();
 			while (pos1 > 0)
 			{
-				RDTables si  = systemTable.GetNext(ref pos1) as RDTables;
-				RDTables ssi = idxTable.GetAt(si.Name) as RDTables;
-				if (ssi != null)
+				RDTables systemRow = systemTable.GetNext(ref pos1) as RDTables;
+				RDTables indexRow  = idxTable.GetAt(systemRow.Name) as RDTables;
+				if (indexRow != null)
 				{
-					ssi.TargetFile = si.TargetFile;
+					indexRow.TargetFile = systemRow.TargetFile;
 				}
 			}
 				
@@ -946,7 +946,7 @@ public class SfRsdTable
 			RsdFieldInfo[] fieldInfos = RsdFieldInfo.GetFields(_TableType, false, false);
 			FieldInfo[]    fields     = type.GetFields();
 			
-			bool isEumTable = IsEnum;
+			bool isEnumTable = IsEnum;
 			foreach(FieldInfo f in fields)
 			{
 				// Only const fields of the default type become rows. The constant's value is the
@@ -970,7 +970,7 @@ public class SfRsdTable
 					data.name      = (values.Length > 0 && values[0].Length > 0)? values[0]: f.Name;
 					data.desc      = (values.Length > 1)? values[1]: string.Empty;
 					
-					if(isEumTable)
+					if(isEnumTable)
 					{
 						SfEnumData enumData = data as SfEnumData;
 						
