@@ -16,8 +16,7 @@ namespace WelteDor
 			{
 				foreach (object attribute in attributes)
 				{
-					bool Found = Object.Equals(attribute.GetType(), attType);
-					if (Found)
+					if (Object.Equals(attribute.GetType(), attType))
 					{
 						return attribute as T;
 					}
@@ -37,8 +36,7 @@ namespace WelteDor
 			{
 				foreach (object attribute in attributes)
 				{
-					bool Found = Object.Equals(attribute.GetType(), attType);
-					if (Found)
+					if (Object.Equals(attribute.GetType(), attType))
 					{
 						return attribute as T;
 					}
