@@ -381,7 +381,7 @@ public class SfRsdTable
 			return false;
 		}
 		
-		Console.Write("Load completed: {0}\n", filename.ToString());
+		Console.Write("Load completed: {0}\n", filename);
 		return true;
 	}
 
@@ -452,7 +452,7 @@ public class SfRsdTable
 				return false;
 			}
 			
-			Console.Write("Load completed: {0}\n", filename.ToString());
+			Console.Write("Load completed: {0}\n", filename);
 		}
 		
 		return true;
