@@ -8,7 +8,7 @@ namespace WelteDor
 		public string[] String;
 
 		[NonSerialized]
-		public static int Code = 1;
+		public static int Code = (int)Def.DefaultLanguageCode;
 
 		/// <summary>
 		/// Returns String[Code], or the row name when that slot is out of range or empty.
