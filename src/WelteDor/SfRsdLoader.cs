@@ -142,8 +142,8 @@ namespace WelteDor
 	RsdFieldInfo[] list = RsdFieldInfo.GetFields
 	  (type, false, arrayExtend);
 	int length = list.Length;
-	// If the schema has no "Index" column, index stays 0 and the first schema column is used as
-	// the record key.
+	// If the schema has no "Index" column, index becomes -1 and every row is looked up by an
+	// empty key.
 	int index = 0;
 	int[] reflect = new int[length];
 	/* Field Data Synchronization */

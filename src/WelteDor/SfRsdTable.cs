@@ -63,7 +63,7 @@ public class SfRsdTable
 		// 다른 프로젝트에 영향을 주지 않고 Id 값을 가져오기 위해
 		// - 자신이 속한 RsdTable 클래스의 컴파일 시점 변수값을 가져온다
 		System.Type rsdTableType = Type.GetType("WelteDor.RsdTable");
-		// TableId stays -1 when there is no RDTables type or it has no constant named after this
+		// TableId stays -1 when there is no RsdTable type or it has no constant named after this
 		// table type.
 		if(rsdTableType != null)
 		{
