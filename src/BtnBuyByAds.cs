@@ -31,7 +31,7 @@ public class BtnBuyByAds : BtnButton
                 MsgPopup.Show(
                     null,
                     WelteDor.RDStringWord.GetAt(WelteDor.StringWord.MpRetryConnection).ToString(),
-                    WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt(1)
+                    WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.Ok)
                 );
             }
         });

@@ -25,7 +25,7 @@ public class BtnLvupByAds : BtnButton
 			if (item.Data.BaseItem.IsSkill == true)
 			{
 				// 메시지 팝업
-				MsgPopup.Show(RDMsgPopupStyle.GetAt(4), RDMsgPopupButtons.GetAt(4), item);
+				MsgPopup.Show(RDMsgPopupStyle.GetAt(MsgPopupStyle.LvupSkill), RDMsgPopupButtons.GetAt(MsgPopupButtons.LvupCancel), item);
 
 				// 버튼 터치 이벤트
 				MsgPopup.onClick += (ok) =>
@@ -67,7 +67,7 @@ public class BtnLvupByAds : BtnButton
 						{
 							// With no connection, a retry-connection message is shown and no ad
 							// plays.
-							MsgPopup.Show(null, RDStringWord.GetAt(StringWord.MpRetryConnection).ToString(), RDMsgPopupButtons.GetAt(1));
+							MsgPopup.Show(null, RDStringWord.GetAt(StringWord.MpRetryConnection).ToString(), RDMsgPopupButtons.GetAt(MsgPopupButtons.Ok));
 						}
 					}
 				};

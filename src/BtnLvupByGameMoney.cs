@@ -39,7 +39,7 @@ public class BtnLvupByGameMoney : BtnButton
 					item.Data.NextItem != null)
 				{
 					// 메시지 팝업
-					MsgPopup.Show(RDMsgPopupStyle.GetAt(4), RDMsgPopupButtons.GetAt(4), item);
+					MsgPopup.Show(RDMsgPopupStyle.GetAt(MsgPopupStyle.LvupSkill), RDMsgPopupButtons.GetAt(MsgPopupButtons.LvupCancel), item);
 
 					// 버튼 터치 이벤트
 					MsgPopup.onClick += (ok) =>

@@ -67,7 +67,7 @@ public class BtnLvupByVitality : BtnButton
 				if (item.Data.BaseItem.IsSkill == true)
 				{
 					// 메시지 팝업
-					MsgPopup.Show(RDMsgPopupStyle.GetAt(4), RDMsgPopupButtons.GetAt(4), item);
+					MsgPopup.Show(RDMsgPopupStyle.GetAt(MsgPopupStyle.LvupSkill), RDMsgPopupButtons.GetAt(MsgPopupButtons.LvupCancel), item);
 
 					// 버튼 터치 이벤트
 					MsgPopup.onClick += (ok) =>

@@ -60,7 +60,7 @@ public class BtnUnlockByAds : BtnButton
 			else
 			{
 				// When offline, the player is asked to retry the connection.
-				MsgPopup.Show(null, RDStringWord.GetAt(StringWord.MpRetryConnection).ToString(), RDMsgPopupButtons.GetAt(1));
+				MsgPopup.Show(null, RDStringWord.GetAt(StringWord.MpRetryConnection).ToString(), RDMsgPopupButtons.GetAt(MsgPopupButtons.Ok));
 			}
 		});
 	}

@@ -54,7 +54,7 @@ public class BtnUseByAds : BtnButton
 					// This item type asks for confirmation before the ad is shown.
 					MsgPopup.Show(RDStringWord.GetAt(StringWord.ResetSkill).ToString(),
 								  RDStringWord.GetAt(StringWord.MpResetSkill).ToString(),
-								  RDMsgPopupButtons.GetAt(8));
+								  RDMsgPopupButtons.GetAt(MsgPopupButtons.Seeing));
 
 					MsgPopup.onClick += (ok) =>
 					{
@@ -113,7 +113,7 @@ public class BtnUseByAds : BtnButton
 		else
 		{
 			// When offline, the player is asked to retry the connection.
-			MsgPopup.Show(null, RDStringWord.GetAt(StringWord.MpRetryConnection).ToString(), RDMsgPopupButtons.GetAt(1));
+			MsgPopup.Show(null, RDStringWord.GetAt(StringWord.MpRetryConnection).ToString(), RDMsgPopupButtons.GetAt(MsgPopupButtons.Ok));
 		}
 	}
 	#endregion		

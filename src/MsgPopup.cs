@@ -367,7 +367,7 @@ public class MsgPopup : MonoBehaviour
                     }
 
                     // Index 0 hides the whole button bar.
-                    if (argMpBtn.Index != 0)
+                    if (argMpBtn.Index != (int)MsgPopupButtons.None)
                     {
                         button = true;
                     }

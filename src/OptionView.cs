@@ -77,7 +77,7 @@ public class OptionView : MonoBehaviour
 							if (on)
 							{
 								MsgPopup.Show(RDStringWord.GetAt(StringWord.Notice).ToString(),
-											RDMsgPopupButtons.GetAt(1), 
+											RDMsgPopupButtons.GetAt(MsgPopupButtons.Ok), 
 											RDStringWord.GetAt(StringWord.MpRestartChangeLanguage).ToString());
 								// A new handler is added each time the toggle turns on, and it
 								// applies the language whatever value ok has.
