@@ -42,7 +42,7 @@ public class BtnUse : BtnButton
 		else
 		{
 			// 버튼 텍스트 기본값 추가		
-			AddText(() => RDButtonStyle.GetAt(9).Name);
+			AddText(() => RDButtonStyle.GetAt((int)ButtonStyle.Use).Name);
 		}
 
 		// 버튼 터치 이벤트

@@ -22,7 +22,7 @@ public class BtnUseByGameMoney : BtnButton
 		item.onLvup += OnLvup;
 			
 		// 버튼 텍스트 기본값 추가
-		AddText(() => RDButtonStyle.GetAt(12).Name);
+		AddText(() => RDButtonStyle.GetAt((int)ButtonStyle.UseByGameMoney).Name);
 
 		// 금화/보석 보유 정보를 기준으로 버튼 사용가능여부를 판단합니다.
 		EnableByGameMoney();

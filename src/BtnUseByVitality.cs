@@ -37,7 +37,7 @@ public class BtnUseByVitality : BtnButton
 		Item.onLvup += OnLvupItem;
 
 		// 버튼 텍스트 기본값 추가
-		AddText(() => RDButtonStyle.GetAt(11).Name);
+		AddText(() => RDButtonStyle.GetAt((int)ButtonStyle.UseByVitality).Name);
 		AddText(GARDETRAResources.Vitality);
 		// Must be created before OnLvupItem writes the cost into it.
 		needVitalityText = AddText(string.Empty);

@@ -61,7 +61,7 @@ public class NotifyView : MonoBehaviour
 		{
 			// Only these Notify values produce a use toast. If an item is already in use when it
 			// is discovered, its toast is shown right away.
-			if (item.Data.Notify.Has(9) || item.Data.Notify.Has(12) || item.Data.Notify.Has(10) || item.Data.Notify.Has(11))
+			if (item.Data.Notify.Has((int)ButtonStyle.Use) || item.Data.Notify.Has((int)ButtonStyle.UseByGameMoney) || item.Data.Notify.Has((int)ButtonStyle.UseByAds) || item.Data.Notify.Has((int)ButtonStyle.UseByVitality))
 			{
 				if (item.State == SfItem.ItemState.InUse)
 					OnUseItem(item);
