@@ -310,13 +310,13 @@ public class BtnButton : MonoBehaviour
         
         Sprite up = null;
         
-        if (Item.Data.PriceType.Index == 1) {
+        if (Item.Data.PriceType.Index == (int)WelteDor.ItemPrice.Jewel) {
             up = GARDETRAResources.Jewel;
             
             GameMoney.onChangedJewel += new System.Action<int>(OnChangedGameMoney);
             OnChangedGameMoney(GameMoney.Jewel);
         }
-        else if (Item.Data.PriceType.Index == 2) {
+        else if (Item.Data.PriceType.Index == (int)WelteDor.ItemPrice.Gold) {
             up = GARDETRAResources.Gold;
             
             GameMoney.onChangedGold += new System.Action<int>(OnChangedGameMoney);

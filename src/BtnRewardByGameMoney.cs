@@ -29,9 +29,9 @@ public class BtnRewardByGameMoney : BtnButton
 			if (result != null)
 			{
 				// 골드
-				if (result.Type.Index == 32) iconSprite = GARDETRAResources.Gold;
+				if (result.Type.Index == (int)ItemType.CouponForGold) iconSprite = GARDETRAResources.Gold;
 				// 보석
-				else if (result.Type.Index == 31) iconSprite = GARDETRAResources.Jewel;
+				else if (result.Type.Index == (int)ItemType.CouponForJewel) iconSprite = GARDETRAResources.Jewel;
 
 				// 결과
 				resultValue = result.Value;

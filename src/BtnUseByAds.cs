@@ -49,7 +49,7 @@ public class BtnUseByAds : BtnButton
 			if (Item.State == SfItem.ItemState.None)
 			{
 				// 변신 스킬인 경우
-				if (item.Data.Type.Index == 41)
+				if (item.Data.Type.Index == (int)ItemType.SkillRecharge)
 				{
 					// This item type asks for confirmation before the ad is shown.
 					MsgPopup.Show(RDStringWord.GetAt(StringWord.ResetSkill).ToString(),

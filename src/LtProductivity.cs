@@ -20,7 +20,7 @@ public class LtProductivity : LtText
         // Item must be an environment item; otherwise this cast gives null and the line below
         // throws.
         RDIEnvironment rdEnv = Item.Data as RDIEnvironment;
-        icon.sprite = rdEnv.Method.Index == 1 ? GARDETRAResources.ManualTap : GARDETRAResources.AutoTap;
+        icon.sprite = rdEnv.Method.Index == (int)ProductivityMethod.Manual ? GARDETRAResources.ManualTap : GARDETRAResources.AutoTap;
         // Hidden until OnItemUnlock sees an unlocked item; it is never hidden again.
         icon.gameObject.SetActive(false);
 

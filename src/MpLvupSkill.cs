@@ -62,9 +62,9 @@ class MpLvupSkill : MsgPopup.Handler
 		// the button disabled.
 		if (item != null)
 		{
-			if (item.Data.PriceType.Index == 1)
+			if (item.Data.PriceType.Index == (int)ItemPrice.Jewel)
 				avaliable = item.Data.Price <= GameMoney.Jewel ? true : false;
-			else if (item.Data.PriceType.Index == 2)
+			else if (item.Data.PriceType.Index == (int)ItemPrice.Gold)
 				avaliable = item.Data.Price <= GameMoney.Gold ? true : false;
 		}
 		mpopup.Buttons.GetChild(1).GetComponent<UIButton>().interactable = avaliable;

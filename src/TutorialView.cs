@@ -49,7 +49,7 @@ public class TutorialView : MonoBehaviour
             item.onLvup += OnLvup;
         }
         // 각 진행중인  튜토리얼 부터 실행
-        if(item.Data.Type.Index == 51)
+        if(item.Data.Type.Index == (int)WelteDor.ItemType.Tutorial)
         {
             var tu = item as SfQTutorial;
             if(!tu.IsCompleted)
