@@ -24,7 +24,7 @@ class MpLvupSkill : MsgPopup.Handler
 			if (args[i] is SfItem)
 			{
 				item = (SfItem)args[i];
-                string name = item.Data.Name + " " + SfRsdData<RDStringWord>.GetAt(4).ToString();
+                string name = item.Data.Name + " " + SfRsdData<RDStringWord>.GetAt((int)StringWord.Lvup).ToString();
 				mpopup.Caption.gameObject.SetActive(true);
 				mpopup.Caption.GetComponent<UILabel>().text.text = name;
 

@@ -120,14 +120,14 @@ public class OptionView : MonoBehaviour
 
 	public void RefleshText()
 	{
-		Sound.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(29).ToString();
-		SoundEffect.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(30).ToString();
-		Notice.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(31).ToString();
-		Gyro.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(60).ToString();
-		SaveCloud.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(27).ToString();
-		RestoreCloud.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(28).ToString();
-		Review.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(61).ToString();
-		Logout.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt(62).ToString();
+		Sound.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Sound).ToString();
+		SoundEffect.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.SoundEffect).ToString();
+		Notice.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Notice).ToString();
+		Gyro.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Gyro).ToString();
+		SaveCloud.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.SaveCloud).ToString();
+		RestoreCloud.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.RestorationCloud).ToString();
+		Review.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Review).ToString();
+		Logout.GetComponentInChildren<Text>().text = SfRsdData<RDStringWord>.GetAt((int)StringWord.Logout).ToString();
 
 		Caption.text = RDStringWord.GetAt(StringWord.Option);
 		Close.text = RDStringWord.GetAt(StringWord.Close);
