@@ -246,7 +246,7 @@ public class CameraView : MonoBehaviour
         OnBack();
 
         byte[] bytes = texture.EncodeToPNG();
-        string file = fileName(System.Convert.ToInt32(texture.width), System.Convert.ToInt32(texture.height));
+        string file = fileName(texture.width, texture.height);
         Destroy(texture);
         // Saves go to a Snapshots folder under persistent data, which is created the first time.
         string path = Application.persistentDataPath + "/Snapshots/";

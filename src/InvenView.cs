@@ -56,7 +56,7 @@ public class InvenView : MonoBehaviour
 			// equal the tab so OnTab can find it by toggle name.
 			if(string.IsNullOrEmpty(catalog.Tab) == false && catalog.Catalog != null)
 			{
-				GameObject	obj = (GameObject)GameObject.Instantiate(src);
+				GameObject	obj = GameObject.Instantiate(src);
 				obj.name = catalog.Tab;
 				obj.transform.SetParent(container);
 				obj.transform.localPosition = src.transform.localPosition;

@@ -132,7 +132,7 @@ public class ItemView : MonoBehaviour
 									// The template is itself used for the last entry; a clone is
 									// made only when more entries follow, so no spare template is
 									// left.
-									src = p > 0 ? (GameObject)GameObject.Instantiate(src) : null;
+									src = p > 0 ? GameObject.Instantiate(src) : null;
 									origin.name = "Item" + iv.Index;
 									
 									IvAchievement	item = origin.GetComponentInChildren<IvAchievement>();
@@ -186,7 +186,7 @@ public class ItemView : MonoBehaviour
 									if(env != null) env.InitLvupScale(LvupScale);
 									
 									GameObject		origin = src;
-									src = p > 0 ? (GameObject)GameObject.Instantiate(src) : null;
+									src = p > 0 ? GameObject.Instantiate(src) : null;
 									origin.name = "Item" + iv.Index;
 									
 									IvItem			item = origin.GetComponentInChildren<IvItem>();

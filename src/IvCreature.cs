@@ -80,7 +80,7 @@ public class IvCreature : MonoBehaviour
 			{
 				creatures.Add(creature);
 				
-				GameObject	row = (GameObject)GameObject.Instantiate(src);
+				GameObject	row = GameObject.Instantiate(src);
 				row.name = "Item" + iv.Index;
 				row.transform.SetParent(content);
 				row.transform.localScale = Vector3.one;

@@ -54,7 +54,7 @@ public class MainView : MonoBehaviour
 			// so OnTab can find it with transform.Find(tab.name).
 			if (!string.IsNullOrEmpty(rd.Tab) && !string.IsNullOrEmpty(rd.Catalog))
 			{
-				GameObject go = (GameObject)Instantiate(origin);
+				GameObject go = Instantiate(origin);
 				go.name = rd.Tab;
 				go.transform.SetParent(transform);
 				go.transform.localPosition = origin.transform.localPosition;

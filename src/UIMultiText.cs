@@ -35,7 +35,7 @@ public class UIMultiText : VerticalLayoutGroup
         }
         
         // 複製
-        GameObject newGo = (GameObject)GameObject.Instantiate(ElementPrefab);
+        GameObject newGo = GameObject.Instantiate(ElementPrefab);
         newGo.transform.SetParent(transform);
         // SetParent keeps the world transform by default, so the scale is reset here; otherwise a
         // scaled canvas would shrink or grow the new row.
