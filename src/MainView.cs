@@ -108,15 +108,15 @@ public class MainView : MonoBehaviour
 		isResizing = true;
 		while (enabled)
 		{
-			float higtht = heightDelta[curHeight];
-			if (higtht == rectTm.sizeDelta.y)
+			float targetHeight = heightDelta[curHeight];
+			if (targetHeight == rectTm.sizeDelta.y)
 				break;
 			
-			float height = Mathf.Lerp(rectTm.sizeDelta.y, higtht, Time.deltaTime * moveSpeed);
+			float height = Mathf.Lerp(rectTm.sizeDelta.y, targetHeight, Time.deltaTime * moveSpeed);
 			// Lerp only approaches its target, so once the gap drops under 0.2 the height snaps to
 			// the target and the equality check can end the loop.
-			if (Mathf.Abs(higtht - height) < 0.2f)
-				height = higtht;
+			if (Mathf.Abs(targetHeight - height) < 0.2f)
+				height = targetHeight;
 			rectTm.sizeDelta = new Vector2(rectTm.sizeDelta.x, height);
 			yield return null;
 		}
