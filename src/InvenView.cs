@@ -256,11 +256,11 @@ public class InvenView : MonoBehaviour
 	
 	public void OnSelected(SfICreature item)
 	{
-		Transform	containner = preview.Find("Creature");
+		Transform	previousModel = preview.Find("Creature");
 		
 		// DestroyImmediate frees the "Creature" name at once so the next Find sees only the new
 		// model.
-		if(containner != null) DestroyImmediate(containner.gameObject);
+		if(previousModel != null) DestroyImmediate(previousModel.gameObject);
 		
 		if(item != null)
 		{
