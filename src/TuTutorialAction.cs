@@ -6,7 +6,7 @@ public class TuTutorialAction : MonoBehaviour
 {
     public UnityEngine.Events.UnityAction<TuTutorialAction> onFinish;
 
-    private Sprite orignalbg;
+    private Sprite originalBg;
 
     struct Content
     {
@@ -22,7 +22,7 @@ public class TuTutorialAction : MonoBehaviour
         var image = transform.GetComponent<Image>();
         if(image != null)
         {
-            orignalbg = image.sprite;
+            originalBg = image.sprite;
         }
     }
 
@@ -30,7 +30,7 @@ public class TuTutorialAction : MonoBehaviour
     {
         // The popups never call StartEx, so the first step written keeps the popup's own background.
         if(Contents == null && transform.GetComponent<Image>() != null)
-            orignalbg = transform.GetComponent<Image>().sprite;
+            originalBg = transform.GetComponent<Image>().sprite;
         Contents = contents;
         contentTexts = null;
         var t = JSON.Parse(jsonText);
@@ -41,7 +41,7 @@ public class TuTutorialAction : MonoBehaviour
             if(image != null)
             {
                 var node = json["bg"];
-                image.sprite = node != null ? GARDETRAResources.GetSprite(node.Value) : orignalbg;
+                image.sprite = node != null ? GARDETRAResources.GetSprite(node.Value) : originalBg;
             }
 
             var content = json["content"];
