@@ -96,11 +96,11 @@ public class BtnUnlockByMission : BtnButton
 	/// <summary>
 	/// 미션 완료 이벤트 처리를 합니다.
 	/// </summary>
-	/// <param name="temp">미션.</param>
-	void OnMissionCompleted(SfMission temp)
+	/// <param name="completed">미션.</param>
+	void OnMissionCompleted(SfMission completed)
 	{		
 		// 미션 완료 이벤트 제거
-		temp.onCompleted -= OnMissionCompleted;
+		completed.onCompleted -= OnMissionCompleted;
 
 		for (int i = 0; i < unlockCondition.Count; i++)
 		{
