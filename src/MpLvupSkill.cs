@@ -57,17 +57,17 @@ class MpLvupSkill : MsgPopup.Handler
 
 		mpopup.Buttons.GetChild(0).GetComponent<UIButton>().text.text = RDStringWord.GetAt(StringWord.Cancel).ToString();
         mpopup.Buttons.GetChild(1).GetComponent<UIButton>().text.text = RDStringWord.GetAt(StringWord.Lvup).ToString();
-		bool avaliable = false;
+		bool available = false;
 		// PriceType 1 is paid in jewels and 2 in gold. Any other type, or no item at all, leaves
 		// the button disabled.
 		if (item != null)
 		{
 			if (item.Data.PriceType.Index == (int)ItemPrice.Jewel)
-				avaliable = item.Data.Price <= GameMoney.Jewel ? true : false;
+				available = item.Data.Price <= GameMoney.Jewel ? true : false;
 			else if (item.Data.PriceType.Index == (int)ItemPrice.Gold)
-				avaliable = item.Data.Price <= GameMoney.Gold ? true : false;
+				available = item.Data.Price <= GameMoney.Gold ? true : false;
 		}
-		mpopup.Buttons.GetChild(1).GetComponent<UIButton>().interactable = avaliable;
+		mpopup.Buttons.GetChild(1).GetComponent<UIButton>().interactable = available;
 
 		mpopup.Resizing();
 	}
