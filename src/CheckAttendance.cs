@@ -96,17 +96,17 @@ public class CheckAttendance : MonoBehaviour
             }
         }
 
-        Animator tr = transform.Find("Panel").GetComponent<Animator>();
-        if (tr != null)
-            tr.Play("MsgPopup", -1, 0);
+        Animator panelAnim = transform.Find("Panel").GetComponent<Animator>();
+        if (panelAnim != null)
+            panelAnim.Play("MsgPopup", -1, 0);
 
         btnOk.interactable = true;
     }
-    void OnNotifyRewarded(SfItem i)
+    void OnNotifyRewarded(SfItem rewardedItem)
     {
         if (notifyButton != null)
         {
-            SfICheckAttendance item = i as SfICheckAttendance;
+            SfICheckAttendance item = rewardedItem as SfICheckAttendance;
             if (item.IsRewarded == true)
             {
                 notifyButton.SetActive(true);
@@ -145,8 +145,8 @@ public class CheckAttendance : MonoBehaviour
                     // e.g. 7 claims with 7 rewards gives index 6.
                     int childRewardCheckIndex = (remainder != 0 ? remainder - 1 : rd.Reward.Count - 1);
 
-                    Transform ti = contents.GetChild(childRewardCheckIndex);
-                    Transform check = ti.Find("Completed");
+                    Transform slot = contents.GetChild(childRewardCheckIndex);
+                    Transform check = slot.Find("Completed");
 
                     // The check is moved under the popup root so its animation plays outside the
                     // slot; Hide puts it back.
