@@ -23,9 +23,9 @@ public class BtnBuyByVitality : BtnButton
             var pos = WelteDor.SfRsdData<WelteDor.RDICreature>.GetHeadPosition();
             while (pos > 0) {
                 var creature = WelteDor.SfRsdData<WelteDor.RDICreature>.GetNext(ref pos);
-                var item2 = SfItemFactory.Find(creature);
-                if (item2 != null) {
-                    item2.onBuy += OnBuyItem;
+                var creatureItem = SfItemFactory.Find(creature);
+                if (creatureItem != null) {
+                    creatureItem.onBuy += OnBuyItem;
                 }
             }
             // Sets the cost and label immediately from this item.
@@ -49,9 +49,9 @@ public class BtnBuyByVitality : BtnButton
         if (Item.Data is WelteDor.RDICreature) {
             var pos = WelteDor.SfRsdData<WelteDor.RDICreature>.GetHeadPosition();
             while (pos > 0) {
-                var item2 = SfItemFactory.Find(WelteDor.SfRsdData<WelteDor.RDICreature>.GetNext(ref pos));
-                if (item2 != null) {
-                    item2.onBuy -= OnBuyItem;
+                var creatureItem = SfItemFactory.Find(WelteDor.SfRsdData<WelteDor.RDICreature>.GetNext(ref pos));
+                if (creatureItem != null) {
+                    creatureItem.onBuy -= OnBuyItem;
                 }
             }
         }
