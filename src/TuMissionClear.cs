@@ -60,9 +60,9 @@ public class TuMissionClear : TuTutorialAction
         }
     }
 
-    void OnMissionClear(SfMission misson)
+    void OnMissionClear(SfMission mission)
     {
-        misson.onCompleted -= OnMissionClear;
+        mission.onCompleted -= OnMissionClear;
         var tu = transform.GetComponent<TuTutorial>();
         tu.caption.SetActive(false);
         Finish();
