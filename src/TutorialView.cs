@@ -19,10 +19,10 @@ public class TutorialView : MonoBehaviour
             OnCreate(items.Current);
         }
         SfItemFactory.onCreate += OnCreate;
-        var i = WelteDor.SfRsdData<WelteDor.RDQTutorial>.GetHeadPosition();
-        while(i > 0)
+        var pos = WelteDor.SfRsdData<WelteDor.RDQTutorial>.GetHeadPosition();
+        while(pos > 0)
         {
-            var data = WelteDor.SfRsdData<WelteDor.RDQTutorial>.GetNext(ref i);
+            var data = WelteDor.SfRsdData<WelteDor.RDQTutorial>.GetNext(ref pos);
             if(data.Tutorial == data)
             {
                 var item = SfItemFactory.Find(data) as SfQTutorial;
