@@ -33,8 +33,7 @@ public class TuTutorialAction : MonoBehaviour
             originalBg = transform.GetComponent<Image>().sprite;
         Contents = contents;
         contentTexts = null;
-        var t = JSON.Parse(jsonText);
-        var json = t as JSONClass;
+        var json = JSON.Parse(jsonText) as JSONClass;
         if(json != null)
         {
             var image = transform.GetComponent<Image>();
