@@ -49,8 +49,7 @@ public class IvAchievement : MonoBehaviour
 		
 		// The first child of CompletedGage is the template mark; its color is taken as the
 		// completed color before it is greyed.
-		Transform	childTransform = CompletedGage.transform.GetChild(0);
-		GameObject	templateGage = childTransform.gameObject;
+		GameObject	templateGage = CompletedGage.transform.GetChild(0).gameObject;
 		CompletedColor = templateGage.GetComponent<Image>().color;
 		templateGage.GetComponent<Image>().color = NotCompletedColor;
 		
