@@ -437,7 +437,7 @@ public class SfItem : IDisposable
 
     public virtual RetCode UnlockByGameMoney()
     {
-        if (Data.PriceType.Index == 1) // 젬
+        if (Data.PriceType.Index == (int)ItemPrice.Jewel) // 젬
         {
             int price = Data.Price;
             if (GameMoney.Jewel < price)
@@ -453,7 +453,7 @@ public class SfItem : IDisposable
 
             GameMoney.Jewel -= price;
         }
-        else if (Data.PriceType.Index == 2) // 코인
+        else if (Data.PriceType.Index == (int)ItemPrice.Gold) // 코인
         {
             int price = Data.Price;
             if (GameMoney.Gold < price)
@@ -612,7 +612,7 @@ public class SfItem : IDisposable
 
     public virtual RetCode LvupByGameMoney()
     {
-        if (Data.PriceType.Index == 1) // 젬
+        if (Data.PriceType.Index == (int)ItemPrice.Jewel) // 젬
         {
             int price = Data.Price;
             if (GameMoney.Jewel < price)
@@ -628,7 +628,7 @@ public class SfItem : IDisposable
 
             GameMoney.Jewel -= price;
         }
-        else if (Data.PriceType.Index == 2) // 코인
+        else if (Data.PriceType.Index == (int)ItemPrice.Gold) // 코인
         {
             int price = Data.Price;
             if (GameMoney.Gold < price)
@@ -730,7 +730,7 @@ public class SfItem : IDisposable
 
     public virtual RetCode UseByGameMoney()
     {
-        if (Data.PriceType.Index == 1) // 젬
+        if (Data.PriceType.Index == (int)ItemPrice.Jewel) // 젬
         {
             int price = Data.Price;
             if (GameMoney.Jewel < price)
@@ -746,7 +746,7 @@ public class SfItem : IDisposable
 
             GameMoney.Jewel -= price;
         }
-        else if (Data.PriceType.Index == 2) // 코인
+        else if (Data.PriceType.Index == (int)ItemPrice.Gold) // 코인
         {
             int price = Data.Price;
             if (GameMoney.Gold < price)
@@ -779,7 +779,7 @@ public class SfItem : IDisposable
 
     public virtual RetCode BuyByGameMoney()
     {
-        if (Data.PriceType.Index == 1) // 젬
+        if (Data.PriceType.Index == (int)ItemPrice.Jewel) // 젬
         {
             int price = Data.Price;
             if (GameMoney.Jewel < price)
@@ -795,7 +795,7 @@ public class SfItem : IDisposable
 
             GameMoney.Jewel -= price;
         }
-        else if (Data.PriceType.Index == 2) // 코인
+        else if (Data.PriceType.Index == (int)ItemPrice.Gold) // 코인
         {
             int price = Data.Price;
             if (GameMoney.Gold < price)
