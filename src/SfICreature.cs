@@ -276,10 +276,10 @@ public class SfICreature : SfItem {
 			StringBuilder sb = new StringBuilder();
 			sb.Append(Amount);
 			sb.Append(' ');
-			sb.Append(WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt(56).ToString());
+			sb.Append(WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.Having).ToString());
 			return sb.ToString();
 		}
-		return WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt(55).ToString();
+		return WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.New).ToString();
 	}
 	#endregion
 

@@ -49,7 +49,7 @@ public class SfIDecCooldownTime : SfItem {
 	}
 
 	/// <summary>
-	/// A single-level item with no chain shows only its name. Otherwise the text is word 7, then
+	/// A single-level item with no chain shows only its name. Otherwise the text is the Level word, then
 	/// the level (at least 1), then the name. An empty name falls back to the index.
 	/// </summary>
 	public override string GetText(ItemTextStyle style) {
@@ -68,7 +68,7 @@ public class SfIDecCooldownTime : SfItem {
 			}
 
 			StringBuilder sb = new StringBuilder();
-			sb.Append(WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt(7).ToString());
+			sb.Append(WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.Level).ToString());
 			sb.Append(' ');
 			sb.Append(level);
 			sb.Append(' ');

@@ -344,7 +344,7 @@ public class SfIEnvironment : SfItem
 
         StringBuilder ret = new StringBuilder();
 
-        ret.Append(SfRsdData<RDStringWord>.GetAt(7).ToString());
+        ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Level).ToString());
         ret.Append(' ');
         ret.Append(lv);
         ret.Append(' ');
@@ -369,9 +369,9 @@ public class SfIEnvironment : SfItem
         
         ret.Append(Level > 0 ? MyUtils.DoubleToString(Productivity) : ((RDIEnvironment)Data).InitProductivity);
         ret.Append(' ');
-        ret.Append(SfRsdData<RDStringWord>.GetAt(2).ToString());
+        ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Vitality).ToString());
         ret.Append('/');
-        ret.Append(SfRsdData<RDStringWord>.GetAt(edata.Method.Index == 1 ? 36 : 10).ToString());
+        ret.Append(SfRsdData<RDStringWord>.GetAt(edata.Method.Index == 1 ? (int)StringWord.Tap : (int)StringWord.Sec).ToString());
 
         return ret.ToString();
     }
@@ -384,7 +384,7 @@ public class SfIEnvironment : SfItem
 
             ret.Append('+');
             ret.Append(MyUtils.DoubleToString(LvupProductivity));
-            ret.Append(SfRsdData<RDStringWord>.GetAt(2).ToString());
+            ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Vitality).ToString());
 
             return ret.ToString();
         }

@@ -87,7 +87,7 @@ public class SfIIncVitalityProductivity : SfItem
 
         StringBuilder ret = new StringBuilder();
 
-        ret.Append(SfRsdData<RDStringWord>.GetAt(7).ToString());
+        ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Level).ToString());
         ret.Append(' ');
         ret.Append(lv);
         ret.Append(' ');

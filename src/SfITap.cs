@@ -92,7 +92,7 @@ public class SfITap : SfItem
 
         StringBuilder ret = new StringBuilder();
 
-        ret.Append(SfRsdData<RDStringWord>.GetAt(7).ToString());
+        ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Level).ToString());
         ret.Append(' ');
         ret.Append(lv);
         ret.Append(' ');
