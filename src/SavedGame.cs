@@ -220,7 +220,7 @@ public class SavedGame : MonoBehaviour {
 
         WelteDor.MsgPopupButtons popupButton = (GARDETRAApplication.internetReachability ? WelteDor.MsgPopupButtons.GettingDoubleByAds : WelteDor.MsgPopupButtons.Ok);
 
-        MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt(7), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MpRecvVitalityDesc).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)popupButton), false });
+        MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt((int)WelteDor.MsgPopupStyle.RestBonus), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MpRecvVitalityDesc).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)popupButton), false });
         MsgPopup.onClick += delegate (bool ok) {
             // If the ad is not finished, the normal bonus is still paid.
             if (ok && popupButton == WelteDor.MsgPopupButtons.GettingDoubleByAds && GARDETRAApplication.internetReachability) {
@@ -231,7 +231,7 @@ public class SavedGame : MonoBehaviour {
                         }
 
                         bonus *= 2;
-                        MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt(7), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MpRecvVitalityDesc).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.Ok), true });
+                        MsgPopup.Show(new object[] { MyUtils.DoubleToString(bonus), WelteDor.SfRsdData<WelteDor.RDMsgPopupStyle>.GetAt((int)WelteDor.MsgPopupStyle.RestBonus), WelteDor.SfRsdData<WelteDor.RDStringWord>.GetAt((int)WelteDor.StringWord.MpRecvVitalityDesc).ToString(), WelteDor.SfRsdData<WelteDor.RDMsgPopupButtons>.GetAt((int)WelteDor.MsgPopupButtons.Ok), true });
                         MsgPopup.onClick += delegate (bool ok2) {
                             Vitalitys.Vitality += bonus;
                         };
