@@ -28,11 +28,11 @@ public class SfIEnvironment : SfItem
     {
         RDIEnvironment edata = data as RDIEnvironment;
         // Method.Index 1 means manual and 2 means automatic; any other index joins neither list.
-        if (edata.Method.Index == 1)
+        if (edata.Method.Index == (int)ProductivityMethod.Manual)
         {
             Manual.Add(this);
         }
-        else if (edata.Method.Index == 2)
+        else if (edata.Method.Index == (int)ProductivityMethod.Auto)
         {
             Auto.Add(this);
         }
@@ -43,11 +43,11 @@ public class SfIEnvironment : SfItem
     public SfIEnvironment(RDItem data, JSONClass json) : base(data, json)
     {
         RDIEnvironment edata = data as RDIEnvironment;
-        if (edata.Method.Index == 1)
+        if (edata.Method.Index == (int)ProductivityMethod.Manual)
         {
             Manual.Add(this);
         }
-        else if (edata.Method.Index == 2)
+        else if (edata.Method.Index == (int)ProductivityMethod.Auto)
         {
             Auto.Add(this);
         }
@@ -72,11 +72,11 @@ public class SfIEnvironment : SfItem
     {
         base.Dispose();
         RDIEnvironment edata = Data as RDIEnvironment;
-        if (edata.Method.Index == 1)
+        if (edata.Method.Index == (int)ProductivityMethod.Manual)
         {
             Manual.Remove(this);
         }
-        else if (edata.Method.Index == 2)
+        else if (edata.Method.Index == (int)ProductivityMethod.Auto)
         {
             Auto.Remove(this);
         }
@@ -165,7 +165,7 @@ public class SfIEnvironment : SfItem
             {
                 _Productivity = value;
                 RDIEnvironment data = Data as RDIEnvironment;
-                if (data.Method.Index == 1)
+                if (data.Method.Index == (int)ProductivityMethod.Manual)
                 {
                     Vitalitys.ManualProductivity += delta;
                 }
@@ -371,7 +371,7 @@ public class SfIEnvironment : SfItem
         ret.Append(' ');
         ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Vitality).ToString());
         ret.Append('/');
-        ret.Append(SfRsdData<RDStringWord>.GetAt(edata.Method.Index == 1 ? (int)StringWord.Tap : (int)StringWord.Sec).ToString());
+        ret.Append(SfRsdData<RDStringWord>.GetAt(edata.Method.Index == (int)ProductivityMethod.Manual ? (int)StringWord.Tap : (int)StringWord.Sec).ToString());
 
         return ret.ToString();
     }

@@ -16,11 +16,11 @@ public class SfIGetVitality : SfItem
     {
         RDIGetVitality data = Data as RDIGetVitality;
 
-        if (data.Target.Has(1))
+        if (data.Target.Has((int)ProductivityMethod.Manual))
         {
             Vitalitys.ManualTap(data.Rate);
         }
-        if (data.Target.Has(2))
+        if (data.Target.Has((int)ProductivityMethod.Auto))
         {
             Vitalitys.AutoTap(data.Rate);
         }

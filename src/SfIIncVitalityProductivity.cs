@@ -23,11 +23,11 @@ public class SfIIncVitalityProductivity : SfItem
         {
             if (data.Forever == false)
             {
-                if (data.Target.Has(1))
+                if (data.Target.Has((int)ProductivityMethod.Manual))
                 {
                     Vitalitys.ManualProductivityBuff += data.Rate;
                 }
-                if (data.Target.Has(2))
+                if (data.Target.Has((int)ProductivityMethod.Auto))
                 {
                     Vitalitys.AutoProductivityBuff += data.Rate;
                 }
@@ -53,11 +53,11 @@ public class SfIIncVitalityProductivity : SfItem
 
             if (data.Forever == false)
             {
-                if (data.Target.Has(1))
+                if (data.Target.Has((int)ProductivityMethod.Manual))
                 {
                     Vitalitys.ManualProductivityBuff -= data.Rate;
                 }
-                if (data.Target.Has(2))
+                if (data.Target.Has((int)ProductivityMethod.Auto))
                 {
                     Vitalitys.AutoProductivityBuff -= data.Rate;
                 }

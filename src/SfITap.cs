@@ -14,10 +14,10 @@ public class SfITap : SfItem
 
     public SfITap(RDItem data) : base(data) {
         RDITap edata  = data as RDITap;
-        if (edata.Method.Index == 1) {
+        if (edata.Method.Index == (int)ProductivityMethod.Manual) {
             if (Manual==null)
                 Manual = this;
-        } else if (edata.Method.Index == 2) {
+        } else if (edata.Method.Index == (int)ProductivityMethod.Auto) {
             if (Auto == null)
                 Auto = this;
         }
@@ -25,10 +25,10 @@ public class SfITap : SfItem
 
     public SfITap(RDItem data, JSONClass json) : base(data, json){
         RDITap edata = data as RDITap;
-        if (edata.Method.Index == 1) {
+        if (edata.Method.Index == (int)ProductivityMethod.Manual) {
             if (Manual == null)
                 Manual = this;
-        } else if (edata.Method.Index == 2) {
+        } else if (edata.Method.Index == (int)ProductivityMethod.Auto) {
             if (Auto == null)
                 Auto = this;
         }
@@ -59,7 +59,7 @@ public class SfITap : SfItem
     {
         RDITap data = Data as RDITap;
 
-        if (data.Method.Index == 1)
+        if (data.Method.Index == (int)ProductivityMethod.Manual)
         {
             Vitalitys.ManualTap();
         }
