@@ -367,7 +367,7 @@ public class SfIEnvironment : SfItem
         RDIEnvironment edata = Data as RDIEnvironment;
         StringBuilder ret = new StringBuilder();
         
-        ret.Append(Level > 0 ? MyUtils.DoubleToString(Productivity) : ((RDIEnvironment)Data).InitProductivity);
+        ret.Append(Level > 0 ? MyUtils.DoubleToString(Productivity) : edata.InitProductivity);
         ret.Append(' ');
         ret.Append(SfRsdData<RDStringWord>.GetAt((int)StringWord.Vitality).ToString());
         ret.Append('/');

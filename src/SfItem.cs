@@ -131,7 +131,7 @@ public class SfItem : IDisposable
 
     public virtual JSONClass Serialize(JSONClass json)
     {
-        json["index"] = new JSONData((int)Data.Index);
+        json["index"] = new JSONData(Data.Index);
         json["Level"] = new JSONData(Level);
         json["UseCount"] = new JSONData(UseCount);
         json["EnchantStep"] = new JSONData(EnchantStep);

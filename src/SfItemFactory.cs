@@ -34,7 +34,7 @@ internal static class SfItemFactory
         while (e.MoveNext())
         {
             RDItem data = e.Current as RDItem;
-            RDItem origin = ((e.Current as RDItem).BaseItem as RDItem);
+            RDItem origin = data.BaseItem;
             if (data.Index == origin.Index && origin.IsStatic == true)
             {
                 Create(data);
@@ -164,7 +164,7 @@ internal static class SfItemFactory
     public static SfItem Create(RDItem data)
     {
         SfItem item;
-        RDItem origin = data.BaseItem as RDItem;
+        RDItem origin = data.BaseItem;
         if (origin != null && origin.IsStatic == true)
         {
             item = origin.Tag as SfItem;
@@ -190,7 +190,7 @@ internal static class SfItemFactory
     // 아이템설정R에 이미 등록되어 있는 변수라면 해당 변수를 구하고 아니면 null을 리턴한다.
     public static SfItem Find(RDItem data)
     {
-        RDItem origin = data.BaseItem as RDItem;
+        RDItem origin = data.BaseItem;
         if (origin != null && origin.IsStatic == true)
         {
             return origin.Tag as SfItem;
