@@ -284,12 +284,11 @@ public class SfIEnvironment : SfItem
         double remaind = Vitalitys.Vitality;
 
         double Total = 0;
-        int iprev;
         int iScale = data.LvupScaleRate.Length - 1;
         int rLevel = Level;
 
         // Capped at 100 rounds; each round either buys one step or moves to a smaller one.
-        for (int i = 0; i < 100; iprev=i+1, i=iprev )
+        for (int i = 0; i < 100; i++)
         {
             // The step price comes from the cost at the level already reached, so later steps cost
             // more.

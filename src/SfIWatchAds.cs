@@ -39,9 +39,7 @@ public class SfIWatchAds : SfItem
     /// result nowhere.
     /// </summary>
     public static void Use(Action<RetCode> result) {
-        SfIWatchAds singleton = Instance;
-
-        if (!GARDETRAApplication.internetReachability || singleton == null)
+        if (!GARDETRAApplication.internetReachability || Instance == null)
         {
             result(RetCode.CannotUse);
         }
