@@ -207,33 +207,33 @@ public class SfIEnvironment : SfItem
 
     public override RetCode UnlockByVitality()
     {
-        double Target = GetVitalityForUnlock();
+        double cost = GetVitalityForUnlock();
 
         // The cost is charged only after Unlock succeeds, so a failed unlock leaves energy
         // untouched.
-        if (Target > Vitalitys.Vitality)
+        if (cost > Vitalitys.Vitality)
             return RetCode.VitalityNotEnough;
 
         RetCode ret = Unlock();
         if (ret != RetCode.Success)
             return ret;
 
-        Vitalitys.Vitality -= Target;
+        Vitalitys.Vitality -= cost;
 
         return RetCode.Success;
     }
     public override RetCode LvupByVitality()
     {
-        double Target = GetVitalityForLvup();
+        double cost = GetVitalityForLvup();
 
-        if (Target > Vitalitys.Vitality)
+        if (cost > Vitalitys.Vitality)
             return RetCode.VitalityNotEnough;
 
         RetCode ret = Lvup();
         if (ret != RetCode.Success)
             return ret;
 
-        Vitalitys.Vitality -= Target;
+        Vitalitys.Vitality -= cost;
 
         return RetCode.Success;
     }
@@ -251,8 +251,8 @@ public class SfIEnvironment : SfItem
     {
         RDIEnvironment data = Data as RDIEnvironment;
         double a = MyUtils.StringToDouble(data.LvupCostConst.a);
-        double fprev = Math.Pow(data.LvupCostConst.b, Level);
-        return a * fprev;
+        double growth = Math.Pow(data.LvupCostConst.b, Level);
+        return a * growth;
     }
     /// <summary>
     /// With lvup set to a configured step from LvupScale, returns that step's price as
@@ -265,8 +265,8 @@ public class SfIEnvironment : SfItem
         RDIEnvironment data = Data as RDIEnvironment;
         double a = MyUtils.StringToDouble(data.LvupCostConst.a);
         double b = data.LvupCostConst.b;
-        double fprev = Math.Pow(b, Level);
-        double Target = a * fprev;
+        double growth = Math.Pow(b, Level);
+        double cost = a * growth;
 
         // An lvup not found in LvupScale falls through to the greedy purchase below.
         if (lvup != -1)
@@ -275,30 +275,30 @@ public class SfIEnvironment : SfItem
             {
                 if (lvup == data.LvupScale[i])
                 {
-                    return data.LvupScaleRate[i] * Target;
+                    return data.LvupScaleRate[i] * cost;
                 }
             }
         }
 
         int[] scales = data.LvupScale;
-        double remaind = Vitalitys.Vitality;
+        double available = Vitalitys.Vitality;
 
-        double Total = 0;
+        double total = 0;
         int iScale = data.LvupScaleRate.Length - 1;
-        int rLevel = Level;
+        int reachedLevel = Level;
 
         // Capped at 100 rounds; each round either buys one step or moves to a smaller one.
         for (int i = 0; i < 100; i++)
         {
             // The step price comes from the cost at the level already reached, so later steps cost
             // more.
-            double vittget = data.LvupScaleRate[iScale] * Target + Total;
-            if (vittget <= remaind)
+            double stepTotal = data.LvupScaleRate[iScale] * cost + total;
+            if (stepTotal <= available)
             {
-                rLevel += scales[iScale];
-                fprev = Math.Pow(b, rLevel);
-                Target = a * fprev;
-                Total = vittget;
+                reachedLevel += scales[iScale];
+                growth = Math.Pow(b, reachedLevel);
+                cost = a * growth;
+                total = stepTotal;
             }
             else
             {
@@ -308,17 +308,17 @@ public class SfIEnvironment : SfItem
             if (iScale < 0)
                 break;
         }
-        lvup = rLevel - Level;
+        lvup = reachedLevel - Level;
 
         // When nothing is affordable, the price of one level is still reported so the button can
         // show it.
         if (lvup == 0)
         {
-            Total = a * Math.Pow(b, Level);
+            total = a * Math.Pow(b, Level);
             lvup = 1;
         }
 
-        return Total;
+        return total;
     }
 
     public override string GetText(ItemTextStyle style)
