@@ -60,7 +60,7 @@ public class SfICreature : SfItem {
 	/// levels up.
 	/// </summary>
 	public static void AfterDeserialize() {
-		int aCA = 0;
+		int activityAmount = 0;
 		int rdPosition = WelteDor.SfRsdData<WelteDor.RDIEnvironment>.GetHeadPosition();
 		while (rdPosition > 0) {
 			SfIEnvironment itemObject = SfItemFactory.Find(WelteDor.SfRsdData<WelteDor.RDIEnvironment>.GetNext(ref rdPosition)) as SfIEnvironment;
@@ -69,11 +69,11 @@ public class SfICreature : SfItem {
 					itemObject.onLvup += OnUnlockEnvironment;
 				}
 				else {
-					aCA += (itemObject.Data as WelteDor.RDIEnvironment).CreatureActivityAmount;
+					activityAmount += (itemObject.Data as WelteDor.RDIEnvironment).CreatureActivityAmount;
 				}
 			}
 		}
-		MaxActivityCreatureAmount = aCA;
+		MaxActivityCreatureAmount = activityAmount;
 	}
 
 	private static void OnUnlockEnvironment(SfItem item) {
