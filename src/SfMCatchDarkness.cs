@@ -15,9 +15,9 @@ internal class SfMCatchDarkness : SfMission {
 		// subscribes.
 		if( SfIDarkness.totalCatchCount<etc.Count ) {
 
-			int guid = SfRsdData<RDIDarkness>.GetHeadPosition();
-			while( guid>0 ) {
-				SfIDarkness item = SfItemFactory.Find( SfRsdData<RDIDarkness>.GetNext(ref guid) ) as SfIDarkness;
+			int position = SfRsdData<RDIDarkness>.GetHeadPosition();
+			while( position>0 ) {
+				SfIDarkness item = SfItemFactory.Find( SfRsdData<RDIDarkness>.GetNext(ref position) ) as SfIDarkness;
 				if( item!=null ) item.onCatch+=OnCatch;
 			}				
 		}
@@ -30,9 +30,9 @@ internal class SfMCatchDarkness : SfMission {
 		// effect on a delegate.
 		if( SfIDarkness.totalCatchCount<etc.Count ) {
 
-			int guid = SfRsdData<RDIDarkness>.GetHeadPosition();
-			while( guid>0 ) {
-				SfIDarkness item = SfItemFactory.Find( SfRsdData<RDIDarkness>.GetNext(ref guid) ) as SfIDarkness;
+			int position = SfRsdData<RDIDarkness>.GetHeadPosition();
+			while( position>0 ) {
+				SfIDarkness item = SfItemFactory.Find( SfRsdData<RDIDarkness>.GetNext(ref position) ) as SfIDarkness;
 				if( item!=null ) item.onCatch-=OnCatch;
 			}				
 		}
@@ -49,9 +49,9 @@ internal class SfMCatchDarkness : SfMission {
 		// State change is raised first so listeners see the final count before completion;
 		// handlers are detached before onCompleted so it fires once.
 		if( IsCompleted() ) {
-			int guid = SfRsdData<RDIDarkness>.GetHeadPosition();
-			while( guid>0 ) {
-				SfIDarkness item = SfItemFactory.Find( SfRsdData<RDIDarkness>.GetNext(ref guid) ) as SfIDarkness;
+			int position = SfRsdData<RDIDarkness>.GetHeadPosition();
+			while( position>0 ) {
+				SfIDarkness item = SfItemFactory.Find( SfRsdData<RDIDarkness>.GetNext(ref position) ) as SfIDarkness;
 				if( item!=null ) item.onCatch-=OnCatch;
 			}
 			

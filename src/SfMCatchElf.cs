@@ -15,9 +15,9 @@ internal class SfMCatchElf : SfMission {
 		// catches.
 		if( SfIElf.totalCatchCount<etc.Count ) {
 
-			int guid = SfRsdData<RDIElf>.GetHeadPosition();
-			while( guid>0 ) {
-				SfIElf item = SfItemFactory.Find( SfRsdData<RDIElf>.GetNext(ref guid) ) as SfIElf;
+			int position = SfRsdData<RDIElf>.GetHeadPosition();
+			while( position>0 ) {
+				SfIElf item = SfItemFactory.Find( SfRsdData<RDIElf>.GetNext(ref position) ) as SfIElf;
 				if( item!=null ) item.onCatch+=OnCatch;
 			}				
 		}
@@ -28,9 +28,9 @@ internal class SfMCatchElf : SfMission {
 
 		if( SfIElf.totalCatchCount<etc.Count ) {
 
-			int guid = SfRsdData<RDIElf>.GetHeadPosition();
-			while( guid>0 ) {
-				SfIElf item = SfItemFactory.Find( SfRsdData<RDIElf>.GetNext(ref guid) ) as SfIElf;
+			int position = SfRsdData<RDIElf>.GetHeadPosition();
+			while( position>0 ) {
+				SfIElf item = SfItemFactory.Find( SfRsdData<RDIElf>.GetNext(ref position) ) as SfIElf;
 				if( item!=null ) item.onCatch-=OnCatch;
 			}				
 		}
@@ -47,9 +47,9 @@ internal class SfMCatchElf : SfMission {
 		// Detach from every elf before raising onCompleted so re-entrant catches cannot report
 		// completion twice.
 		if( IsCompleted() ) {
-			int guid = SfRsdData<RDIElf>.GetHeadPosition();
-			while( guid>0 ) {
-				SfIElf item = SfItemFactory.Find( SfRsdData<RDIElf>.GetNext(ref guid) ) as SfIElf;
+			int position = SfRsdData<RDIElf>.GetHeadPosition();
+			while( position>0 ) {
+				SfIElf item = SfItemFactory.Find( SfRsdData<RDIElf>.GetNext(ref position) ) as SfIElf;
 				if( item!=null ) item.onCatch-=OnCatch;
 			}
 			

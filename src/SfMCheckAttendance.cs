@@ -14,9 +14,9 @@ internal class SfMCheckAttendance : SfMission {
 		// total.
 		if( SfICheckAttendance.totalAttendanceCount<etc.Count ) {
 
-			int guid = SfRsdData<RDICheckAttendance>.GetHeadPosition();
-			while( guid>0 ) {
-				SfICheckAttendance item = SfItemFactory.Find( SfRsdData<RDICheckAttendance>.GetNext(ref guid) ) as SfICheckAttendance;
+			int position = SfRsdData<RDICheckAttendance>.GetHeadPosition();
+			while( position>0 ) {
+				SfICheckAttendance item = SfItemFactory.Find( SfRsdData<RDICheckAttendance>.GetNext(ref position) ) as SfICheckAttendance;
 				if( item!=null ) item.onAttendance+=OnAttendance;
 			}				
 		}
@@ -28,9 +28,9 @@ internal class SfMCheckAttendance : SfMission {
 		// Same guard as the constructor, so Dispose only undoes what it may have added.
 		if( SfICheckAttendance.totalAttendanceCount<etc.Count ) {
 
-			int guid = SfRsdData<RDICheckAttendance>.GetHeadPosition();
-			while( guid>0 ) {
-				SfICheckAttendance item = SfItemFactory.Find( SfRsdData<RDICheckAttendance>.GetNext(ref guid) ) as SfICheckAttendance;
+			int position = SfRsdData<RDICheckAttendance>.GetHeadPosition();
+			while( position>0 ) {
+				SfICheckAttendance item = SfItemFactory.Find( SfRsdData<RDICheckAttendance>.GetNext(ref position) ) as SfICheckAttendance;
 				if( item!=null ) item.onAttendance-=OnAttendance;
 			}				
 		}
@@ -47,9 +47,9 @@ internal class SfMCheckAttendance : SfMission {
 		// On completion every attendance item is unsubscribed, then onCompleted fires;
 		// onChangedState has already fired for this update.
 		if( IsCompleted() ) {
-			int guid = SfRsdData<RDICheckAttendance>.GetHeadPosition();
-			while( guid>0 ) {
-				SfICheckAttendance item = SfItemFactory.Find( SfRsdData<RDICheckAttendance>.GetNext(ref guid) ) as SfICheckAttendance;
+			int position = SfRsdData<RDICheckAttendance>.GetHeadPosition();
+			while( position>0 ) {
+				SfICheckAttendance item = SfItemFactory.Find( SfRsdData<RDICheckAttendance>.GetNext(ref position) ) as SfICheckAttendance;
 				if( item!=null ) item.onAttendance-=OnAttendance;
 			}
 			

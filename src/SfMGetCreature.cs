@@ -21,9 +21,9 @@ internal class SfMGetCreature : SfMission {
 				target.onChangeAmount+=OnChangeAmount;
 		} else if( SfICreature.TotalAmount<getcreature.Count ) {
 
-			int guid = SfRsdData<RDICreature>.GetHeadPosition();
-			while( guid>0 ) {
-				RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref guid);
+			int position = SfRsdData<RDICreature>.GetHeadPosition();
+			while( position>0 ) {
+				RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref position);
 				SfICreature item = SfItemFactory.Find( data_item ) as SfICreature;
 				if( item!=null ) item.onChangeAmount+=OnChangeAmount;
 			}				
@@ -36,9 +36,9 @@ internal class SfMGetCreature : SfMission {
 		} else {
 			// Unsubscribes from all creatures without the goal check, harmless for handlers never
 			// added.
-			int guid = SfRsdData<RDICreature>.GetHeadPosition();
-			while( guid>0 ) {
-				RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref guid);
+			int position = SfRsdData<RDICreature>.GetHeadPosition();
+			while( position>0 ) {
+				RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref position);
 				SfICreature item = SfItemFactory.Find( data_item ) as SfICreature;
 				if( item!=null ) item.onChangeAmount-=OnChangeAmount;
 			}				
@@ -63,9 +63,9 @@ internal class SfMGetCreature : SfMission {
 			if( target!=null )
 				target.onChangeAmount-=OnChangeAmount;
 			else {
-				int guid = SfRsdData<RDICreature>.GetHeadPosition();
-				while( guid>0 ) {
-					RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref guid);
+				int position = SfRsdData<RDICreature>.GetHeadPosition();
+				while( position>0 ) {
+					RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref position);
 					SfICreature item_item = SfItemFactory.Find( data_item ) as SfICreature;
 					if( item_item!=null ) item_item.onChangeAmount-=OnChangeAmount;
 				}			

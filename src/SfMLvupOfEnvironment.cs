@@ -10,9 +10,9 @@ internal class SfMLvupOfEnvironment : SfMission {
 	int	EnvironmentLevel	= 0;
 	
 	public SfMLvupOfEnvironment(RDMission data) : base(data) {
-		int guid = SfRsdData<RDIEnvironment>.GetHeadPosition();
-		while( guid>0 ) {
-			RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref guid );
+		int position = SfRsdData<RDIEnvironment>.GetHeadPosition();
+		while( position>0 ) {
+			RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref position );
 			if( item.IsEnvironment ) {
 				SfIEnvironment environment = SfItemFactory.Find( item ) as SfIEnvironment;
 				if( environment!=null ) {
@@ -26,9 +26,9 @@ internal class SfMLvupOfEnvironment : SfMission {
 	}
 	
 	public override void Dispose() {
-		int guid = SfRsdData<RDIEnvironment>.GetHeadPosition();
-		while( guid>0 ) {
-			RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref guid );
+		int position = SfRsdData<RDIEnvironment>.GetHeadPosition();
+		while( position>0 ) {
+			RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref position );
 			if( item.IsEnvironment ) {
 				SfIEnvironment environment = SfItemFactory.Find( item ) as SfIEnvironment;
 				if( environment!=null ) environment.onLvup-=OnLvup;
@@ -46,9 +46,9 @@ internal class SfMLvupOfEnvironment : SfMission {
 		// Recount from scratch on each level-up rather than adding a delta, so unlocking or level
 		// jumps are reflected exactly.
 		EnvironmentLevel = 0;
-		int guid = SfRsdData<RDIEnvironment>.GetHeadPosition();
-		while( guid>0 ) {
-			RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref guid );
+		int position = SfRsdData<RDIEnvironment>.GetHeadPosition();
+		while( position>0 ) {
+			RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref position );
 			if( item.IsEnvironment ) {
 				SfIEnvironment environment = SfItemFactory.Find( item ) as SfIEnvironment;
 				if( environment!=null && !environment.IsLocked ) EnvironmentLevel += environment.Level;
@@ -63,9 +63,9 @@ internal class SfMLvupOfEnvironment : SfMission {
 		if( EnvironmentLevel >= etc.Count ) {
 			if( onCompleted!=null ) onCompleted(this);
 
-			guid = SfRsdData<RDIEnvironment>.GetHeadPosition();
-			while( guid>0 ) {
-				RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref guid );
+			position = SfRsdData<RDIEnvironment>.GetHeadPosition();
+			while( position>0 ) {
+				RDIEnvironment item = SfRsdData<RDIEnvironment>.GetNext( ref position );
 				if( item.IsEnvironment ) {
 					SfIEnvironment environment = SfItemFactory.Find( item ) as SfIEnvironment;
 					if( environment!=null ) environment.onLvup-=OnLvup;

@@ -13,9 +13,9 @@ internal class SfMSharePhoto : SfMission {
 		// Subscribing only below the goal keeps a finished mission silent.
 		if( SfITakingPhoto.totalShareCount<etc.Count ) {
 			
-			int guid = SfRsdData<RDITakingPhoto>.GetHeadPosition();
-			while( guid>0 ) {
-				SfITakingPhoto item = SfItemFactory.Find( SfRsdData<RDITakingPhoto>.GetNext(ref guid) ) as SfITakingPhoto;
+			int position = SfRsdData<RDITakingPhoto>.GetHeadPosition();
+			while( position>0 ) {
+				SfITakingPhoto item = SfItemFactory.Find( SfRsdData<RDITakingPhoto>.GetNext(ref position) ) as SfITakingPhoto;
 				if( item!=null ) item.onShare+=OnShare;
 			}				
 		}
@@ -26,9 +26,9 @@ internal class SfMSharePhoto : SfMission {
 		
 		if( SfITakingPhoto.totalShareCount<etc.Count ) {
 			
-			int guid = SfRsdData<RDITakingPhoto>.GetHeadPosition();
-			while( guid>0 ) {
-				SfITakingPhoto item = SfItemFactory.Find( SfRsdData<RDITakingPhoto>.GetNext(ref guid) ) as SfITakingPhoto;
+			int position = SfRsdData<RDITakingPhoto>.GetHeadPosition();
+			while( position>0 ) {
+				SfITakingPhoto item = SfItemFactory.Find( SfRsdData<RDITakingPhoto>.GetNext(ref position) ) as SfITakingPhoto;
 				if( item!=null ) item.onShare-=OnShare;
 			}				
 		}
@@ -44,9 +44,9 @@ internal class SfMSharePhoto : SfMission {
 		
 		// Detach from all photo items first so onCompleted cannot be raised twice.
 		if( IsCompleted() ) {
-			int guid = SfRsdData<RDITakingPhoto>.GetHeadPosition();
-			while( guid>0 ) {
-				SfITakingPhoto item = SfItemFactory.Find( SfRsdData<RDITakingPhoto>.GetNext(ref guid) ) as SfITakingPhoto;
+			int position = SfRsdData<RDITakingPhoto>.GetHeadPosition();
+			while( position>0 ) {
+				SfITakingPhoto item = SfItemFactory.Find( SfRsdData<RDITakingPhoto>.GetNext(ref position) ) as SfITakingPhoto;
 				if( item!=null ) item.onShare-=OnShare;
 			}
 			
