@@ -66,8 +66,8 @@ internal class SfMGetCreature : SfMission {
 				int position = SfRsdData<RDICreature>.GetHeadPosition();
 				while( position>0 ) {
 					RDICreature data_item = SfRsdData<RDICreature>.GetNext(ref position);
-					SfICreature item_item = SfItemFactory.Find( data_item ) as SfICreature;
-					if( item_item!=null ) item_item.onChangeAmount-=OnChangeAmount;
+					SfICreature creature = SfItemFactory.Find( data_item ) as SfICreature;
+					if( creature!=null ) creature.onChangeAmount-=OnChangeAmount;
 				}			
 			}
 			if( onCompleted!=null ) onCompleted(this);
