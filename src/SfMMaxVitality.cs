@@ -16,18 +16,18 @@ internal class SfMMaxVitality : SfMission {
 	
 	public override bool IsCompleted() {
 		RDMMaxVitality param = Data as RDMMaxVitality;
-		double likeability = MyUtils.StringToDouble( param.Value );
-		return Vitalitys.Vitality >= likeability;
+		double vitality = MyUtils.StringToDouble( param.Value );
+		return Vitalitys.Vitality >= vitality;
 	}
 	
 	void OnChangeVitality(double value) {
 		if( onChangedState!=null ) onChangedState(this);
 
 		RDMMaxVitality param = Data as RDMMaxVitality;
-		double likeability = MyUtils.StringToDouble( param.Value );
+		double vitality = MyUtils.StringToDouble( param.Value );
 		
 		// Raises onCompleted, then detaches so later changes report nothing.
-		if( Vitalitys.Vitality >= likeability ) {
+		if( Vitalitys.Vitality >= vitality ) {
 			if( onCompleted!=null ) onCompleted(this);
 			Vitalitys.onChangedVitality -= OnChangeVitality;
 		}
