@@ -140,16 +140,16 @@ public class SfIDarkness : SfItem {
 		// HP = productivity * HPDelta[i], and i cycles and is not saved. With productivity 50 and
 		// HPDelta {10, 20}, uses give 500, 1000, 500. With an empty HPDelta the multiplier is 100.
 		if (itemData.HPDelta.Length > 0) {
-			double hpDamage = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * itemData.HPDelta[hpDeldaIndex];
-			CurHP = hpDamage;
-			MaxHP = hpDamage;
+			double hp = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * itemData.HPDelta[hpDeldaIndex];
+			CurHP = hp;
+			MaxHP = hp;
 
 			hpDeldaIndex = ((hpDeldaIndex += 1) % itemData.HPDelta.Length);
 		}
 		else {
-			double hpDamage = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * 100;
-			CurHP = hpDamage;
-			MaxHP = hpDamage;
+			double hp = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * 100;
+			CurHP = hp;
+			MaxHP = hp;
 		}
 
 		base.OnUse();
