@@ -104,7 +104,7 @@ public class SfIDarkness : SfItem {
 		}
 	}
 
-	int hpDeldaIndex;
+	int hpDeltaIndex;
 
 	/// <summary>
 	/// Each hit deals manual plus auto productivity. The hit that empties HP counts exactly one
@@ -140,11 +140,11 @@ public class SfIDarkness : SfItem {
 		// HP = productivity * HPDelta[i], and i cycles and is not saved. With productivity 50 and
 		// HPDelta {10, 20}, uses give 500, 1000, 500. With an empty HPDelta the multiplier is 100.
 		if (itemData.HPDelta.Length > 0) {
-			double hp = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * itemData.HPDelta[hpDeldaIndex];
+			double hp = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * itemData.HPDelta[hpDeltaIndex];
 			CurHP = hp;
 			MaxHP = hp;
 
-			hpDeldaIndex = ((hpDeldaIndex += 1) % itemData.HPDelta.Length);
+			hpDeltaIndex = ((hpDeltaIndex += 1) % itemData.HPDelta.Length);
 		}
 		else {
 			double hp = (Vitalitys.ManualProductivity + Vitalitys.AutoProductivity) * 100;
