@@ -43,8 +43,8 @@ class Crypto
     {
         using (MD5CryptoServiceProvider MD5CSP = new MD5CryptoServiceProvider())
         {
-            byte[] origianlBytes = Encoding.UTF8.GetBytes(_original);
-            byte[] hashBytes = MD5CSP.ComputeHash(origianlBytes);
+            byte[] originalBytes = Encoding.UTF8.GetBytes(_original);
+            byte[] hashBytes = MD5CSP.ComputeHash(originalBytes);
             string hash = string.Empty;
 
             // Convert encrypted bytes back to a string (base 16)
@@ -90,9 +90,9 @@ class Crypto
             rijn.Mode = CipherMode.CBC;
             rijn.Padding = PaddingMode.PKCS7;
 
-            using (ICryptoTransform encryptor = rijn.CreateDecryptor())
+            using (ICryptoTransform decryptor = rijn.CreateDecryptor())
             {
-                return encryptor.TransformFinalBlock(_bytesToBeDecrypted, 0, _bytesToBeDecrypted.Length);
+                return decryptor.TransformFinalBlock(_bytesToBeDecrypted, 0, _bytesToBeDecrypted.Length);
             }
         }
     }
@@ -120,8 +120,8 @@ class Crypto
         }
 
         byte[] inputBytes = Convert.FromBase64String(_input);
-        byte[] encryptedBytes = decrypt(inputBytes);
-        return Encoding.UTF8.GetString(encryptedBytes);
+        byte[] decryptedBytes = decrypt(inputBytes);
+        return Encoding.UTF8.GetString(decryptedBytes);
     }
 
     // String Key & Value
