@@ -59,9 +59,9 @@ public class SfICheckAttendance : SfItem {
 	private int attendanceCount;
 
 	/// <summary>
-	/// One day in 100-nanosecond DateTime ticks: 3600 * 24 * 10,000,000 = 864,000,000,000.
+	/// One day in 100-nanosecond DateTime ticks.
 	/// </summary>
-	public long rewardDistance = 3600L * 24L * 10000000L;
+	public long rewardDistance = TimeSpan.TicksPerDay;
 
 	protected override void OnAttack() {
 		base.OnAttack();
@@ -72,7 +72,7 @@ public class SfICheckAttendance : SfItem {
 			// On first sight the last check-in is backdated to one day minus 300 seconds, so the
 			// first reward opens five minutes after this point.
 			if (dateTicks > 0 && lastAttandanceTicks == 0) {
-				lastAttandanceTicks = dateTicks - (rewardDistance - 300 * 10000000L);
+				lastAttandanceTicks = dateTicks - (rewardDistance - 300 * TimeSpan.TicksPerSecond);
 			}
 			if (dateTicks >= lastAttandanceTicks + rewardDistance) {
 				IsRewarded = true;
