@@ -475,66 +475,7 @@ public class SfItem : IDisposable
 
     public virtual RetCode Lvup()
     {
-        if (Level <= 0)
-        {
-            return RetCode.CannotLvup;
-        }
-
-        if ((this.State != ItemState.None) && (!Data.InUseLvup))
-        {
-            return RetCode.InUse;
-        }
-
-        if (Level >= Data.MaxLevel && Data.NextItem == null)
-        {
-            return RetCode.CannotLvupMaxLevel;
-        }
-
-        ItemState stateForUse = this.State;
-
-        if (stateForUse == ItemState.InUse)
-        {
-            OnFinish();
-            MainApp.onTimer -= OnIdle;
-            this.State = ItemState.None;
-        }
-
-        if (Level >= Data.MaxLevel)
-        {
-            if (Data.NextItem == null)
-            {
-                return RetCode.CannotLvupMaxLevel;
-            }
-
-            Data = Data.NextItem;
-            Level = Data.InitLevel;
-            EnchantStep = 1;
-        }
-        else
-        {
-            ++Level;
-        }
-
-        if (Data.EnchantCycle > 0)
-        {
-            ++EnchantStep;
-        }
-
-        OnLvup();
-
-        if (IsableEnchant() == RetCode.Success)
-        {
-            Enchant();
-        }
-
-        if (stateForUse == ItemState.InUse)
-        {
-            // The item is used again at its new level, without the level-up that follows a use.
-            isUseOverlap = false;
-            OnUse();
-        }
-
-        return RetCode.Success;
+        return Lvup(1);
     }
 
     public virtual RetCode Lvup(int lvup)
