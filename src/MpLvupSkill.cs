@@ -21,9 +21,9 @@ class MpLvupSkill : MsgPopup.Handler
 		SfItem item = null;
 		for (int i = 0; i < args.Length; i++)
 		{
-			if (args[i] is SfItem)
+			if (args[i] is SfItem argItem)
 			{
-				item = (SfItem)args[i];
+				item = argItem;
                 string name = item.Data.Name + " " + SfRsdData<RDStringWord>.GetAt((int)StringWord.Lvup).ToString();
 				mpopup.Caption.gameObject.SetActive(true);
 				mpopup.Caption.GetComponent<UILabel>().text.text = name;
