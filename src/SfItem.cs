@@ -504,7 +504,7 @@ public class SfItem : IDisposable
             this.State = ItemState.None;
         }
 
-        // Each level is gained as Lvup gains one; the loop stops at the last level.
+        // Each pass gains one level; the loop stops at the last level.
         for (int i = 0; i < lvup; ++i)
         {
             if (Level >= Data.MaxLevel)
