@@ -33,13 +33,8 @@ namespace UnityEngine
             if (building > 0) { g.deferred = true; buildObjects.Add(g); }
         }
 
-        internal static IEnumerable<GameObject> Hierarchy()
-        {
-            var list = new List<GameObject>();
-            void Walk(Transform t) { list.Add(t.gameObject); foreach (var c in t.children) Walk(c); }
-            foreach (var g in objects) if (!g.destroyed && g.transform.parentField == null) Walk(g.transform);
-            return list;
-        }
+        internal static IEnumerable<GameObject> Hierarchy() =>
+            objects.Where(g => !g.destroyed && g.transform.parentField == null).SelectMany(g => Subtree(g.transform)).ToList();
 
         internal static string PathOf(Transform t) => t.parentField == null ? t.name : PathOf(t.parentField) + "/" + t.name;
 
