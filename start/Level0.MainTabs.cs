@@ -15,12 +15,6 @@ public static partial class Scenes
 
     static partial void MainTabs(Level0Scene s)
     {
-        // The prefab a button's UIMultiText copies per text line: an icon and a text.
-        var prefabs = Ui.Go("Prefabs", null, false);
-        var line = Ui.Go("TextLine", prefabs.transform);
-        Ui.Image("Icon", line.transform);
-        Ui.Add<UIText>("Text", line.transform);
-
         var main = Ui.Add<MainView>("MainView", s.MainFrame);
         main.Gold = Ui.Text("Gold", Ui.Go("GoldBar", s.Hud).transform);
         main.Jewel = Ui.Text("Jewel", Ui.Go("JewelBar", s.Hud).transform);
@@ -37,7 +31,7 @@ public static partial class Scenes
         view.content = Ui.Go("Content", view.transform).transform;
 
         var skills = Ui.Add<SkillView>("SkillView", view.content);
-        var slot = ItemButton("Skill", skills.transform, line);
+        var slot = ItemButton("Skill", skills.transform, s.TextLine);
         slot.cooldownGage = Ui.Image("Cooldown", slot.transform);
         slot.durationGage = Ui.Image("Duration", slot.transform);
         skills.internetStateBar = Ui.Image("InternetStateBar", skills.transform).gameObject;
@@ -46,10 +40,10 @@ public static partial class Scenes
         row.Icon = Ui.Image("Icon", row.transform);
         row.Title = Ui.Text("Title", row.transform);
         row.Desc = Ui.Text("Desc", row.transform);
-        row.ActionButton = ItemButton("Action", row.transform, line);
+        row.ActionButton = ItemButton("Action", row.transform, s.TextLine);
         row.lockBar = Ui.Add<IvLockBar>("LockBar", row.transform);
         Ui.Image("Lock", row.lockBar.transform);
-        row.lockBar.UnlockButton = ItemButton("Unlock", row.lockBar.transform, line);
+        row.lockBar.UnlockButton = ItemButton("Unlock", row.lockBar.transform, s.TextLine);
 
         var achievement = Ui.Add<IvAchievement>("Achievement", view.content);
         achievement.Icon = Ui.Image("Icon", achievement.transform);
@@ -60,7 +54,7 @@ public static partial class Scenes
         achievement.CompletedGage = Ui.Go("Completed", achievement.transform);
         Ui.Image("Mark", achievement.CompletedGage.transform);
         achievement.MaxCompletedCount = 3;
-        achievement.RewardButton = ItemButton("Reward", achievement.transform, line);
+        achievement.RewardButton = ItemButton("Reward", achievement.transform, s.TextLine);
 
         // One tab open at a time; the open tab's click closes the menu (MainView.OnTab).
         var tabs = Ui.Go("Tabs", s.MainFrame);

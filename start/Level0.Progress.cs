@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
@@ -15,11 +14,6 @@ public static partial class Scenes
 
     static partial void Progress(Level0Scene s)
     {
-        // The row template the popups' UIMultiText copies: an icon and a text.
-        var line = Ui.Go("TextLine", Ui.Go("ProgressPrefabs", null, false).transform);
-        Ui.Image("Icon", line.transform);
-        Ui.Add<UIText>("Text", line.transform);
-
         // The intro cover, found by name; the intro tutorial's field action switches it off.
         var intro = Ui.Go("TutorialIntro");
         intro.AddComponent<Animator>();
@@ -34,9 +28,9 @@ public static partial class Scenes
         view.tutorialPrefab = tu.gameObject;
         tu.MainFrame = s.MainFrame.gameObject;
         Ui.Button("Exit", tu.transform, tu.OnExit);
-        tu.IntroPopup = TutorialPopup<TuIntroPopup>("IntroPopup", tu.transform, line);
+        tu.IntroPopup = TutorialPopup<TuIntroPopup>("IntroPopup", tu.transform, s.TextLine);
         tu.IntroPopup.AddComponent<CanvasGroup>();
-        tu.MsgPopup = TutorialPopup<TuMsgPopup>("MsgPopup", tu.transform, line);
+        tu.MsgPopup = TutorialPopup<TuMsgPopup>("MsgPopup", tu.transform, s.TextLine);
         tu.caption = Ui.Go("Caption", tu.transform);
         Ui.Image("Image", tu.caption.transform);
         var context = Ui.Go("Context", tu.caption.transform).transform;
@@ -85,7 +79,7 @@ public static partial class Scenes
         action.gameObject.AddComponent<Image>().sprite = Sprite(name);
         var contents = Ui.Add<UIMultiText>("Contents", action.transform);
         contents.ElementPrefab = line;
-        typeof(T).GetField("contents", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(action, contents);
+        FieldSet(action, "contents", contents);
         Ui.Button("Ok", action.transform, action.Finish);
         return action.gameObject;
     }

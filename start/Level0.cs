@@ -14,6 +14,8 @@ public static partial class Scenes
         public Transform Canvas;
         public Transform MainFrame;
         public Transform Hud;
+        /// <summary>The prefab a UIMultiText copies per text line: an icon and a text.</summary>
+        public GameObject TextLine;
     }
 
     static void Level0()
@@ -50,6 +52,9 @@ public static partial class Scenes
 
         s.Canvas = Ui.Go("Canvas").transform;
         s.MainFrame = Ui.Go("MainFrame", s.Canvas).transform;
+        s.TextLine = Ui.Go("TextLine", Ui.Go("Prefabs", null, false).transform);
+        Ui.Image("Icon", s.TextLine.transform);
+        Ui.Add<UIText>("Text", s.TextLine.transform);
         Hud(s);
         MainTabs(s);
         Field(s);
